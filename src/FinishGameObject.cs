@@ -1,0 +1,21 @@
+using MoreMountains.Tools;
+using MoreMountains.TopDownEngine;
+using UnityEngine;
+
+public class FinishGameObject : MonoBehaviour
+{
+    /// <summary>
+    /// Only objects tagged Player end the game.
+    /// </summary>
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.CompareTag("Player"))
+        {
+            OnGameFinish();
+        }
+    }
+
+    private void OnGameFinish()
+    {
+    }
+}

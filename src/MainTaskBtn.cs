@@ -1,0 +1,48 @@
+using MiveVex;
+using MoreMountains.Tools;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MainTaskBtn : MonoBehaviour
+{
+    public MainUITransition mainUITransition;
+    /// <summary>
+    /// 按钮
+    /// </summary>
+    public Button btn;
+    /// <summary>
+    /// 数量通知
+    /// </summary>
+    public GameObject notiImang;
+    /// <summary>
+    /// 数量通知
+    /// </summary>
+    public TextMeshProUGUI notiText;
+
+    /// <summary>
+    /// 任务系统
+    /// </summary>
+    public GameObject taskSystemGameObject;
+    // Use this for initialization
+    void Start()
+    {
+       
+    }
+
+    private int lastTotalCount = -1;
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+
+
+    /// <summary>
+    /// Only activates the task panel. This button and the main screen stay active.
+    /// </summary>
+    public void OpenGame()
+    {
+        taskSystemGameObject.SetActive(true);
+    }
+}
