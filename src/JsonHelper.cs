@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MiniJSON;
 using Newtonsoft.Json;
 
 public class JsonHelper {

@@ -35,13 +35,13 @@ namespace MiveVex
             return new Vector2(cos * tx - sin * ty, sin * tx + cos * ty);
         }
         
-        public static Color ConvertColor(float r, float g, float b, float a)
+        public static Color ConvertColor(float r, float g, float b, float a = 255f)
         {
             // Takes 0 to 255 channel values, e.g. (255,128,0,255) becomes (1, about 0.502, 0, 1).
             return new Color(r/255f, g/255f, b/255f, a/255f);
         }
 
-        public static Color GetAlphaColor(Color color, float alpha = 1f)
+        public static Color GetAlphaColor(this Color color, float alpha = 1f)
         {
             return new Color(color.r, color.g, color.b, alpha);
         }
@@ -113,7 +113,7 @@ namespace MiveVex
             return string.Format("{0:n0}", value);
         }
         
-        public static long ToJavascriptTicks(DateTime value)
+        public static long ToJavascriptTicks(this DateTime value)
         {
             // Milliseconds since the Unix epoch in UTC, the same unit JavaScript Date uses.
             return (value.ToUniversalTime().Ticks - UnixEpochTicks) / TimeSpan.TicksPerMillisecond;
@@ -134,18 +134,14 @@ namespace MiveVex
 
         public static double TimeSpanMinute(long startDate)
         {
-            // The span is built from a millisecond difference but the TimeSpan constructor reads
-            // ticks, so TotalMinutes is 10,000 times smaller than the elapsed minutes.
-            TimeSpan timeSpan = new TimeSpan(ToJavascriptTicks(DateTime.Now) - startDate);
+            TimeSpan timeSpan = TimeSpan.FromMilliseconds(ToJavascriptTicks(DateTime.Now) - startDate);
             Debug.Log("间隔时间：" + timeSpan.TotalMinutes);
             return timeSpan.TotalMinutes;
         }
 
         public static TimeSpan GetTimeSpan(long startDate)
         {
-            // Same ticks constructor as above, so the span is 10,000 times shorter than the
-            // elapsed milliseconds.
-            return new TimeSpan(ToJavascriptTicks(DateTime.UtcNow) - startDate);
+            return TimeSpan.FromMilliseconds(ToJavascriptTicks(DateTime.UtcNow) - startDate);
         }
         
         public static string GetRemainTimeAndDays(long endDate)

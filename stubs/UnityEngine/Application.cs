@@ -1,0 +1,60 @@
+// Stand-in for UnityEngine.Application and Screen (Unity engine core): the platform is this machine's
+// (a Linux player); Quit ends the player's loop.
+using System;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+    }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum ThreadPriority { Low = 0, BelowNormal = 1, Normal = 2, High = 4 }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => false;
+        public static bool isPlaying => true;
+        public static int targetFrameRate { get; set; } = -1;
+        public static string version => "1.0";
+        public static string productName => "SnowRunner";
+        public static string identifier => "com.mivevex.snowrunner";
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
+        public static string persistentDataPath => System.IO.Path.GetTempPath();
+        public static string dataPath => AppContext.BaseDirectory;
+        public static bool runInBackground { get; set; }
+
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            Engine.QuitRequested = true;
+        }
+        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
+
+        internal static void RaiseLog(string text, LogType type)
+        {
+            logMessageReceived?.Invoke(text, "", type);
+            logMessageReceivedThreaded?.Invoke(text, "", type);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+        public static float dpi => 440f;
+        public static bool fullScreen { get; set; } = true;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+}

@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.EventSystems (Unity engine core): the event system that the host's clicks
+// go through; a click calls IPointerClickHandler on the clicked object's components.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+        public GameObject selectedObject { get; set; }
+    }
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public GameObject pointerPress { get; set; }
+        public int clickCount { get; set; } = 1;
+    }
+
+    public class EventSystem : MonoBehaviour
+    {
+        private static EventSystem _current;
+        public static EventSystem current { get => _current; set => _current = value; }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public GameObject firstSelectedGameObject { get; set; }
+        protected virtual void OnEnable() { _current = this; }
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
+
+        /// <summary>What a tap on the object does: down, up and click on its handlers, if it is active.</summary>
+        public static bool Click(GameObject target)
+        {
+            if (target == null || !target.activeInHierarchy) return false;
+            var data = new PointerEventData(_current) { pointerPress = target };
+            var handlers = target.GetComponents<IEventSystemHandler>().Where(h => !(h is Behaviour b) || b.enabled).ToList();
+            foreach (var h in handlers.OfType<IPointerDownHandler>().ToList()) h.OnPointerDown(data);
+            foreach (var h in handlers.OfType<IPointerUpHandler>().ToList()) h.OnPointerUp(data);
+            var clicks = handlers.OfType<IPointerClickHandler>().ToList();
+            foreach (var h in clicks) h.OnPointerClick(data);
+            return clicks.Count > 0;
+        }
+    }
+}

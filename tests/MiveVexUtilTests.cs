@@ -1,0 +1,23 @@
+using System;
+using MiveVex;
+using Xunit;
+
+public class MiveVexUtilTests
+{
+    // SLIPS C26: the time-span helpers read milliseconds (they were 10 000x too short).
+    [Fact]
+    public void TimeSpansAreMeasuredInMilliseconds()
+    {
+        long fiveMinutesAgo = DateTime.UtcNow.AddMinutes(-5).ToJavascriptTicks();
+        Assert.InRange(MiveVexUtil.GetTimeSpan(fiveMinutesAgo).TotalMinutes, 4.9, 5.1);
+        Assert.InRange(MiveVexUtil.TimeSpanMinute(DateTime.Now.AddMinutes(-5).ToJavascriptTicks()), 4.9, 5.1);
+    }
+
+    [Fact]
+    public void RemainingTimeFoldsDaysIntoHours()
+    {
+        long end = DateTime.UtcNow.AddHours(26).AddMinutes(3).AddSeconds(5).ToJavascriptTicks();
+        Assert.StartsWith("26:03:0", MiveVexUtil.GetRemainTimeString(end));
+        Assert.Equal("00:00:00", MiveVexUtil.GetRemainTimeString(0));
+    }
+}
