@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine.Animator (Unity engine core): keeps parameters and triggers; a trigger or
+// Play(name) enters the state of that name, whose normalizedTime then advances with game time and reaches
+// 1 after one play (a state lasts Animator.StateLength seconds unless the scene file sets stateLengths).
+// Animation events have no source here: the scene file may name, per state, a method that the state
+// sends to the object's components when it ends ("events": {"state": "Method"}).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        public float normalizedTime { get; internal set; }
+        public float length { get; internal set; }
+        public int shortNameHash => Animator.StringToHash(stateName ?? "");
+        public int fullPathHash => shortNameHash;
+        public bool IsName(string name) => string.Equals(stateName, name, StringComparison.OrdinalIgnoreCase)
+                                           || (stateName != null && name.EndsWith("." + stateName, StringComparison.OrdinalIgnoreCase));
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+    }
+
+    public class Animator : Behaviour
+    {
+        public const float DefaultStateLength = 1f;
+        [SerializeField] private string state = "Entry";
+        [SerializeField] private Dictionary<string, float> stateLengths = new Dictionary<string, float>();
+        [SerializeField] private Dictionary<string, string> events = new Dictionary<string, string>();
+        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        private float stateTime;
+        private bool eventSent;
+        private static readonly Dictionary<int, string> hashes = new Dictionary<int, string>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public bool applyRootMotion { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        /// <summary>The state the animator is in (what a trigger or Play moved it to).</summary>
+        public string CurrentState => state;
+
+        public static int StringToHash(string name)
+        {
+            int h = name.GetHashCode();
+            hashes[h] = name;
+            return h;
+        }
+        private static string NameOf(int hash) => hashes.TryGetValue(hash, out var n) ? n : hash.ToString();
+
+        public void SetTrigger(string name) { parameters[name] = true; Enter(name); }
+        public void SetTrigger(int id) => SetTrigger(NameOf(id));
+        public void ResetTrigger(string name) => parameters.Remove(name);
+        public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetInteger(int id, int value) => SetInteger(NameOf(id), value);
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void SetFloat(int id, float value) => SetFloat(NameOf(id), value);
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public float GetFloat(int id) => GetFloat(NameOf(id));
+
+        public void Play(string stateName) => Play(stateName, -1, 0f);
+        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
+        public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName); stateTime = normalizedTime * Length(state); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(NameOf(stateNameHash), layer, normalizedTime);
+        public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
+        public void StopPlayback() { }
+        public void StartPlayback() { }
+        public void Rebind() { }
+        public void Update(float deltaTime) => Advance(deltaTime);
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { stateName = state, normalizedTime = stateTime / Length(state), length = Length(state) };
+
+        private float Length(string s) => stateLengths.TryGetValue(s, out var l) && l > 0f ? l : DefaultStateLength;
+
+        private void Enter(string s)
+        {
+            state = s;
+            stateTime = 0f;
+            eventSent = false;
+        }
+
+        private void Advance(float dt)
+        {
+            stateTime += dt * speed;
+            if (!eventSent && stateTime >= Length(state) && events.TryGetValue(state, out var method))
+            {
+                eventSent = true;
+                gameObject.SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        private static readonly List<Animator> all = new List<Animator>();
+        public Animator()
+        {
+            if (all.Count == 0) Engine.AfterUpdate -= AdvanceAll;
+            if (all.Count == 0) Engine.AfterUpdate += AdvanceAll;
+            all.Add(this);
+        }
+        private static void AdvanceAll()
+        {
+            all.RemoveAll(a => a.destroyed);
+            foreach (var a in all.ToArray())
+                if (a.isActiveAndEnabled) a.Advance(a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime);
+        }
+    }
+
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+}
