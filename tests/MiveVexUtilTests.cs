@@ -21,3 +21,13 @@ public class MiveVexUtilTests
         Assert.Equal("00:00:00", MiveVexUtil.GetRemainTimeString(0));
     }
 }
+
+public class MiveVexUtilColourTests
+{
+    // SLIPS C44: the dim mission colour keeps its alpha.
+    [Fact]
+    public void AlphaColourTextKeepsTheAlpha()
+    {
+        Assert.Equal("#FF0000BF", MiveVexUtil.ConvertColorToAlpha(UnityEngine.Color.red, 0.75f));
+    }
+}

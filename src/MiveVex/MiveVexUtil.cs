@@ -53,13 +53,12 @@ namespace MiveVex
         }
         
         /// <summary>
-        /// The alpha argument is dropped from the text because only RGB is written, giving
-        /// "#RRGGBB".
+        /// The colour with the given alpha, as "#RRGGBBAA".
         /// </summary>
         public static string ConvertColorToAlpha(Color color, float alpha = 1f)
         {
             var col = new Color(color.r,color.g,color.b,alpha);
-            return "#" + ColorUtility.ToHtmlStringRGB(col);
+            return "#" + ColorUtility.ToHtmlStringRGBA(col);
         }
 
         public static Color ConvertColor(string RGBA)
