@@ -1,0 +1,52 @@
+// Stand-in for the SimpleUI kit (SimpleUI.ThreeD, SimpleUI.ScrollExtensions): a canvas mesh element scales
+// its renderers; a scroll focus controller keeps the focused point and, when it has a content transform,
+// moves it so the point sits at the content's origin.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace SimpleUI.ThreeD
+{
+    public class CanvasMeshElement : MonoBehaviour
+    {
+        public Renderer[] rendererToScale;
+
+        public void ScaleRenderer(float scale = 1f)
+        {
+            if (rendererToScale == null) return;
+            foreach (var r in rendererToScale)
+                if (r != null) r.transform.localScale = Vector3.one * scale;
+        }
+    }
+}
+
+namespace SimpleUI.ScrollExtensions
+{
+    /// <summary>Marks a scroll item that the focus controller can move to.</summary>
+    public class DynamicScrollPoint : MonoBehaviour
+    {
+    }
+
+    public class ScrollFocusController : MonoBehaviour
+    {
+        public List<DynamicScrollPoint> focusPoints = new List<DynamicScrollPoint>();
+        public RectTransform content;
+        private DynamicScrollPoint _first;
+
+        /// <summary>The point focused at the start: setting it focuses it when nothing is focused yet.</summary>
+        public DynamicScrollPoint first
+        {
+            get => _first;
+            set { _first = value; if (current == null && value != null) MoveTo(value); }
+        }
+        public DynamicScrollPoint current { get; private set; }
+
+        public void MoveToBoard(DynamicScrollPoint point) => MoveTo(point);
+
+        public void MoveTo(DynamicScrollPoint point)
+        {
+            current = point;
+            if (content != null && point != null)
+                content.anchoredPosition = new Vector2(-point.transform.localPosition.x, content.anchoredPosition.y);
+        }
+    }
+}
