@@ -1,6 +1,5 @@
 using MiveVex;
 using MoreMountains.Tools;
-using MoreMountains.Tools.Common.CoinExchage.CommonExchange;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -680,6 +680,11 @@ public class GalleryImage
     {
         COIN = 0, JEWEL
     }
+    /// <summary>Names of the REWARD_TYPE values that callers compare rewardType with.</summary>
+    public static class RewardType
+    {
+        public const REWARD_TYPE COIN = REWARD_TYPE.COIN, Coin = REWARD_TYPE.COIN, JEWEL = REWARD_TYPE.JEWEL, Jewel = REWARD_TYPE.JEWEL;
+    }
     public bool IsComplete() {
 		int count = 0;
 		foreach ( GalleryImagePiece a in pieceList ) {
@@ -728,7 +733,9 @@ public class AdBox
         /// <summary>
         /// Each box type is a timed wait whose end is stored in endDate.
         /// </summary>
-        Min5=0, Min30, Min120, Min360
+        Min5=0, Min30, Min120, Min360,
+        // Other names of the four boxes; Max is their count.
+        Hour2 = Min120, Hour6 = Min360, None = Min5, Max = 4
     }
     public int type;
     public long startDate;

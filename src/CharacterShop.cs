@@ -8,7 +8,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using MovementEffects;
-using gs;
 using MiveVex;
 using MoreMountains.Tools;
 using MoreMountains.InfiniteRunnerEngine;

@@ -255,7 +255,7 @@ public class CoinCollectEffect : Singleton<CoinCollectEffect>
     /// Menu reward burst; the amount only picks how many icons fly, in steps of 1000. Example: 2500
     /// gives level 3, which means 10 bronze (15 clamped), 9 silver and 6 gold.
     /// </summary>
-    public void ShowMainUICoinEffect(int amount, Action callBack)
+    public void ShowMainUICoinEffect(int amount, Action callBack = null)
     {
         if (!CoinDestination.gameObject.activeSelf)
         {

@@ -1,3 +1,5 @@
+using MiveVex;
+using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Rewired;
-using Rewired.Integration.UnityUI;
 using MiveVex;
 using MiveVex.UI;
 using MiveVex.State;
@@ -13,7 +12,6 @@ using MiveVex.Event;
 using MiveVex.Achievement;
 using System.Linq;
 using DG.Tweening;
-using MoreMountains.MMSound;
 
 /* 색깔 관련 변경을 담당합니다.
  * 장애물에 부딪칠 시 색깔이 같으면 콤보를 올리고, 색깔이 다르면 콤보를 초기화하고 체력을 깎습니다.
@@ -494,7 +492,7 @@ public class ColorPlayerComp : MiveVex.DataManagerAccessClassParent
                 {
                     MissionQuest.Instance.GetMissData(Singleton<GameDataManager>.Instance.GetCurrLevel()).Nowturnover++;
 				}
-				GameDataManager.Instance.ShakeIphone();
+				GameDataManager.Instance.ShakeIphone(30);
 				hpComp.OnHitNotSameColorObstacle();
 				CameraBehavior.Instance.Shake(new Vector3(.2f, 0.5f, 1f));
 				// A wrong colour only resets the combo; the high combo stays.

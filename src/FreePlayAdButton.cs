@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using MoreMountains.Tools;
 using MiveVex;

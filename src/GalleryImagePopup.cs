@@ -1,6 +1,4 @@
-using JetBrains.Annotations;
 using MiveVex;
-using MiveVex.Interfaces;
 using MiveVex.UI;
 using UnityEngine;
 using UnityEngine.UI;

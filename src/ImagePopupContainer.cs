@@ -1,4 +1,3 @@
-using GameSparks.Api.Responses.PSPartner;
 using MiveVex;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;

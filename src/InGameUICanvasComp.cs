@@ -570,7 +570,7 @@ public class InGameUICanvasComp : Singleton<InGameUICanvasComp>
     /// </summary>
     /// <param name="totalCoin"></param>
     /// <param name="multiplier"></param>
-    public void UpdateCoin(int totalCoin, int multiplier)
+    public void UpdateCoin(int totalCoin, int multiplier = 1)
     {
         MissionQuest.Instance.Collect(1, totalCoin);
         string strTotalCoin;

@@ -1,20 +1,14 @@
 using System;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using GameSparks.Api.Messages;
 using GameSparks.Core;
 using MiveVex;
-using Manager;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
-using NaughtyAttributes;
 using Rewired;
 using System.Collections;
 using System.Collections.Generic;
 using GameSparks.Api.Responses;
-using MoreMountains.SpaceTraders;
-using NGResources;
 using AlmostEngine.Screenshot;
 using MovementEffects;
 using TMPro;
@@ -22,7 +16,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
-using Sequence = DG.Tweening.Sequence;
 
 /// <summary>
 /// Drives one round of the rhythm minigame: nodes slide from StartPoint toward the hit zone,

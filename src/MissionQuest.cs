@@ -11,6 +11,12 @@ using UnityEngine.UI;
 
 public class MissionQuest : MonoBehaviour
 {
+    /// <summary>
+    /// Endless-task codes (EndLessLevelTask.task_type) that are passed to Collect by name; the others are
+    /// literals: 1 coins, 2 combo, 3 perfect landing, 5 timed, 7 colour change.
+    /// </summary>
+    public enum MisType { Overturn360 = 4, Skill = 6 }
+
     #region 单例
 
     private static MissionQuest _instance = null;

@@ -1,3 +1,4 @@
+using MoreMountains.InfiniteRunnerEngine;
 using MiveVex;
 using MoreMountains.Tools;
 using System;

@@ -1,7 +1,6 @@
 using MiveVex;
 using MoreMountains.Tools;
 using UnityEngine;
-using FullInspector;
 using Rewired;
 using UnityEngine.SceneManagement;
 

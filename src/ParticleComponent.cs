@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using MoreMountains.Tools;
-using MoreMountains.TopDownEngine;
 using UnityEngine;
 
 public class ParticleComponent : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using MiveVex;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
-using MoreMountains.Tools.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

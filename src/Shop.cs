@@ -43,8 +43,8 @@ public class Shop : Singleton<Shop>
             {
                 UIPopup.PopupInfo info = new UIPopup.PopupInfo(LanguageManager.GetCurrentLanguageByCountryCode("t031"),
                 LanguageManager.GetCurrentLanguageByCountryCode("t023"),
-                buttonText:LanguageManager.GetCurrentLanguageByCountryCode("t022"),
-                action:()=>
+                SecondBtnString:LanguageManager.GetCurrentLanguageByCountryCode("t022"),
+                SecondBtnAction:()=>
                     {
                     });
                 
@@ -69,8 +69,8 @@ public class Shop : Singleton<Shop>
             {
                 UIPopup.PopupInfo info = new UIPopup.PopupInfo(LanguageManager.GetCurrentLanguageByCountryCode("t032"),
                 LanguageManager.GetCurrentLanguageByCountryCode("t023"),
-                buttonText:LanguageManager.GetCurrentLanguageByCountryCode("t022"),
-                action:()=>
+                SecondBtnString:LanguageManager.GetCurrentLanguageByCountryCode("t022"),
+                SecondBtnAction:()=>
                     {
                     });
                 
@@ -93,8 +93,8 @@ public class Shop : Singleton<Shop>
             {
                 UIPopup.PopupInfo info = new UIPopup.PopupInfo(LanguageManager.GetCurrentLanguageByCountryCode("t033"),
                 LanguageManager.GetCurrentLanguageByCountryCode("t023"),
-                buttonText:LanguageManager.GetCurrentLanguageByCountryCode("t022"),
-                action:()=>
+                SecondBtnString:LanguageManager.GetCurrentLanguageByCountryCode("t022"),
+                SecondBtnAction:()=>
                     {
                     });
                 

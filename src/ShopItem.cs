@@ -2,7 +2,6 @@ using DG.Tweening;
 using MiveVex;
 using UnityEngine;
 using UnityEngine.UI;
-using static Constants;
 
 public class ShopItem : MonoBehaviour
 {

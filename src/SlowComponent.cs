@@ -1,5 +1,4 @@
 using MoreMountains.Tools;
-using MoreMountains.TopDownEngine;
 using UnityEngine;
 
 public class SlowComponent : MonoBehaviour

@@ -1,15 +1,12 @@
 using System.Collections;
 using System.Collections.Generic;
-using Leaderboards;
 using MiveVex;
 using MiveVex.Achievement;
-using MiveVex.ClientApi;
 using MiveVex.Event;
 using MiveVex.State;
 using MovementEffects;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
-using PaperPlaneTools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MiveVex;
 using MiveVex.Achievement;
-using MiveVex.Analytics;
 using lnrgame;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;

@@ -4,9 +4,6 @@ using UnityEngine.UI;
 using MiveVex;
 using MiveVex.Pool;
 using MoreMountains.Tools;
-using MoreMountains.Utilities;
-using UnityEngine.Networking;
-using SimpleJson;
 using UnityEngine.SceneManagement;
 public class Test : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using MiveVex.Pool;
 using UnityEngine;
 using MoreMountains.Tools;
-using MiveVex.Utils;
 
 
 [CreateAssetMenu(menuName = "MiveVex/Theme Asset")]

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using MiveVex.Pool;
 using MiveVex.UI;
-using MiveVex.Utils;
 using MoreMountains.Tools;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,4 +1,3 @@
-using MiveVex.Analytics;
 using lnrgame;
 using TMPro;
 using UnityEngine;

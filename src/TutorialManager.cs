@@ -1,4 +1,3 @@
-using Assets.Scripts;
 using DragonBones;
 using MiveVex;
 using MoreMountains.InfiniteRunnerEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using MoreMountains.InfiniteRunnerEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Plays the board upgrade sequence: two small images, then particles and a pop-in of the big

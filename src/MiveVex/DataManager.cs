@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using MiveVex.Achievement;
 using Gallalia;
 using static GalleryImage;
 using Random = System.Random;
@@ -581,7 +582,7 @@ namespace MiveVex
         {
             if (gi.isRewardGot == false)
             {
-                if (gi.rewardType == CurrencyType.COIN)
+                if (gi.rewardType == REWARD_TYPE.COIN)
                 {
                     GameDataManager.Instance.AddCoin(gi.rewardAmount);
                     // AddCoin is called here and again inside SaveCoinToRepositiory, so a coin

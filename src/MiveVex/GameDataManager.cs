@@ -11,20 +11,13 @@ using UnityEngine.UI;
 using MovementEffects;
 using MiveVex.Event;
 using MiveVex.Achievement;
-using DigitalRuby.Tween;
-using UnityEngine.Assertions;
 using MiveVex.Manager;
 using System.Linq;
-using MiveVex.Mission;
 using GameSparks.Api.Responses;
 using GameSparks.Api.Messages;
 using Newtonsoft.Json;
-using MiveVex.Audio;
-using MiveVex.Leaderboard;
 using MiveVex.UI;
 using CnSDK;
-using GameSparks.Api;
-using GameSparks.Platforms;
 
 namespace MiveVex {
 	public enum GameVersion {

@@ -1,6 +1,5 @@
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
-using SCM;
 using UnityEngine;
 
 namespace MiveVex

@@ -257,7 +257,7 @@ namespace MiveVex
 
                 // Shuffles the serialized array in place, so palette order changes between
                 // refills.
-                MMLists.Shuffle(colorList);
+                MoreMountains.Tools.MMLists.Shuffle(colorList);
                 if (colorList.Length == 0)
                 {
                     // An empty palette yields a single random color with full saturation and

@@ -1,5 +1,4 @@
 using MiveVex.Event;
-using MEC;
 using MoreMountains.InfiniteRunnerEngine;
 using System.Collections;
 using System.Text;

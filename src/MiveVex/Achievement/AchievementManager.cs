@@ -1,6 +1,4 @@
 using MiveVex.Event;
-using MEC;
-using MoreMountains.BackgroundProceduralModeling;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
 using System;
@@ -233,7 +231,7 @@ namespace MiveVex.Achievement
         {
             // Requests are only sent for the DEFENCE_LADDER server version. For any other version,
             // nothing happens and the callback is never called.
-            if (GameDataManager.Instance.Version == ServerVersion.DEFENCE_LADDER)
+            if (GameDataManager.Instance.Version == GameVersion.GameSparks)
             {
                 GameSparks.Api.Requests.LogEventRequest logEventRequest = new GameSparks.Api.Requests.LogEventRequest();
                 logEventRequest.SetEventKey("selectRandomAchievement");

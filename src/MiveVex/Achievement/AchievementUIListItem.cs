@@ -1,6 +1,5 @@
 using DG.Tweening;
 using MiveVex;
-using MoreMountains.PersistentBackgroundParallax;
 using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;

@@ -25,9 +25,9 @@ namespace MiveVex.Achievement
         public string AchievementID;
 
         public AchievementGameEventType eventType;
-        public AchievementTypes AchievementType;
-        public AchievementIncreaseTypes AchievementIncreaseType;
-        public RewardTypes RewardType;
+        public AchievementType AchievementType;
+        public AchievementIncreaseType AchievementIncreaseType;
+        public RewardType RewardType;
         public bool HiddenAchievement = false;
         public bool UnlockedStatus = false;
         public string Description;

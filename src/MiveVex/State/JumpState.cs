@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using MoreMountains.InfiniteRunnerEngine;
 using DG.Tweening;
-using ConsoleProDebugger;
 using System;
 using MoreMountains.Tools;
 

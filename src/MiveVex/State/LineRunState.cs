@@ -4,7 +4,6 @@ using MiveVex.State;
 using MoreMountains.InfiniteRunnerEngine;
 using DG.Tweening;
 using MoreMountains.Tools;
-using ConsoleProDebugger;
 
 namespace MiveVex.State
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using MiveVex.State;
-using ConsoleProDebugger;
 using MoreMountains.InfiniteRunnerEngine;
 using MoreMountains.Tools;
 using static MoreMountains.InfiniteRunnerEngine.CameraBehavior;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MoreMountains.InfiniteRunnerEngine;
 using MiveVex.State;
-using ConsoleProDebugger;
 using MoreMountains.Tools;
 
 namespace MiveVex.State

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Video;
 using UnityEngine.UI;
 
 using MoreMountains.Tools;

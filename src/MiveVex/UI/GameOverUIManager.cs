@@ -3,13 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MiveVex.Achievement;
-using MiveVex.Artifact;
-using MiveVex.GalleryAPR2023;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using AlmostEngine.Screenshot;
-using NaughtyAttributes;
 
 using MoreMountains.Tools;
 using MoreMountains.InfiniteRunnerEngine;

@@ -1,7 +1,6 @@
 using MiveVex;
 using MiveVex.Achievement;
 using MoreMountains.InfiniteRunnerEngine;
-using MoreMountains.NiceVibrations;
 using MoreMountains.Tools;
 using System;
 using System.Collections;

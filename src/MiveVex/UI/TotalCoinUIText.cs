@@ -34,7 +34,7 @@ namespace MiveVex.UI
             // so it still surfaces.
             try
             {
-                if (!GameDataManager.Instance.Equals(coin.ToString()))
+                if (!GameDataManager.Instance.EqualsCoin(coin.ToString()))
                 {
                     // Any running count animation is stopped before a new one starts, so two never
                     // write to the same text.

@@ -2,7 +2,6 @@ using MiveVex;
 using MoreMountains.InfiniteRunnerEngine;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 
 namespace MiveVex.UI

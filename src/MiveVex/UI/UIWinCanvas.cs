@@ -10,8 +10,6 @@ using MovementEffects;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 namespace MiveVex.UI
 {

@@ -8,7 +8,6 @@ using MoreMountains.Tools;
 using MovementEffects;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace MiveVex.UI

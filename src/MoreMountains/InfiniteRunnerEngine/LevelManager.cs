@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using MiveVex;
 using MiveVex.UI;
-using UnityEngine.Serialization;
 using MoreMountains.Tools;
 
 namespace MoreMountains.InfiniteRunnerEngine
