@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (Unity engine core): the event system that the host's clicks
-// go through; a click calls IPointerClickHandler on the clicked object's components.
+// go through; a click calls IPointerClickHandler on the clicked object's components (not under a
+// CanvasGroup whose blocksRaycasts is off). EventTrigger runs its entries for the events it receives.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -41,7 +42,7 @@ namespace UnityEngine.EventSystems
         /// <summary>What a tap on the object does: down, up and click on its handlers, if it is active.</summary>
         public static bool Click(GameObject target)
         {
-            if (target == null || !target.activeInHierarchy) return false;
+            if (target == null || !target.activeInHierarchy || CanvasGroup.IsRaycastBlocked(target)) return false;
             var data = new PointerEventData(_current) { pointerPress = target };
             var handlers = target.GetComponents<IEventSystemHandler>().Where(h => !(h is Behaviour b) || b.enabled).ToList();
             foreach (var h in handlers.OfType<IPointerDownHandler>().ToList()) h.OnPointerDown(data);
@@ -50,5 +51,32 @@ namespace UnityEngine.EventSystems
             foreach (var h in clicks) h.OnPointerClick(data);
             return clicks.Count > 0;
         }
+    }
+
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, BeginDrag = 13, EndDrag = 14 }
+
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        [System.Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [System.Serializable]
+        public class Entry
+        {
+            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+
+        [SerializeField] private List<Entry> m_Delegates = new List<Entry>();
+        public List<Entry> triggers { get => m_Delegates; set => m_Delegates = value; }
+
+        private void Execute(EventTriggerType id, BaseEventData eventData)
+        {
+            foreach (var e in m_Delegates.ToArray()) if (e.eventID == id) e.callback?.Invoke(eventData);
+        }
+        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
+        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
+        public virtual void OnBeginDrag(PointerEventData eventData) => Execute(EventTriggerType.BeginDrag, eventData);
+        public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
+        public virtual void OnEndDrag(PointerEventData eventData) => Execute(EventTriggerType.EndDrag, eventData);
     }
 }
