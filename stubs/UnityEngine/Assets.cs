@@ -13,6 +13,13 @@ namespace UnityEngine
         public Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var block = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = pixels[(y + j) * width + x + i];
+            return block;
+        }
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public Color GetPixel(int x, int y) => pixels[y * width + x];
         public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
