@@ -29,7 +29,7 @@ public static class Program
             try { if (!Run(parts, line.Trim())) break; }
             catch (Exception e) { Console.WriteLine("player: " + e.Message); }
         }
-        PlayerPrefs.Flush();
+        Engine.Quit();
         return 0;
     }
 

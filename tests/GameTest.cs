@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -19,6 +21,24 @@ public abstract class GameTest : IDisposable
         Engine.Output = Log.Add;
         PlayerPrefs.FilePath = prefsFile;
         UnityEngine.Random.InitState(1234);
+    }
+
+    protected static string Scene => SceneManager.GetActiveScene().name;
+
+    /// <summary>Starts the game at Intro as the player does and runs until the scene is reached.</summary>
+    protected void BootTo(string scene, float seconds = 20f)
+    {
+        Engine.Boot("Intro");
+        Assert.True(Engine.RunUntil(() => Scene == scene, seconds), "still in " + Scene);
+    }
+
+    /// <summary>A tap on an active object, inside a frame, as the player's `click`.</summary>
+    protected static void Click(string path)
+    {
+        var go = GameObject.Find(path);
+        Assert.NotNull(go);
+        Engine.Post(() => Assert.True(EventSystem.Click(go)));
+        Engine.Step();
     }
 
     public virtual void Dispose()

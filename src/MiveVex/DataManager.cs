@@ -584,21 +584,14 @@ namespace MiveVex
             {
                 if (gi.rewardType == REWARD_TYPE.COIN)
                 {
-                    GameDataManager.Instance.AddCoin(gi.rewardAmount);
-                    // AddCoin is called here and again inside SaveCoinToRepositiory, so a coin
-                    // reward is added twice; jewels below follow the same path.
                     SaveCoinToRepositiory(gi.rewardAmount, "collected_gallery");
                 }
                 else
                 {
-                    GameDataManager.Instance.AddJewel(gi.rewardAmount);
                     SaveJewelToRepositiory(gi.rewardAmount, "collected_gallery");
                 }
 
                 gi.isRewardGot = true;
-                // The copy in the chapter list is marked too, found by gi.ID used as an index,
-                // because that list is what SaveChapterData writes.
-                chapterData.chapterList[chapterIndex].galleryImageList[gi.ID].isRewardGot = true;
             }
 
             SaveChapterData();
@@ -617,8 +610,8 @@ namespace MiveVex
         
 
         /// <summary>
-        /// A non-negative amount plays the reward sound and adds the coins; a negative one goes to
-        /// ReduceCoin unchanged. The return value is always 0.
+        /// A non-negative amount plays the reward sound and adds the coins; a negative one is
+        /// reduced by its size. The return value is always 0.
         /// </summary>
         public int SaveCoinToRepositiory(int addAmount, string reason = null)
         {
@@ -629,7 +622,7 @@ namespace MiveVex
             }
             else
             {
-                GameDataManager.Instance.ReduceCoin(addAmount);
+                GameDataManager.Instance.ReduceCoin(-addAmount);
             }
 
             return 0;
@@ -647,7 +640,7 @@ namespace MiveVex
             }
             else
             {
-                GameDataManager.Instance.ReduceJewel(addAmount);
+                GameDataManager.Instance.ReduceJewel(-addAmount);
             }
             return 0;
         }

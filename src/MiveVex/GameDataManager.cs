@@ -59,7 +59,7 @@ namespace MiveVex {
 
 		public bool LargerOrEqualsThan (string value) 
 		{
-			if (largeCoin.Equals (value)) return true;
+			if (largeCoin.Equals (new LargeNum (value))) return true;
 			return largeCoin.LargerThan (new LargeNum (value));
 		}
 
@@ -68,7 +68,7 @@ namespace MiveVex {
 		}
 
 		public bool EqualsCoin (string value) {
-			return largeCoin.Equals (value);
+			return largeCoin.Equals (new LargeNum (value));
 		}
 
 		#endregion
@@ -156,7 +156,6 @@ namespace MiveVex {
 
 		public void ReviveByJewel (int currentReviveJewel)
 		{
-			totalJewel -= currentReviveJewel;
 			SaveJewelToRepositiory(-(currentReviveJewel),"revive");
 		}
 
@@ -267,6 +266,7 @@ namespace MiveVex {
 			TableManager.Instance.ParseBoard();
 			TableManager.Instance.ParseCoinAdditionTable();
 			TableManager.Instance.ParseLevelCostTable();
+			DataManager.Instance.SaveGlobalProperties();
 
 			DataManager.Instance.SetChapterData();
 			MissionQuestsurfaceArray = DataManager.Instance.GetMissionQuestsurface();
@@ -327,6 +327,16 @@ namespace MiveVex {
 				this.CNSDKInit();
 			}
 		}
+		void OnApplicationPause (bool pause)
+		{
+			if (pause) OnApplicationQuit ();
+		}
+
+		void OnApplicationQuit ()
+		{
+			DataManager.Instance.SetQuitGame (DateTime.UtcNow.ToJavascriptTicks ().ToString ());
+		}
+
 		private void CNSDKInit(){
 			//初始化CNSDK
 			ASCSDKInterface.Instance.Init ();
@@ -728,7 +738,7 @@ namespace MiveVex {
 			if (!piece.isCollected) {//if not collected
 				PlayerPrefs.SetInt(NEW_ARTIFACT(userData.selectChapterID), 1);
 				ingameTotalArtifactCount = ingameTotalArtifactCount + 1;
-				chapterData.chapterList[userData.selectChapterID].galleryImageList[piece.parentImage.ID].pieceList[piece.pieceID].isCollected = true; 
+				piece.isCollected = true;
 				DataManager.Instance.SaveChapterData();
 			}
 			piece.isCollected = true;
@@ -777,6 +787,12 @@ namespace MiveVex {
 
 		public void DeleteAdBox(Action success,Action failed)
 		{
+			var box = CurrentAdBox;
+			if (box == null) { if (failed != null) failed (); return; }
+			adBoxDic.Remove ((AdBox.AdBoxType)box.type);
+			PlayerPrefs.DeleteKey ("flip_adbox_data" + box.type);
+			_currentAdBox = null;
+			if (success != null) success ();
 		}
 
 		public void ViewAdToReduceAdboxEndTime(Action callback = null)
@@ -906,7 +922,7 @@ namespace MiveVex {
 				SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.CoinRewards);
 				AddCoin (addAmount); 
 			} else { 
-				ReduceCoin (addAmount); 
+				ReduceCoin (-addAmount); 
 			}
 		}
 
@@ -917,7 +933,7 @@ namespace MiveVex {
 				SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.JewelRewards);
 				AddJewel (addAmount); 
 			} else { 
-				ReduceJewel (addAmount); 
+				ReduceJewel (-addAmount); 
 			}
 			return this.totalJewel;
 		}
@@ -953,18 +969,21 @@ namespace MiveVex {
 			return userData.mission_pack || userData.total_pack;
 		}
 
+		static readonly string[] SELECTED_MISSION_KEYS = { "selectedMission1", "selectedMission2", "selectedMission3" };
+
 		public SnowRunAchievement GetSelectedMission (int index) {
-			if (userData.achievements == null) {
-				Debug.Log ("User achievement is null");
-				return null;
-			}
-			return null;
+			if (index < 0 || index >= SELECTED_MISSION_KEYS.Length) return null;
+			string json = PlayerPrefs.GetString (SELECTED_MISSION_KEYS [index], "");
+			return json == "" ? null : JsonUtility.FromJson<SnowRunAchievement> (json);
 		}
 
 		public void SetSelectedMission (int slotIndex, SnowRunAchievement achievement) {
+			PlayerPrefs.SetString (SELECTED_MISSION_KEYS [slotIndex], achievement == null ? "" : JsonUtility.ToJson (achievement));
 		}
 
 	    public void SaveAllSelectedMission () {
+			for (int i = 0; i < SELECTED_MISSION_KEYS.Length; i++)
+				SetSelectedMission (i, AchievementManager.Instance.selectedAchievement [i]);
 	    }
 
 		public int GetHighTotalScore (int chapterIndex)
@@ -1407,6 +1426,7 @@ namespace MiveVex {
 		{
 			PlayerPrefs.SetString(Gallalia.EventName.FULL_LEVEL_BOARD, JsonHelper.Serialize(boardArray[_boardID]));
 			fullLevelBoard = boardArray[_boardID];
+			userData.fullLevelBoardIndex = _boardID;
 
 			for (int i = 0; i < 99; i++)
 			{
@@ -1424,6 +1444,7 @@ namespace MiveVex {
 			if (fullLevelBoard == null)
 				return;
 			fullLevelBoard = JsonHelper.Deserialize<BoardData>(PlayerPrefs.GetString(Gallalia.EventName.FULL_LEVEL_BOARD));
+			boardArray[fullLevelBoard.index] = fullLevelBoard;
 			PlayerPrefs.SetString(Gallalia.EventName.FULL_LEVEL_BOARD, "");
 			userData.fullLevelBoardIndex = -1;
 			DataManager.Instance.SaveBoardData();

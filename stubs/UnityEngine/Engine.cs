@@ -226,6 +226,14 @@ namespace UnityEngine
             Guard(() => OnReset?.Invoke());
         }
 
+        /// <summary>Ends the game as the player closes: OnApplicationQuit to every live behaviour, then
+        /// PlayerPrefs are written.</summary>
+        public static void Quit()
+        {
+            foreach (var b in behaviours.ToArray()) if (!b.destroyed) Messages.Send(b, "OnApplicationQuit");
+            PlayerPrefs.Flush();
+        }
+
         /// <summary>Loads the first scene at once, outside the frame loop, as the player starts.</summary>
         public static void Boot(string firstScene) => SceneManagement.SceneManager.LoadNow(firstScene);
 
