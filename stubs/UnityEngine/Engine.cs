@@ -25,6 +25,7 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         /// <summary>Exceptions thrown by game code inside messages, logged and counted as Unity does.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
+        private static readonly HashSet<string> seenFaults = new HashSet<string>();
         public static bool QuitRequested { get; internal set; }
         public static bool InFrame { get; private set; }
 
@@ -129,6 +130,9 @@ namespace UnityEngine
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
             Exceptions.Add(e);
+            // The same fault repeating every frame is printed once.
+            string where = e.StackTrace?.Split('\n')[0].Trim() ?? "";
+            if (!seenFaults.Add(e.GetType().Name + e.Message + where)) return;
             Output(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
         internal static void AtEndOfFrame(Action a) => endOfFrame.Add(a);
@@ -217,7 +221,7 @@ namespace UnityEngine
         {
             foreach (var go in RootObjects().ToArray()) Guard(() => DestroyNow(go));
             objects.Clear(); behaviours.Clear(); registered.Clear(); destroyQueue.Clear();
-            timers.Clear(); endOfFrame.Clear(); afterFixed.Clear(); posted.Clear(); Exceptions.Clear();
+            timers.Clear(); endOfFrame.Clear(); afterFixed.Clear(); posted.Clear(); Exceptions.Clear(); seenFaults.Clear();
             Resources.ClearCache();
             Time.Reset();
             Input.Reset();
