@@ -35,11 +35,32 @@ public class MainUITransition : MonoBehaviour
     /// </summary>
     public bool isDisplayList;
 
+    /// <summary>
+    /// Panels that Start opens when they are due.
+    /// </summary>
+    public GameObject playerLevelAward;
+    public GameObject offlineRevenue;
+
     void Awake()
     {
         Instance = this;
         // A freshly loaded menu starts on the main screen, whatever the last scene left here.
         CURRENT_OVERLAY = MAIN;
+    }
+
+    /// <summary>
+    /// Opens the level-up reward, the offline rental when a quit time is saved (first menu of the
+    /// session only; AdManager outlives the scenes) and the check-in while today is unclaimed.
+    /// </summary>
+    void Start()
+    {
+        if (GameDataManager.Instance.userData.Level > DataManager.Instance.GetLastAwardLevel())
+            playerLevelAward.SetActive(true);
+        if (!AdManager.Instance.isOfflineRevenueStart && DataManager.Instance.GetQuitGame() != "0")
+            offlineRevenue.SetActive(true);
+        AdManager.Instance.isOfflineRevenueStart = true;
+        if ((DateTime.Now.Year * 100 + DateTime.Now.Month) * 100 + DateTime.Now.Day > DataManager.Instance.GetPunchTheClockTime())
+            gradePanels[0].SetActive(true);
     }
 
     /// <summary>

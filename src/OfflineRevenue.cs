@@ -119,6 +119,8 @@ public class OfflineRevenue : MonoBehaviour
 
 
         GameDataManager.Instance.AddCoin((int)totalProfit);
+        // Each claim restarts the rental from now, so it cannot be collected again.
+        DataManager.Instance.SetQuitGame(DateTime.UtcNow.ToJavascriptTicks().ToString());
 
         this.gameObject.SetActive(false);
     }
@@ -138,6 +140,7 @@ public class OfflineRevenue : MonoBehaviour
                     // Pays twice the base amount, then offers the five-times ad. The plain collect
                     // button is hidden, so the base amount cannot also be taken.
                     GameDataManager.Instance.AddCoin((int)(totalProfit * 2));
+                    DataManager.Instance.SetQuitGame(DateTime.UtcNow.ToJavascriptTicks().ToString());
                     CloseReceiveButton.SetActive(false);
                     DoubleReceiveButton.SetActive(false);
                     FiveReceiveButton.SetActive(true);
@@ -163,6 +166,7 @@ public class OfflineRevenue : MonoBehaviour
                     // Pays five times the base amount on top of the double already paid, so taking
                     // both ads gives seven times in total.
                     GameDataManager.Instance.AddCoin((int)(totalProfit * 5));
+                    DataManager.Instance.SetQuitGame(DateTime.UtcNow.ToJavascriptTicks().ToString());
                     this.gameObject.SetActive(false);
                     break;
             }
