@@ -135,6 +135,8 @@ public class BasePopup : MonoBehaviour
     /// </summary>
     public void SetAnimation()
     {
+        // The delayed call can come after the popup is destroyed: the loop stops there.
+        if (this == null || adBtn == null) return;
         LeanTween.scale(adBtn, new Vector3(1.2f, 1.2f, 1.2f), 1f / 12f).setOnComplete(
             () =>
             {

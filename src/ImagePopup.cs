@@ -83,7 +83,7 @@ public class ImagePopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Call before ShowWithTime, or the countdown reads a promotion end of 0.
+    /// Sets the product to buy and the promotion end that ShowWithTime counts down to.
     /// </summary>
     public void SetProduct(string productID, long promotionEndDate)
     {

@@ -34,10 +34,19 @@ public class ImagePopupContainer : Singleton<ImagePopupContainer>
 
     
 
+    /// <summary>
+    /// Opens the offer popup of a single pack, set to buy it; other ids, or a container without
+    /// that popup, show nothing.
+    /// </summary>
     public void ShowSpecificPackOffer(string productID)
     {
-        
-
+        ImagePopup popup = productID == INAppPurchaseData.revival_pack ? RevivalPackOfferPopup
+            : productID == INAppPurchaseData.mission_pack ? MissionPackOfferPopup
+            : productID == INAppPurchaseData.double_coin_pack ? DoubleCoinPackOfferPopup : null;
+        if (popup == null)
+            return;
+        popup.SetProduct(productID);
+        popup.ShowSimple();
     }
 
 

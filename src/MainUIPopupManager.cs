@@ -78,7 +78,7 @@ public class MainUIPopupManager : MonoBehaviour
     public void ContinuUpgradePopup(BoardData boardData, BoardData.BoardAbilityType _type)
     {
         var go = InstantiatePopup("BoardUpgradePopup", PopupType.BoardUpgrade);
-        go.SetModelInfo(boardData, boardData.power.price.ToString(), CoinType.Coin);
+        go.SetModelInfo(boardData, (_type == BoardData.BoardAbilityType.Power ? boardData.power.price : boardData.defense.price).ToString(), CoinType.Coin);
         go.gameObject.GetComponent<BoardUpgradePopup>().SetAbilityType(_type);
 
     }

@@ -47,6 +47,7 @@ public class PackagePanel : Singleton<PackagePanel>
             revivalBtn.image.color = MiveVexUtil.GetAlphaColor(revivalBtn.image.color, 0.3f);
             revivalBtn.onClick.AddListener(()=>
             {
+                ImagePopupContainer.Instance.ShowSpecificPackOffer(INAppPurchaseData.revival_pack);
             });
         }
         

@@ -14,14 +14,64 @@ public class Shop : Singleton<Shop>
     public UIPopup PopupObject;
     public GameObject[] SpecialPackage;
 
+    static readonly string[] PackIds = { INAppPurchaseData.revival_pack, INAppPurchaseData.mission_pack,
+        INAppPurchaseData.double_coin_pack, INAppPurchaseData.total_pack };
+
     protected override void Awake()
     {
         base.Awake();
 
     }
 
+    /// <summary>
+    /// Each special package counts down to the end of the saved promotion of its product; one with
+    /// no promotion, or whose pack is owned, hides.
+    /// </summary>
+    void Start()
+    {
+        RefreshPurchased();
+        foreach (GameObject package in SpecialPackage)
+        {
+            SpecialShopItem item = package.GetComponent<SpecialShopItem>();
+            var promotion = GameDataManager.Instance.userData.promotionList?.Find(p => p.GetString("productIdentifier") == item.productIdentifier);
+            if (promotion != null && !INAppPurchaseData.IsOwned(item.productIdentifier))
+                item.Show(promotion.GetLong("promotionEndDate") ?? 0);
+            else
+                item.Hide();
+        }
+    }
+
+    /// <summary>
+    /// Marks the owned packs as purchased and shows the pack panel.
+    /// </summary>
+    public void RefreshPurchased()
+    {
+        foreach (ShopItem item in GetComponentsInChildren<ShopItem>())
+        {
+            if (INAppPurchaseData.IsOwned(item.ProductIdentifier))
+                item.SetAlreadyPurchased();
+        }
+        if (PackagePanel.IsExist())
+            PackagePanel.Instance.SetButtons();
+    }
+
+    /// <summary>
+    /// The store answers with the products the account owns; only packs come back (gems are used
+    /// up), and the player is told what was restored.
+    /// </summary>
     public void OnRestoreClick()
     {
+        Purchasing.Store.Restore(owned =>
+        {
+            int restored = 0;
+            foreach (string id in owned)
+            {
+                if (INAppPurchaseData.GemAmount(id) > 0) continue;
+                INAppPurchaseData.Grant(id);
+                restored++;
+            }
+            Singleton<UIPopup>.Instance.ShowPopup(new UIPopup.PopupInfo(restored > 0 ? "Purchases restored" : "Nothing to restore", "OK"));
+        });
     }
 
     public void OnPurchaseClick(int index)
@@ -127,7 +177,11 @@ public class Shop : Singleton<Shop>
             if ( GameDataManager.Instance.userData.total_pack == true) return;
         }
 
-        // Only indexes 7 to 11 call BuyItem; an index above 11 does nothing.
+        // Indexes 0 to 3 buy their pack, 7 to 11 a gem product; an index above 11 does nothing.
+        if (index >= 0 && index <= 3)
+        {
+            GameDataManager.Instance.BuyItem(PackIds[index]);
+        }
         if (index == 7)
         {
             GameDataManager.Instance.BuyItem("fistful_gem");

@@ -15,6 +15,7 @@ public class SpecialShopItem : MonoBehaviour
     public Button btn;
 
     CoroutineHandle handler;
+    long endDate;
     private void Awake()
     {
         // Overwrites any Button assigned in the Inspector with the first Button found on this
@@ -22,18 +23,25 @@ public class SpecialShopItem : MonoBehaviour
         btn = GetComponentInChildren<Button>();
         btn.onClick.AddListener(()=> { 
             ImagePopupContainer container = FindObjectOfType<ImagePopupContainer>();
-            // Only "5chapter_pack" and "3character_pack" open a popup; any other identifier does
-            // nothing.
+            // Only "5chapter_pack" and "3character_pack" open a popup, set to this product and end
+            // date; any other identifier does nothing.
             if(productIdentifier == "5chapter_pack")
+            {
+                container.StagePopup.SetProduct(productIdentifier, endDate);
                 container.StagePopup.ShowWithTime();
+            }
             
             if(productIdentifier == "3character_pack")
+            {
+                container.CharacterPopup.SetProduct(productIdentifier, endDate);
                 container.CharacterPopup.ShowWithTime();
+            }
         });
     }
 
     public void Show(long promotionEndDate)
     {
+        endDate = promotionEndDate;
         // Each Show starts another loop; an earlier handle is replaced but keeps running.
         handler = Timing.RunCoroutine(printRemainTime(promotionEndDate));
     }

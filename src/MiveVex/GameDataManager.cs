@@ -1020,7 +1020,15 @@ namespace MiveVex {
 		{
 		}
 
+		/// <summary>
+		/// Asks the store; only a paid answer grants the product. An unpaid answer grants nothing
+		/// and tells the player.
+		/// </summary>
 		public void BuyItem (string Identifier) {
+			Purchasing.Store.Buy(Identifier, paid => {
+				if (paid) INAppPurchaseData.Grant(Identifier);
+				else if (UIPopup.IsExist()) UIPopup.Instance.ShowPopup(new UIPopup.PopupInfo("Failed\nPurchase not completed", "OK"));
+			});
 		}
 
 		public void EquipBoard (int index)
