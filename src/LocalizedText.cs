@@ -55,10 +55,9 @@ public class LocalizedText : MonoBehaviour
 			else
 				(element.textMeshProText).font = LanguageManager.Instance.fontEn;
 
-			// This is return, not continue: the first element with an empty key stops fonts and
-			// text for every later element.
+			// An element with an empty key only gets the font; the later elements still get theirs.
 			if (element.key == string.Empty) {
-				return;
+				continue;
 			}
 			element.textMeshProText.text = LanguageManager.GetCurrentLanguageByCountryCode (element.key);
 	

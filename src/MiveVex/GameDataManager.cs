@@ -783,6 +783,9 @@ namespace MiveVex {
 				this.adBoxDic.Add(type, this._currentAdBox);
 			}
 			long num = (long) MiveVexUtil.ToJavascriptTicks(System.DateTime.UtcNow);
+			// The box's local notification fires when it opens.
+			if (num < adBox.endDate)
+				NotificationManager.Instance.Regist((adBox.endDate - num) / 1000, adBox.type);
 		}
 
 		public void DeleteAdBox(Action success,Action failed)

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Application and Screen (Unity engine core): the platform is this machine's
-// (a Linux player); Quit ends the player's loop.
+// (a Linux player) unless the environment variable PLAYER_PLATFORM names another (a test may set it; a
+// reset restores it); Quit ends the player's loop.
 using System;
 
 namespace UnityEngine
@@ -18,7 +19,10 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
 
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        private static readonly RuntimePlatform startPlatform =
+            Enum.TryParse(Environment.GetEnvironmentVariable("PLAYER_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
+        static Application() { Engine.OnReset += () => platform = startPlatform; }
+        public static RuntimePlatform platform { get; set; } = startPlatform;
         public static bool isEditor => false;
         public static bool isMobilePlatform => false;
         public static bool isPlaying => true;

@@ -74,7 +74,11 @@ namespace UnityEngine.SceneManagement
             return File.Exists(f) ? File.ReadAllLines(f).Select(l => l.Trim()).Where(l => l.Length > 0).ToList() : new List<string>();
         }
         private static string NameOf(int index) { var b = BuildOrder(); return index >= 0 && index < b.Count ? b[index] : "#" + index; }
-        private static bool Exists(string name) => File.Exists(Path.Combine(Root, name + ".json"));
+        private static bool Exists(string name) => FileOf(name) != null;
+        // Scene names match whatever their case, as in Unity.
+        private static string FileOf(string name) => Directory.Exists(Root) ? Directory.GetFiles(Root, "*.json")
+            .OrderBy(f => Path.GetFileNameWithoutExtension(f) == name ? 0 : 1)
+            .FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)) : null;
 
         /// <summary>Called by the frame loop at the end of each frame: advances async loads (progress
         /// stops at 0.9 while activation is held) and performs a queued load.</summary>
@@ -96,7 +100,8 @@ namespace UnityEngine.SceneManagement
 
         internal static void LoadNow(string name)
         {
-            var file = Path.Combine(Root, name + ".json");
+            var file = FileOf(name);
+            name = Path.GetFileNameWithoutExtension(file);
             var data = JObject.Parse(File.ReadAllText(file));
             foreach (var go in Engine.RootObjects().Where(g => !g.dontDestroyOnLoad).ToArray()) Engine.DestroyNow(go);
             generation++;

@@ -70,7 +70,7 @@ namespace MiveVex.UI
 
 			sfxButton.onClick.AddListener(() =>
 			{
-				SoundManager.Instance.SetSFXOn(!SoundManager.Instance.SfxOn);
+				SoundManager.Instance.SetSFXOn(!SoundManager.Instance.SfxOn, true);
 				if (sfxText != null)
 				{
 					SoundManager.Instance.SetSFXBtn(SFXBtnImage, sfxText, SoundManager.Instance.SfxOn);

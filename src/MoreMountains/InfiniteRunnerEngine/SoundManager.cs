@@ -100,15 +100,16 @@ public class SoundManager : Singleton<SoundManager>{
 	}
 
 	/// <summary>
-	/// Ambience follows the SFX switch, not the music one. Running effects are paused rather than
-	/// stopped so they can resume.
+	/// Ambience follows the SFX switch, not the music one; the main menu (isMain) has none. Running
+	/// effects are paused rather than stopped so they can resume.
 	/// </summary>
-	public void SetSFXOn(bool isOn){
+	public void SetSFXOn(bool isOn, bool isMain = false){
 		SfxOn = isOn;
 		if (isOn) {
 			PlayerPrefs.SetInt(SFX_ISON,1);
 			UnPauseAllSFX ();
-			PlayAmbienceSoundBySelectedChapter ();
+			if (!isMain)
+				PlayAmbienceSoundBySelectedChapter ();
 
 		} else {
 			PlayerPrefs.SetInt(SFX_ISON,0);
