@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events (Unity engine core): UnityAction and UnityEvent. Invoke runs the
-// persistent calls a scene file sets (target object and method name; a GameObject's own SetActive
-// too), then a snapshot of the runtime listeners taken when it starts, as Unity does.
+// persistent calls a scene file sets (target object and method name: a component's, else the
+// GameObject's own such as SetActive), then a snapshot of the runtime listeners taken when it
+// starts, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
