@@ -233,7 +233,7 @@ public class CharacterShop : MonoBehaviour
 					animationScript.PlayAnimation();
 					Singleton<MainUIController>.Instance.CharacterShopBtn.GetComponent<MainCharacterBtn>().ChangeCharacterData(currFocusedIndex);
 					RefreshUI(currFocusedIndex);
-					Singleton<DataManager>.Instance.SaveBoardData();
+					Singleton<DataManager>.Instance.SaveCharacterData();
 					AddVideoBtn();
 					break;
 				}
@@ -371,8 +371,8 @@ public class CharacterShop : MonoBehaviour
 		skill_Btn[1].gameObject.SetActive(isLock);
 		skill_Btn[2].gameObject.SetActive(activeIsLevelUpBtn);
 		skill_Btn[3].gameObject.SetActive(activeIsLevelUpBtn);
-		skill_Btn[2].GetComponentInChildren<Text>().text = Singleton<GameDataManager>.Instance.SetCoinString(_skill_1_price);
-		skill_Btn[3].GetComponentInChildren<Text>().text = Singleton<GameDataManager>.Instance.SetCoinString(_skill_2_price);
+		skill_Btn[2].GetComponentInChildren<Text>(true).text = Singleton<GameDataManager>.Instance.SetCoinString(_skill_1_price);
+		skill_Btn[3].GetComponentInChildren<Text>(true).text = Singleton<GameDataManager>.Instance.SetCoinString(_skill_2_price);
 	}
 
 
@@ -383,7 +383,8 @@ public class CharacterShop : MonoBehaviour
 		long lastTime = long.Parse(PlayerPrefs.GetString(CHARACTER_LEVEL_UP_TIME, "0"));
 
 		// Times are in milliseconds: 10 * 1000 * 60 = 600000, which is ten minutes. The free
-		// button appears only for an owned character whose price the player cannot afford.
+		// button appears only for an owned character whose price the player cannot afford;
+		// otherwise the coin button comes back.
 		if (MiveVexUtil.ToJavascriptTicks(DateTime.UtcNow) - lastTime > 10 * 1000 * 60 &&
 			characterDatas[currFocusedIndex].isBuy &&
 				!Singleton<GameDataManager>.Instance.LargerOrEqualsThan(characterDatas[currFocusedIndex].price.ToString()))
@@ -392,6 +393,9 @@ public class CharacterShop : MonoBehaviour
 			isChangeFree = true;
 			freeBtn.gameObject.SetActive(true);
 			levelupBtn.gameObject.SetActive(false);
+		} else {
+			freeBtn.gameObject.SetActive(false);
+			levelupBtn.gameObject.SetActive(true);
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the SimpleUI kit (SimpleUI.ThreeD, SimpleUI.ScrollExtensions): a canvas mesh element scales
 // its renderers; a scroll focus controller keeps the focused point and, when it has a content transform,
-// moves it so the point sits at the content's origin.
+// keeps it moved so the point sits at the content's origin; a finger held down drags the content sideways
+// and, when lifted, the nearest point is focused.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -39,6 +40,31 @@ namespace SimpleUI.ScrollExtensions
             set { _first = value; if (current == null && value != null) MoveTo(value); }
         }
         public DynamicScrollPoint current { get; private set; }
+        private float? dragX;
+
+        void Update()
+        {
+            if (content == null) return;
+            if (Input.GetMouseButton(0))
+            {
+                float x = Input.mousePosition.x;
+                if (dragX.HasValue) content.anchoredPosition += new Vector2(x - dragX.Value, 0f);
+                dragX = x;
+                return;
+            }
+            if (!dragX.HasValue)
+            {
+                // Holds the focused point in place, also after the layout has moved it.
+                if (current != null) MoveTo(current);
+                return;
+            }
+            dragX = null;
+            DynamicScrollPoint nearest = null;
+            foreach (var p in focusPoints)
+                if (p != null && (nearest == null || Mathf.Abs(p.transform.localPosition.x + content.anchoredPosition.x) < Mathf.Abs(nearest.transform.localPosition.x + content.anchoredPosition.x)))
+                    nearest = p;
+            if (nearest != null) MoveTo(nearest);
+        }
 
         public void MoveToBoard(DynamicScrollPoint point) => MoveTo(point);
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI's layout groups and UnityEngine.RectOffset (Unity UI): they hold the
-// padding and spacing that the game reads to size its scroll content; nothing is laid out.
+// padding and spacing that the game reads to size its scroll content; a horizontal group places its
+// active children left to right after the frame's scripts, as the canvas rebuild does (x only).
 using System;
 
 namespace UnityEngine
@@ -31,5 +32,20 @@ namespace UnityEngine.UI
         public float spacing { get => m_Spacing; set => m_Spacing = value; }
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        void LateUpdate() => SetLayoutHorizontal();
+
+        public void SetLayoutHorizontal()
+        {
+            if (!(transform is RectTransform self)) return;
+            float x = self.rect.xMin + padding.left;
+            foreach (Transform child in transform)
+            {
+                if (!(child is RectTransform rt) || !child.gameObject.activeSelf) continue;
+                rt.localPosition = new Vector3(x + rt.rect.width * rt.pivot.x, rt.localPosition.y, rt.localPosition.z);
+                x += rt.rect.width + spacing;
+            }
+        }
+    }
 }
