@@ -37,10 +37,10 @@ public class ADballoonPopup : BasePopup
         base.VideoFinish();
         Singleton<GameDataManager>.Instance.AddJewel(jewel);
 
-        // Stored as "<ticks>_<count>". The default "0_1" means the first finish stores count 2.
-        // The count only goes up here and is never reset.
+        // Stored as "<ticks>_<count>"; a count stored a day or more ago starts again from 0.
         var adDay = PlayerPrefs.GetString("AdDayKeyAdBalloonDay", "0_1");
         adDayCount = int.Parse(adDay.Split('_')[1]);
+        if (MiveVexUtil.GetTimeSpan(long.Parse(adDay.Split('_')[0])).TotalDays >= 1) adDayCount = 0;
         adDayCount++;
 
         // Both keys get the same current UTC time.

@@ -76,16 +76,11 @@ public class AdBalloonManager : MonoBehaviour
         long lastAdDay = Int64.Parse(splitName[0]);
         int showCnt = int.Parse(splitName[1]);
 
+        //---하루 최대 3회 ---
         if (MiveVexUtil.GetTimeSpan(lastAdDay).TotalDays < 1 && lastAdDay != 0 && showCnt > 2)
         {
             return false;
         }
-
-        //---하루 최대 3회 ---
-        if (showCnt > 2)
-		{
-			return false;
-		}
 
         // Interval is in milliseconds: with the default 300000 the balloon returns five minutes
         // after the last ad time.

@@ -47,12 +47,13 @@ public class BoxOpenButton : ADBoxDisplay
 
     public void OpenInventory()
     {
-        // Both callbacks go to empty handlers, so pressing this shows no result to the player.
+        // Opens the current box whatever its state; the reward shows in the menu's RewardPopup.
         GameDataManager.Instance.OpenAdBox((r) => { OpenRewardPopup(r); }, (error) => { FailPopup(error); });
     }
 
     void OpenRewardPopup(AdBoxReward reward)
     {
+        FindObjectOfType<RewardPopup>().ShowPopup(reward);
     }
 
     void FailPopup(string error)

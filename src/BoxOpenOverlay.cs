@@ -242,17 +242,15 @@ public class BoxOpenOverlay : ADBoxDisplay
     //AdBox 오픈 보상 View
     public void OpenAdBox(AdBoxReward AdBoxReward)
     {
-        // The light effect starts when the opening animation finishes, but the model is destroyed
-        // and the reward built right away, without waiting.
+        // When the opening animation finishes, the light effect starts, the opened box model is
+        // removed and the reward object takes its place in currentSelectedBoxObject.
         currAdboxModel.PlayOpeningAnim(() =>
         {
             EffectObj.Play(null);
+            DestroyCurrentSelectedBox();
+            ShowReward(AdBoxReward);
         });
         Debug.Log("adboxReward");
-        // The opened box model is removed here; the reward object then takes its place in
-        // currentSelectedBoxObject.
-        DestroyCurrentSelectedBox();
-        ShowReward(AdBoxReward);
     }
 
     //AdBoxOpen 서버 통신 실패시 팝업창.
@@ -300,11 +298,10 @@ public class BoxOpenOverlay : ADBoxDisplay
     {
         if (!isLoading)
         {
-            // Stops a second ad request until this one reports back; if no ad is ready, isLoading
-            // stays true and later calls do nothing.
-            isLoading = true;
             if (AdManager.Instance.IsVideoAdReady("timeReward"))
             {
+                // Stops a second ad request until this one reports back.
+                isLoading = true;
                 AdManager.Instance.ShowRewardedAds("timeReward", (result) =>
                 {
                     isLoading = false;
@@ -361,14 +358,12 @@ public class BoxOpenOverlay : ADBoxDisplay
             ItemEffector.SetBoardRenderer(mr[0]);
             ItemEffector.SetLock(false);
 
-            // The title comes from GameDataManager.boardArray, while the check below uses
-            // BoardData.boardArray; the two may differ in length.
             matname = GameDataManager.Instance.boardArray[rInfo.boardIndex].name;
             TitleText.text = matname;
 
-            if (BoardData.boardArray.Length > rInfo.boardIndex)
+            if (GameDataManager.Instance.boardArray.Length > rInfo.boardIndex)
             {
-                BoardData.boardArray[rInfo.boardIndex].GetAbility();
+                GameDataManager.Instance.boardArray[rInfo.boardIndex].GetAbility();
                 // infoText may be null here if OKBtnPanel has no Text child.
                 infoText.gameObject.SetActive(true);
             }

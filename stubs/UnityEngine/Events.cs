@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Events (Unity engine core): UnityAction and UnityEvent. Invoke runs the
-// persistent calls a scene file sets (target object and method name), then a snapshot of the runtime
-// listeners taken when it starts, as Unity does.
+// persistent calls a scene file sets (target object and method name; on a GameObject target a method of its
+// components, else of the GameObject itself, e.g. SetActive), then a snapshot of the runtime listeners
+// taken when it starts, as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,7 +22,7 @@ namespace UnityEngine.Events
         {
             if (Object.IsNull(target)) return;
             var go = target as GameObject;
-            var targets = go != null ? go.components.Cast<object>() : new object[] { target };
+            var targets = go != null ? go.components.Cast<object>().Append(go) : new object[] { target };
             foreach (var t in targets)
             {
                 var m = t.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
