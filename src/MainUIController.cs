@@ -266,7 +266,13 @@ public class MainUIController : Singleton<MainUIController>
             JumpTo(page);
         SelectChapterLevel(btn.chapterID);
         if (MainUITransition.CURRENT_OVERLAY == MainUITransition.STAGE)
-            mainUIManager.SetLevelInfo(GameDataManager.Instance.GetCurrChapterLevel());
+        {
+            // SetLevelInfo adds its button listeners on every call, so the last call's go first.
+            MainUIManager m = mainUIManager;
+            foreach (Button b in new[] { m.startBtn.GetComponent<Button>(), m.infinityBtn.GetComponent<Button>(), m.TicketplayBtn, m.jwelBtn, m.adBtn, m.XBtn })
+                b.onClick.RemoveAllListeners();
+            m.SetLevelInfo(GameDataManager.Instance.GetCurrChapterLevel());
+        }
     }
 
     /// <summary>

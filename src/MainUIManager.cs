@@ -109,7 +109,7 @@ public class MainUIManager : MonoBehaviour
             return;
         }
         //开始游戏
-        Chapter nextChapter = GameDataManager.Instance.chapterData.chapterList[chapterLevel.chapterID];
+        Chapter nextChapter = GameDataManager.Instance.chapterData.GetChapterByID(chapterLevel.chapterID);
         int index = nextChapter.MySortingOrder;
         MainUITransition.CURRENT_OVERLAY = -1;
         // Endless runs always load chapter 7's scene regardless of the selected chapter; the
@@ -135,11 +135,12 @@ public class MainUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The ticket is granted inside the ad callback whatever ShowResult it reports.
+    /// The ticket is granted inside the ad callback once the ad has finished.
     /// </summary>
     public void AdBtnClick()
     {
         MiveVex.AdManager.Instance.ShowRewardedAds("AdBtnClick", (ShowResult a) => {
+            if (a != ShowResult.Finished) return;
             MissionQuest.Instance.GetDailyTaskClass().Ticket++;
             MissionQuest.Instance.GetDailyTaskClass().save();
             NumText.text = "1/" + MissionQuest.Instance.GetDailyTaskClass().Ticket.ToString();

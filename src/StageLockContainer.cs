@@ -89,7 +89,32 @@ public class StageLockContainer : MonoBehaviour
 
         for (int i = 0; i < chapterLevels.Count; i++)
         {
+            // One slot per chapter; the level table may have more rows than there are chapters.
+            if (i >= chapterList.Count) break;
+            Chapter chapter = chapterList[i];
+            UnlockObjs[i] = Place(UnlockPrefab, unlockPos, i);
+            FreePlayObjs[i] = Place(FreePlayPrefab, freePlayPos, i);
+            PlayBtns[i] = Place(PlayBtnPrefab, playBtnPos, i);
+            CompletePrevChapterImages[i] = Place(CompletePrevChapterPrefab, playBtnPos, i);
+            // A bought chapter offers neither the unlock nor the free play.
+            UnlockObjs[i].SetActive(!chapter.isPurchased);
+            FreePlayObjs[i].SetActive(!chapter.isPurchased);
+            UnlockObjs[i].GetComponent<StageUnlockButton>().Init(this, chapter, i);
+            FreePlayObjs[i].GetComponent<FreePlayAdButton>().Init(chapter, i);
+            InitChapterPlayBtns(chapter, i);
         }
+    }
+
+    /// <summary>
+    /// A copy of prefab in slot i of the strip, at point moved i units to the right, named with
+    /// the slot, e.g. Unlock2.
+    /// </summary>
+    private GameObject Place(GameObject prefab, Vector2 point, int i)
+    {
+        GameObject go = Instantiate(prefab, container);
+        go.name = prefab.name + i;
+        go.transform.localPosition = new Vector3(point.x + i * unitX, point.y, 0f);
+        return go;
     }
 
     /// <summary>
@@ -197,7 +222,6 @@ public class StageLockContainer : MonoBehaviour
                 LoadingScreen.Instance.Hide();
                 //unlock successful
                 chapter.isPurchased = true;
-                PopupObject.Close();
                 UnlockAction(chapter, uiOrder);
                 MainUIController.RefreshChapterNavigation();
             },
@@ -205,7 +229,6 @@ public class StageLockContainer : MonoBehaviour
             {
                 //unlock failed
                 LoadingScreen.Instance.Hide();
-                PopupObject.Close();
                 ShowFailedPopup(chapter, result);
             });
     }
@@ -213,6 +236,8 @@ public class StageLockContainer : MonoBehaviour
     public void UnlockAction(Chapter chapter, int uiOrder)
     {
         MainUIController currMain = MainUIController;
+        UnlockObjs[uiOrder].SetActive(false);
+        FreePlayObjs[uiOrder].SetActive(false);
 
         SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.ChapterUnlock, transform.position);
         // A failure in the achievement reset is only logged, so the unlock sound and chapter

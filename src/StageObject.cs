@@ -246,9 +246,6 @@ public class StageObject : MonoBehaviour
         NewPictureIndicator.SetActive(false);
 
         }
-        // This last call decides, so the indicator always ends up hidden whatever the check above
-        // found.
-        NewPictureIndicator.SetActive(false);
 
         // The particle needs every piece collected and the full distance; a chapter with no pieces
         // counts as all collected.
@@ -259,7 +256,7 @@ public class StageObject : MonoBehaviour
 
         if (CompleteRewardParent && Chapter.GetPrevChapter(ch.chapterID) != null)
         {
-            Chapter.GetPrevChapter(ch.chapterID).IsClear();
+            CompleteRewardParent.SetActive(Chapter.GetPrevChapter(ch.chapterID).IsClear());
         }
     }
 }

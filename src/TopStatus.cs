@@ -3,7 +3,8 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Currency counters for the top bar; Start and Update are empty so the texts are not written here.
+/// Currency counters for the top bar: the wallet's coins (short form), jewels and keys, kept up to
+/// date each frame.
 /// </summary>
 public class TopStatus : MonoBehaviour
 {
@@ -18,7 +19,10 @@ public class TopStatus : MonoBehaviour
 
     private void Update()
     {
-        
+        MiveVex.GameDataManager data = MiveVex.GameDataManager.Instance;
+        CoinText.text = data.GetLargeCoin();
+        JewelText.text = string.Format("{0:n0}", data.totalJewel);
+        KeyText.text = string.Format("{0:n0}", data.totalKeys);
     }
   
 }

@@ -457,8 +457,7 @@ namespace MiveVex
             }
             else if (chapter.buyType == BuyType.JEWEL)
             {
-                // Jewel-priced chapters take their cost from coinPrice as well.
-                GameDataManager.Instance.ReduceJewel(chapter.coinPrice);
+                GameDataManager.Instance.ReduceJewel(chapter.price);
             }
 
             SaveChapterData();

@@ -13,7 +13,7 @@ namespace Rewired
 
         static ReInput()
         {
-            Engine.OnReset += () => { foreach (var p in players.all.Values) p.Clear(); };
+            Engine.OnReset += () => { foreach (var p in players.all.Values) p.Clear(); InputManager_Base.live.Clear(); };
         }
 
         /// <summary>Host side: presses (true) or releases (false) an action of player 0.</summary>
@@ -65,15 +65,35 @@ namespace Rewired
             return v;
         }
 
-        public bool GetButtonDown(string action) => buttons.TryGetValue(action, out var b) && Time.frameCount == b.pressFrame;
-        public bool GetButtonUp(string action) => buttons.TryGetValue(action, out var b) && Time.frameCount == b.releaseFrame;
+        public bool GetButtonDown(string action) => (buttons.TryGetValue(action, out var b) && Time.frameCount == b.pressFrame) || InputManager_Base.Mapped(action, Input.GetKeyDown);
+        public bool GetButtonUp(string action) => (buttons.TryGetValue(action, out var b) && Time.frameCount == b.releaseFrame) || InputManager_Base.Mapped(action, Input.GetKeyUp);
         public bool GetButton(string action) =>
-            buttons.TryGetValue(action, out var b) && b.pressFrame >= 0 && Time.frameCount >= b.pressFrame
-            && (b.held || Time.frameCount < b.releaseFrame);
+            (buttons.TryGetValue(action, out var b) && b.pressFrame >= 0 && Time.frameCount >= b.pressFrame
+            && (b.held || Time.frameCount < b.releaseFrame)) || InputManager_Base.Mapped(action, Input.GetKey);
         public float GetAxis(string action) => AxisAt(action, Time.frameCount);
         public float GetAxisPrev(string action) => AxisAt(action, Time.frameCount - 1);
         public Vector2 GetAxis2D(string xAction, string yAction) => new Vector2(GetAxis(xAction), GetAxis(yAction));
 
         internal void Clear() { buttons.Clear(); axes.Clear(); }
+    }
+
+    /// <summary>The Rewired Input Manager object of a scene, reduced to its keyboard and mouse map: while it
+    /// is enabled, each mapped key drives its action for every player.</summary>
+    public class InputManager_Base : MonoBehaviour
+    {
+        [System.Serializable] public class KeyMap { public string action; public KeyCode key; }
+        public KeyMap[] keyMap = new KeyMap[0];
+        internal static readonly List<InputManager_Base> live = new List<InputManager_Base>();
+
+        void OnEnable() => live.Add(this);
+        void OnDisable() => live.Remove(this);
+
+        internal static bool Mapped(string action, System.Func<KeyCode, bool> test)
+        {
+            foreach (var m in live)
+                foreach (var k in m.keyMap)
+                    if (k.action == action && test(k.key)) return true;
+            return false;
+        }
     }
 }

@@ -45,8 +45,6 @@ namespace MiveVex.UI
                 job();
             } else
             {
-                Application.Quit();
-
                 // ask
                 string[] buttonTitles = { "No", "Yes" };
                 NPBinding.UI.ShowAlertDialogWithMultipleButtons("Quit", "Do you really want to quit the game?", buttonTitles, (buttonPressed) =>

@@ -71,6 +71,8 @@ namespace MiveVex.UI
                             }));
                         }
                     }
+                    // The total shown now is the one the next change is measured from.
+                    int.TryParse(GameDataManager.Instance.GetLargeCoinStringN().Replace(",", ""), out coin);
                 }
             }
             catch (System.Exception)

@@ -58,10 +58,11 @@ namespace MiveVex.UI
                         {
                             // An increase plays the collect effect for the gained amount, for
                             // example 10 to 15 shows 5. The count starts only in the effect's
-                            // callback.
+                            // callback, from the total shown before the change.
+                            int from = jewel;
                             CoinCollectEffect.Instance.ShowMainUIJewelEffect(dataManager.totalJewel - jewel, () =>
                             {
-                                coHandler = Timing.RunCoroutine(MiveVexUtil.TextAddAnimation(text, jewel, dataManager.totalJewel, 1f, runningColor, () =>
+                                coHandler = Timing.RunCoroutine(MiveVexUtil.TextAddAnimation(text, from, dataManager.totalJewel, 1f, runningColor, () =>
                                 {
                                     SetJewelText();
                                 }));

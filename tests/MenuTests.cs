@@ -1,0 +1,419 @@
+using System.Linq;
+using MiveVex;
+using MiveVex.UI;
+using MoreMountains.InfiniteRunnerEngine;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// JOBS.md §2: the main menu's chapter carousel, level panel, endless tickets, chapter unlock and counters.
+public class MenuTests : GameTest
+{
+    private const string Panel = "MainUI/Canvas/StageOverlay/LevelPanel/";
+    private static GameDataManager GDM => GameDataManager.Instance;
+    private static MainUIController Menu => MainUIController.Instance;
+
+    private void BootMenu(int level = 1, string coins = "0", int jewels = 0, int chapter = 0)
+    {
+        PlayerPrefs.SetInt("PrivacyPolicy", 1);
+        PlayerPrefs.SetInt("IsTutorialComplete0", 1);
+        PlayerPrefs.SetString("flip_larget_coin", coins);
+        PlayerPrefs.SetInt("flip_jewel", jewels);
+        var user = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("flip_player_data").text);
+        user["Level"] = level;
+        user["selectChapterID"] = chapter;
+        PlayerPrefs.SetString("flip_player_data", user.ToString());
+        MainUIInputManager.backBtnJobStack.Clear();
+        BootTo("main_runtime");
+        Engine.RunFrames(2);
+    }
+
+    /// <summary>Drags the finger from the screen centre by dx pixels (y above the chapter buttons) and lifts it.</summary>
+    private static void Drag(float dx)
+    {
+        for (int i = 0; i <= 4; i++) { Input.TouchAt(new Vector2(540f + dx * i / 4f, 1500f)); Engine.Step(); }
+        Input.ReleaseTouch();
+        Engine.RunSeconds(1f);
+    }
+
+    /// <summary>A tap at the screen centre, on the chapter in view.</summary>
+    private static void TapChapter()
+    {
+        Input.TouchAt(new Vector2(540f, 960f)); Engine.Step();
+        Input.ReleaseTouch(); Engine.RunFrames(2);
+    }
+
+    private static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
+    private static string Tmp(string path) => GameObject.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
+    private static Transform Stage(int chapterID) => Menu.StageObjects[chapterID].transform;
+    private static int Tickets { get => MissionQuest.Instance.GetDailyTaskClass().Ticket; set => MissionQuest.Instance.GetDailyTaskClass().Ticket = value; }
+
+    /// <summary>The guide layer that PlayClick and the side panel consult; the tutorial area places it in the menu
+    /// (issue 16). Built here from a returning player's saved guides, with the hint before play turned off.</summary>
+    private static void AddGuideSystem()
+    {
+        PlayerPrefs.SetString("GUIDE_SYSTEM_FORCE_DATA", "[]");
+        PlayerPrefs.SetString("GUIDE_SYSTEM_WEAK_DATA", "[{\"ID\":1,\"location\":0}]");
+        PlayerPrefs.SetInt("guide-weak-ID-1", 1);
+        new GameObject("GuideSystem").AddComponent<GuideSystem>();
+    }
+
+    private void AssertLoads(string scene)
+    {
+        Assert.True(Engine.RunUntil(() => Scene == "LoadingScreen", 2f));
+        Assert.Contains("加载关卡，关卡名称为:" + scene, Log);
+    }
+
+    // J16/J29: a swipe moves the carousel, the title strip and the dots one chapter on, and back.
+    [Fact]
+    public void SwipeMovesToTheNextChapterAndBack()
+    {
+        BootMenu();
+        int next = GDM.chapterData.chapterList[1].chapterID;
+        Drag(-400f);
+        Assert.Equal(0f, Stage(next).localPosition.x, 3);
+        Assert.Equal(1, Menu.dotIndicator.currIdx);
+        Assert.Equal(-540f, ((RectTransform)Menu.stageTitle.transform).anchoredPosition.x, 3);
+        Assert.Equal(MainUITransition.NEED_PURCHASE, MainUITransition.CURRENT_OVERLAY);
+
+        Drag(400f);
+        Assert.Equal(0f, Stage(0).localPosition.x, 3);
+        Assert.Equal(0, Menu.dotIndicator.currIdx);
+        Assert.Equal(0f, ((RectTransform)Menu.stageTitle.transform).anchoredPosition.x, 3);
+        Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
+    }
+
+    // MainUIStates: a drag of 5% of a page or less slides back; a longer one goes on to the next page; the
+    // ends do not move further; the menu buttons are off while dragging.
+    [Fact]
+    public void SwipeSnapsByHowFarItWasDragged()
+    {
+        BootMenu();
+        var toggle = GameObject.Find("MainUI/Canvas/LeftPanel/Toggle").GetComponent<Button>();
+        Input.TouchAt(new Vector2(540f, 1500f)); Engine.Step();
+        Input.TouchAt(new Vector2(510f, 1500f)); Engine.Step();
+        Assert.False(toggle.interactable);
+        Input.ReleaseTouch(); Engine.RunSeconds(1f);
+        Assert.Equal(0f, Stage(0).localPosition.x, 3);
+        Assert.Equal(0, Menu.dotIndicator.currIdx);
+        Assert.True(toggle.interactable);
+
+        Drag(-120f);
+        Assert.Equal(1, Menu.dotIndicator.currIdx);
+        Drag(300f);
+        Drag(300f);
+        Assert.Equal(0, Menu.dotIndicator.currIdx);
+        Assert.Equal(0f, Stage(0).localPosition.x, 3);
+    }
+
+    // J14/J17: a tap on the chapter in view opens the stage overlay with its level: number, health and defense,
+    // red when the equipped board falls short.
+    [Fact]
+    public void TapOnAChapterShowsItsLevel()
+    {
+        BootMenu();
+        TapChapter();
+        Assert.Equal(MainUITransition.STAGE, MainUITransition.CURRENT_OVERLAY);
+        Assert.True(GameObject.Find("MainUI/Canvas/StageOverlay/Missions/Mission2") != null);
+        var config = TableManager.Instance.LevelConfiguration(1);
+        Assert.Equal("第1关", Text(Panel + "levelTxt"));
+        Assert.Equal(config.hp.ToString(), Text(Panel + "healthTxt"));
+        Assert.Equal(config.def.ToString(), Text(Panel + "defenseTxt"));
+        Assert.Equal(GDM.DifferenceBoardHp() > 0 ? Color.red : Color.white, GameObject.Find(Panel + "healthTxt").GetComponent<Text>().color);
+        Assert.Equal("无尽模式", Text(Panel + "Infinity/Label"));
+
+        Click("MainUI/Canvas/StageOverlay/Back");
+        Drag(-400f);
+        TapChapter();
+        Assert.Equal(6, GDM.userData.selectChapterID);
+        Assert.Equal(6, GDM.GetCurrChapterLevel().chapterID);
+        Assert.Equal("第" + GDM.GetCurrChapterLevel().LevleID + "关", Text(Panel + "levelTxt"));
+    }
+
+    // J14: the menu opens on the last chapter played; a tap on chapter 7 opens the weekly endless rank instead.
+    [Fact]
+    public void TapOnTheEndlessChapterOpensTheRank()
+    {
+        BootMenu(chapter: 7);
+        Assert.Equal(0f, Stage(7).localPosition.x, 3);
+        TapChapter();
+        Assert.Equal(MainUITransition.INFINITE_RANK, MainUITransition.CURRENT_OVERLAY);
+        Assert.Equal(7, GDM.userData.selectChapterID);
+        Assert.Null(GameObject.Find("MainUI/Canvas/StageOverlay"));
+    }
+
+    // J18: Start saves the chapter, clears the level's mission counters and loads the chapter's scene through
+    // the loading screen; a level of chapter 6 plays that chapter's scene, not the one at display place 6 (C11).
+    [Fact]
+    public void StartPlaysTheChapterOfTheLevel()
+    {
+        BootMenu();
+        AddGuideSystem();
+        Drag(-400f);
+        TapChapter();
+        MissionQuest.Instance.GetMissData(GDM.GetCurrLevel()).HowManyMeters = 5;
+        Click(Panel + "Start");
+        AssertLoads("Seoul");
+        Assert.Equal(6, GDM.userData.selectChapterID);
+        Assert.Contains("\"selectChapterID\":6", PlayerPrefs.GetString("flip_player_data").Replace(" ", ""));
+        Assert.Equal(0, MissionQuest.Instance.GetMissData(GDM.GetCurrLevel()).HowManyMeters);
+    }
+
+    // J22: the play button of a chapter object loads its scene.
+    [Fact]
+    public void ChapterObjectPlayButtonLoadsItsScene()
+    {
+        BootMenu();
+        Click("Stages/Stage3/PlayBtn");
+        AssertLoads("Egypt");
+        Assert.Equal(3, GDM.userData.selectChapterID);
+    }
+
+    // J19: the endless toggle is refused below player level 7, and from level 7 switches the panel between
+    // the normal level and endless mode with today's tickets and the best distance; reopening the panel
+    // does not double its buttons (M37).
+    [Fact]
+    public void EndlessToggleNeedsPlayerLevelSeven()
+    {
+        BootMenu();
+        TapChapter();
+        Click(Panel + "Infinity");
+        Assert.Equal("7级解锁", Tmp("MainUI/Canvas/TipBox/TipText"));
+        Assert.False(GDM.GetCurrChapterLevel().isInfinityMode);
+
+        Engine.Reset();
+        BootMenu(level: 7);
+        TapChapter();
+        Click("MainUI/Canvas/StageOverlay/Back");
+        TapChapter();
+        Click(Panel + "Infinity");
+        Assert.True(GDM.GetCurrChapterLevel().isInfinityMode);
+        Assert.Equal("无尽模式", Text(Panel + "levelTxt"));
+        Assert.Equal("1/3", Text(Panel + "NumText"));
+        Assert.Equal("0m", Text(Panel + "HigthText"));
+        Assert.Null(GameObject.Find(Panel + "Start"));
+        Assert.Equal(0f, Stage(7).localPosition.x, 3);
+
+        Click(Panel + "Infinity");
+        Assert.False(GDM.GetCurrChapterLevel().isInfinityMode);
+        Assert.Equal("第1关", Text(Panel + "levelTxt"));
+    }
+
+    // J20: in endless mode the play button spends a ticket and loads Neo City; with none left the ticket
+    // popup opens.
+    [Fact]
+    public void EndlessPlaySpendsADailyTicket()
+    {
+        BootMenu(level: 7);
+        AddGuideSystem();
+        TapChapter();
+        Click(Panel + "Infinity");
+        Tickets = 0;
+        Click(Panel + "TicketPlay");
+        Assert.NotNull(GameObject.Find(Panel + "Ticket/Panel"));
+        Assert.Equal("main_runtime", Scene);
+
+        Tickets = 2;
+        Click(Panel + "TicketPlay");
+        AssertLoads("Neo City");
+        Assert.Equal(1, Tickets);
+        Assert.Equal(7, GDM.userData.selectChapterID);
+    }
+
+    // J21: a ticket costs 10 jewels or one finished ad; too few jewels buy nothing and show a tip, and a
+    // failed ad gives nothing (C50).
+    [Fact]
+    public void TicketsAreBoughtWithJewelsOrAnAd()
+    {
+        BootMenu(level: 7, jewels: 15);
+        TapChapter();
+        Click(Panel + "Infinity");
+        Tickets = 0;
+        Click(Panel + "TicketPlay");
+        Click(Panel + "Ticket/Panel/Jewel");
+        Assert.Equal(5, GDM.totalJewel);
+        Assert.Equal(1, Tickets);
+        Assert.Equal("1/1", Text(Panel + "NumText"));
+        Engine.RunSeconds(0.5f);
+        Assert.Null(GameObject.Find(Panel + "Ticket"));
+
+        Tickets = 0;
+        Click(Panel + "TicketPlay");
+        Click(Panel + "Ticket/Panel/Jewel");
+        Assert.Equal(5, GDM.totalJewel);
+        Assert.Equal(0, Tickets);
+        Assert.Equal("钻石不足", Tmp("MainUI/Canvas/TipBox/TipText"));
+
+        ExampleAd.NextResult = Martian.ADResult.Failed;
+        Click(Panel + "Ticket/Panel/Ad");
+        Engine.RunSeconds(1f);
+        Assert.Equal(0, Tickets);
+        Click(Panel + "Ticket/Panel/Ad");
+        Engine.RunSeconds(1f);
+        Assert.Equal(1, Tickets);
+    }
+
+    // J28: a chapter is unlocked with coins after a confirmation: coins paid, the chapter bought and selected,
+    // its unlock and free-play buttons gone; the popup's close takes only its own back-key job (C54).
+    [Fact]
+    public void ChapterUnlocksWithCoins()
+    {
+        BootMenu(coins: "5000");
+        var china = GDM.chapterData.GetChapterByID(1);
+        int slot = GDM.chapterData.GetUIOrderIndexByID(1);
+        MainUIInputManager.backBtnJobStack.Push(() => { });
+        // The strip's buttons are prefab copies, whose persistent onClick the Instantiate stand-in drops
+        // (reported); their handler is called as the button would.
+        GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + slot).GetComponent<StageUnlockButton>().UnlockPopup();
+        Assert.Contains(china.chapterName, Text("MainUI/Canvas/ChapterPopup/PopupText"));
+        Click("MainUI/Canvas/ChapterPopup/TopButton");
+        Assert.True(china.isPurchased);
+        Assert.Equal("2k", GDM.GetLargeCoin());
+        Assert.Equal(1, GDM.userData.selectChapterID);
+        Assert.Null(GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + slot));
+        Assert.Null(GameObject.Find("MainUI/Canvas/StageTitle/FreePlay" + slot));
+        Assert.Single(MainUIInputManager.backBtnJobStack);
+        Assert.True((bool)Newtonsoft.Json.Linq.JArray.Parse(PlayerPrefs.GetString("flip_chapter_data")).First(c => (int)c["chapterID"] == 1)["isPurchased"]);
+    }
+
+    // J28/C55: a jewel chapter checks, shows and charges its price; short of it, only a notice shows.
+    [Fact]
+    public void ChapterUnlockPrices()
+    {
+        BootMenu(jewels: 100);
+        var japan = GDM.chapterData.GetChapterByID(2);
+        japan.coinPrice = 1;
+        var unlock = GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(2)).GetComponent<StageUnlockButton>();
+        Assert.Equal("<sprite=6>60", unlock.CostText.text);
+        unlock.UnlockPopup();
+        Click("MainUI/Canvas/ChapterPopup/TopButton");
+        Assert.True(japan.isPurchased);
+        Assert.Equal(40, GDM.totalJewel);
+
+        var seoul = GDM.chapterData.GetChapterByID(6);
+        GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(6)).GetComponent<StageUnlockButton>().UnlockPopup();
+        Assert.Equal(LanguageManager.GetCurrentLanguageByCountryCode("t030"), Text("MainUI/Canvas/ChapterPopup/PopupText"));
+        Assert.Null(GameObject.Find("MainUI/Canvas/ChapterPopup/TopButton"));
+        Click("MainUI/Canvas/ChapterPopup/BottomButton");
+        Assert.False(seoul.isPurchased);
+        Assert.Equal(40, GDM.totalJewel);
+    }
+
+    // J23: free play of a chapter not bought starts it after a finished ad, as not bought; a failed ad starts nothing.
+    [Fact]
+    public void FreePlayAfterAnAd()
+    {
+        BootMenu();
+        var free = GameObject.Find("MainUI/Canvas/StageTitle/FreePlay1").GetComponent<FreePlayAdButton>();
+        ExampleAd.NextResult = Martian.ADResult.Failed;
+        free.ShowAd();
+        Engine.RunSeconds(1f);
+        Assert.Equal("main_runtime", Scene);
+        free.ShowAd();
+        AssertLoads("Seoul");
+        Assert.False(GDM.userData.isPlayingPurchasedChapter);
+        Assert.Equal(6, GDM.userData.selectChapterID);
+    }
+
+    // J15: back closes an open overlay; on the main screen it asks before quitting (C47) and quits on "Yes".
+    [Fact]
+    public void BackKeyClosesThenAsksBeforeQuitting()
+    {
+        BootMenu();
+        TapChapter();
+        Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2); Rewired.ReInput.SetButton("Pause", false);
+        Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
+        Assert.Null(GameObject.Find("MainUI/Canvas/StageOverlay"));
+
+        Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2); Rewired.ReInput.SetButton("Pause", false);
+        Assert.Equal("Quit", NPBinding.UI.LastTitle);
+        Assert.False(Engine.QuitRequested);
+        NPBinding.UI.NextAnswer = "Yes";
+        Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2);
+        Assert.True(Engine.QuitRequested);
+    }
+
+    // J24: the side panel slides open and closed.
+    [Fact]
+    public void SidePanelSlides()
+    {
+        BootMenu();
+        AddGuideSystem();
+        var panel = GameObject.Find("MainUI/Canvas/LeftPanel");
+        Click("MainUI/Canvas/LeftPanel/Toggle");
+        Engine.RunSeconds(0.6f);
+        Assert.True(MainUITransition.Instance.isDisplayList);
+        Assert.Equal(340f, panel.transform.localPosition.x, 3);
+        Click("MainUI/Canvas/LeftPanel/Toggle");
+        Engine.RunSeconds(0.6f);
+        Assert.False(MainUITransition.Instance.isDisplayList);
+        Assert.Equal(268f, panel.transform.localPosition.x, 3);
+    }
+
+    // J25/J26/J27: the counters and the top bar follow the wallet; a change counts from the old total (C42,
+    // C43) to the new one.
+    [Fact]
+    public void CountersFollowTheWallet()
+    {
+        BootMenu(coins: "5000", jewels: 100);
+        Assert.Equal("5k", Tmp("MainUI/Canvas/TopStatus/CoinText"));
+        Assert.Equal("100", Tmp("MainUI/Canvas/TopStatus/JewelText"));
+        Assert.Equal("0", Tmp("MainUI/Canvas/TopStatus/KeyText"));
+        Assert.Equal("5k", Text("MainUI/Canvas/LeftPanel/Coin"));
+
+        GDM.ReduceJewel(40);
+        Engine.Step();
+        Assert.Equal("60", Tmp("MainUI/Canvas/TopStatus/JewelText"));
+        Assert.Equal("100", Tmp("MainUI/Canvas/Wallet/Jewel"));
+        Engine.RunSeconds(1.1f);
+        Assert.Equal("60", Tmp("MainUI/Canvas/Wallet/Jewel"));
+        Assert.Equal("60", Text("MainUI/Canvas/LeftPanel/Jewel"));
+
+        GDM.ReduceCoin(3000L);
+        Engine.Step();
+        Assert.Equal("2k", Tmp("MainUI/Canvas/TopStatus/CoinText"));
+        Assert.Equal(new Color(0x43 / 255f, 0xc4 / 255f, 0xdb / 255f, 1f), GameObject.Find("MainUI/Canvas/Wallet/Coin").GetComponent<TMPro.TextMeshProUGUI>().color);
+        Engine.RunSeconds(1.1f);
+        Assert.Equal("2k", Tmp("MainUI/Canvas/Wallet/Coin"));
+        Assert.Equal("2k", Text("MainUI/Canvas/LeftPanel/Coin"));
+
+        GDM.AddJewel(15);
+        Engine.RunSeconds(0.3f);
+        Assert.Equal("60", Tmp("MainUI/Canvas/Wallet/Jewel"));
+        Assert.True(Engine.RunUntil(() => Tmp("MainUI/Canvas/Wallet/Jewel") != "60", 3f));
+        Assert.InRange(int.Parse(Tmp("MainUI/Canvas/Wallet/Jewel")), 61, 74);
+        Engine.RunSeconds(3f);
+        Assert.Equal("75", Tmp("MainUI/Canvas/Wallet/Jewel"));
+    }
+
+    // J30: a chapter object shows its pieces, the new-picture badge and the completion particle; the next
+    // chapter's reward shows once this one is cleared (C56).
+    [Fact]
+    public void StageObjectsShowChapterProgress()
+    {
+        BootMenu();
+        var arctic = GDM.chapterData.GetChapterByID(0);
+        foreach (var piece in arctic.galleryImageList.SelectMany(g => g.pieceList)) piece.isCollected = true;
+        arctic.highDistance = arctic.goalDistance;
+        Menu.RefreshChapterNavigation();
+        var stage = Menu.StageObjects[0];
+        Assert.Equal("24/24", stage.PictureProgressText.text);
+        Assert.True(stage.NewPictureIndicator.activeSelf);
+        Assert.True(stage.ProgressCompleteParticle.activeSelf);
+        Assert.True(stage.Picture3.activeSelf);
+        Assert.True(Menu.StageObjects[6].CompleteRewardParent.activeSelf);
+        Assert.False(Menu.StageObjects[1].CompleteRewardParent.activeSelf);
+    }
+
+    // The Tab key moves the focus to the next button.
+    [Fact]
+    public void TabMovesTheFocus()
+    {
+        BootMenu();
+        var system = UnityEngine.EventSystems.EventSystem.current;
+        system.SetSelectedGameObject(GameObject.Find("MainUI/Canvas/LeftPanel/Toggle"));
+        Input.PressKey(KeyCode.Tab); Engine.Step(); Input.ReleaseKey(KeyCode.Tab); Engine.Step();
+        Assert.NotEqual("Toggle", system.currentSelectedGameObject.name);
+        Assert.NotNull(system.currentSelectedGameObject.GetComponent<Selectable>());
+    }
+}
