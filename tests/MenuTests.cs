@@ -19,6 +19,8 @@ public class MenuTests : GameTest
         PlayerPrefs.SetInt("IsTutorialComplete0", 1);
         PlayerPrefs.SetString("flip_larget_coin", coins);
         PlayerPrefs.SetInt("flip_jewel", jewels);
+        PlayerPrefs.SetInt("Q_PunchTheClockTime", int.Parse(System.DateTime.Now.ToString("yyyyMMdd")));   // checked in today
+        PlayerPrefs.SetString("skipMissionTime", MiveVex.MiveVexUtil.ToJavascriptTicks(System.DateTime.UtcNow).ToString());   // no ad balloon
         var user = Newtonsoft.Json.Linq.JObject.Parse(Resources.Load<TextAsset>("flip_player_data").text);
         user["Level"] = level;
         user["selectChapterID"] = chapter;

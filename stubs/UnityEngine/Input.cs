@@ -28,24 +28,23 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
-        private static int keyFrame = -1;
+        private static readonly Dictionary<KeyCode, int> downAt = new Dictionary<KeyCode, int>();
+        private static readonly Dictionary<KeyCode, int> upAt = new Dictionary<KeyCode, int>();
         private static Touch? touch;
         private static int touchFrame = -1;
 
         public static bool multiTouchEnabled { get; set; }
         public static Vector3 mousePosition { get; set; }
         public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown { get { Expire(); return down.Count > 0; } }
+        public static bool anyKeyDown => downAt.ContainsValue(Time.frameCount);
 
-        // ---- what the host does ----
-        /// <summary>Presses a key this frame (down now, up on the frame after next is stepped).</summary>
-        public static void PressKey(KeyCode key) { Expire(); down.Add(key); held.Add(key); keyFrame = Time.frameCount + 1; }
-        public static void ReleaseKey(KeyCode key) { held.Remove(key); up.Add(key); keyFrame = Time.frameCount + 1; }
+        // ---- what the host does; each event shows on the next frame that is stepped ----
+        public static void PressKey(KeyCode key) { downAt[key] = Time.frameCount + 1; held.Add(key); }
+        public static void ReleaseKey(KeyCode key) { held.Remove(key); upAt[key] = Time.frameCount + 1; }
         /// <summary>Moves the pointer (touch 0 and the mouse) to a screen point and holds it down.</summary>
         public static void TouchAt(Vector2 pos)
         {
+            ExpireTouch();
             var phase = touch.HasValue && touch.Value.phase != TouchPhase.Ended ? TouchPhase.Moved : TouchPhase.Began;
             var prev = touch?.position ?? pos;
             touch = new Touch { fingerId = 0, position = pos, deltaPosition = pos - prev, phase = phase, tapCount = 1 };
@@ -55,17 +54,17 @@ namespace UnityEngine
         }
         public static void ReleaseTouch()
         {
+            ExpireTouch();
             if (!touch.HasValue) return;
             var t = touch.Value; t.phase = TouchPhase.Ended; t.deltaPosition = Vector2.zero; touch = t;
             ReleaseKey(KeyCode.Mouse0);
             touchFrame = Time.frameCount + 1;
         }
-        internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); touch = null; mousePosition = Vector3.zero; }
+        internal static void Reset() { held.Clear(); downAt.Clear(); upAt.Clear(); touch = null; mousePosition = Vector3.zero; }
 
-        private static void Expire()
+        private static void ExpireTouch()
         {
-            // Down/up events last for the one frame that follows the host's action.
-            if (Time.frameCount > keyFrame) { down.Clear(); up.Clear(); }
+            // A touch phase lasts for the one frame that follows the host's action.
             if (touch.HasValue && Time.frameCount > touchFrame)
             {
                 var t = touch.Value;
@@ -76,14 +75,14 @@ namespace UnityEngine
 
         // ---- what the game reads ----
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) { Expire(); return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { Expire(); return up.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) => downAt.TryGetValue(key, out var f) && f == Time.frameCount;
+        public static bool GetKeyUp(KeyCode key) => upAt.TryGetValue(key, out var f) && f == Time.frameCount;
         public static bool GetMouseButton(int button) => button == 0 && held.Contains(KeyCode.Mouse0);
         public static bool GetMouseButtonDown(int button) => button == 0 && GetKeyDown(KeyCode.Mouse0);
         public static bool GetMouseButtonUp(int button) => button == 0 && GetKeyUp(KeyCode.Mouse0);
-        public static int touchCount { get { Expire(); return touch.HasValue ? 1 : 0; } }
-        public static Touch GetTouch(int index) { Expire(); return touch ?? default; }
-        public static Touch[] touches { get { Expire(); return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
+        public static int touchCount { get { ExpireTouch(); return touch.HasValue ? 1 : 0; } }
+        public static Touch GetTouch(int index) { ExpireTouch(); return touch ?? default; }
+        public static Touch[] touches { get { ExpireTouch(); return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
         public static float GetAxis(string axisName) => 0f;
         public static float GetAxisRaw(string axisName) => 0f;
         public static bool GetButtonDown(string buttonName) => false;
