@@ -1,7 +1,8 @@
 // The player: loads the first scene, advances the frame loop and takes typed input lines on standard
 // input, printing what the game logs and what `show` asks for. Input lines:
 //   wait SECONDS      run the game for that much game time (60 frames a second)
-//   click OBJECT      tap a UI object (a name or a path such as Canvas/Panel/OK) and run one frame
+//   click OBJECT      tap a UI object (a name or a path such as Canvas/Panel/OK; OBJECT#N the N-th of
+//                     like-named ones) and run one frame
 //   touch X Y         put a finger down (or move it) at a screen point; release lifts it
 //   swipe left|right|up|down
 //   key NAME          press and release a key (a UnityEngine.KeyCode name, e.g. Escape)
@@ -82,7 +83,14 @@ public static class Program
         return true;
     }
 
-    private static GameObject Find(string name) => GameObject.Find(name);
+    // NAME#N names the N-th (from 1) active object at that path, for lists of like-named items.
+    private static GameObject Find(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return GameObject.Find(name);
+        string path = "/" + name.Substring(0, hash).Trim('/');
+        return Engine.RootObjects().SelectMany(Walk).Where(g => ("/" + Engine.PathOf(g)).EndsWith(path)).ElementAtOrDefault(n - 1);
+    }
 
     private static System.Collections.Generic.IEnumerable<GameObject> Walk(GameObject go)
     {

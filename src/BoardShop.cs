@@ -163,7 +163,22 @@ public class BoardShop : MonoBehaviour
 
     void VideoLevelUpClick()
     {
-        SetCurrentIndex(setBoardIndex);
+        // Only a finished ad grants the level. The time is saved first, so the AddVideoBtn call
+        // below finds the cooldown just restarted.
+        AdManager.Instance.ShowRewardedAds("BoardLevelUp", result =>
+        {
+            if (result != ShowResult.Finished)
+                return;
+            PlayerPrefs.SetString(BOARD_LEVEL_UP_TIME, MiveVexUtil.ToJavascriptTicks(DateTime.UtcNow).ToString());
+            BoardData data = savedBoardDatas[currFocusedIndex];
+            data.AddLevel();
+            data.levelCoinReward = data.CoinRewardByNext;
+            DataManager.Instance.SaveBoardData();
+            SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.LevelUP);
+            animationScript.PlayAnimation();
+            RefreshUI(currFocusedIndex);
+            AddVideoBtn();
+        }, false);
     }
 
     int levelUpCount = 0;
@@ -375,36 +390,26 @@ public class BoardShop : MonoBehaviour
 
     }
 
-    void aed()
-    {
-
-        OnEquip();
-        // The level-up guide opens only on the first equip, and it runs LevelUpClick when it
-        // closes.
-        if (!MyPlayerPrefs.HaveLevelUpBoard)
-        {
-            isTutorialSlide = false;
-            MyPlayerPrefs.HaveLevelUpBoard = true;
-            MainUIController.Instance.boardLevelGuide.OpenPanel(LevelUpClick, 0.2f);
-        }
-    }
-
-
     public void AddVideoBtn()
     {
-        // The flag is cleared first, so it stays true only when this call sets it, and the
-        // level-up button is hidden only in that case.
+        // The flag is cleared first, so it stays true only when this call sets it; otherwise the
+        // level-up button comes back in place of the free one.
         isChangeFree = false;
         long videoTime = long.Parse(PlayerPrefs.GetString(BOARD_LEVEL_UP_TIME, "0"));
-        // The video button needs more than 180000 ms (three minutes) since BOARD_LEVEL_UP_TIME, a
-        // purchased board, and coins below the board's price. The key defaults to "0", so when it
-        // has never been set the time test always passes.
+        // The video button needs more than 180000 ms (three minutes) since the last free level-up
+        // (BOARD_LEVEL_UP_TIME, "0" before the first), a purchased board, and coins below the
+        // board's price.
         if ((MiveVexUtil.ToJavascriptTicks(DateTime.UtcNow) - videoTime > 180000 && savedBoardDatas[currFocusedIndex].isBuy && !GameDataManager.Instance.LargerOrEqualsThan(savedBoardDatas[currFocusedIndex].price.ToString())))
         {
             Debug.Log("替换为免费--");
             isChangeFree = true;
             freeBtn.gameObject.SetActive(true);
             levelUpBtn.gameObject.SetActive(false);
+        }
+        else
+        {
+            freeBtn.gameObject.SetActive(false);
+            levelUpBtn.gameObject.SetActive(true);
         }
     }
 
@@ -513,6 +518,14 @@ public class BoardShop : MonoBehaviour
         GameDataManager.Instance.EquipBoard(currFocusedIndex);
         RefreshUI(currFocusedIndex);
 
+        // The level-up guide opens only on the first equip, and it runs LevelUpClick when it
+        // closes.
+        if (!MyPlayerPrefs.HaveLevelUpBoard)
+        {
+            isTutorialSlide = false;
+            MyPlayerPrefs.HaveLevelUpBoard = true;
+            MainUIController.Instance.boardLevelGuide.OpenPanel(LevelUpClick, 0.2f);
+        }
     }
 
     public Board[] GetBoardItems()

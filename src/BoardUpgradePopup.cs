@@ -56,7 +56,12 @@ public class BoardUpgradePopup : BasePopup
 
     public override void CoinClickHandler()
     {
+        // Coins pay for one level at the price of the chosen stat; short of it, nothing happens.
+        string price = abilityType == BoardData.BoardAbilityType.Power ? boardData.power.price : boardData.defense.price;
+        if (!Singleton<GameDataManager>.Instance.LargerOrEqualsThan(price))
+            return;
         base.CoinClickHandler();
+        Singleton<GameDataManager>.Instance.ReduceCoin(price);
         Upgrade();
         CloseHandler();
     }

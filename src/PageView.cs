@@ -45,8 +45,8 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         int num = boardDataArr.Length;
         int count = 0;
 
-        // Page count is quotient plus remainder, not a ceiling: 31 boards gives 3 + 1 = 4 pages.
-        int numb = num / 10 + num % 10;
+        // Pages of ten, the last one partly filled: 31 boards give 4 pages.
+        int numb = (num + 9) / 10;
 
         for (int i = 0; i < numb; i++)
         {
@@ -57,8 +57,8 @@ public class PageView : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 
             for (int j = 0; j < 10; j++)
             {
-                // Item creation stops at index 31, whatever the array length.
-                if (i * 10 + j >= 31)
+                // Item creation stops after the last board.
+                if (i * 10 + j >= num)
                     break;
                 GameObject obj = Instantiate(boardItem);
                 obj.transform.SetParent(pageObj.transform);

@@ -1419,7 +1419,8 @@ namespace MiveVex {
 
 		#region Full Level Board
 
-		public BoardData fullLevelBoard;
+		// Runtime state only: null while no trial runs (a serialized field would never be null).
+		[NonSerialized] public BoardData fullLevelBoard;
 		public EditorBoardSprteAssets BoardSprteAssets;
 
 		public void SetFullLevelBoard(int _boardID)
