@@ -163,6 +163,14 @@ namespace MoreMountains.InfiniteRunnerEngine
 			TriggerEnter(other.gameObject);
 		}
 
+		/// <summary>
+		/// The same for a character that lives in 2-D (SBall and its blocks).
+		/// </summary>
+		protected virtual void OnTriggerEnter2D(Collider2D other)
+		{
+			TriggerEnter(other.gameObject);
+		}
+
 		protected virtual void TriggerEnter(GameObject collidingObject)
 		{
 		}
