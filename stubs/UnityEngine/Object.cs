@@ -59,11 +59,12 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject clone = Serialization.CloneHierarchy(source, map);
             clone.name = source.name + "(Clone)";
-            if (parent != null) clone.transform.SetParent(parent, false);
+            Serialization.RemapReferences(map);
+            // Attached without activation: Awake runs below, once the copy's references are set.
+            if (parent != null) clone.transform.SetParentRaw(parent);
             if (pos.HasValue) { clone.transform.position = pos.Value; clone.transform.rotation = rot.Value; }
             else if (parent != null && worldStays) { clone.transform.position = source.transform.position; clone.transform.rotation = source.transform.rotation; }
-            Serialization.RemapReferences(map);
-            Engine.AddToScene(clone);
+            if (parent == null || parent.gameObject.inScene) Engine.AddToScene(clone);
             clone.ActivateTree();
             return original is GameObject ? clone : map[original];
         }
