@@ -144,6 +144,7 @@ namespace MiveVex
             flyPercent = ThemeManager.Instance.theme.itemAsset.FlyPercent;
             adBoxPercent = ThemeManager.Instance.theme.itemAsset.AdBoxPercent;
 
+            userData = JsonFx.Json.JsonReader.Deserialize<UserData>(PlayerPrefs.GetString(USER_DATA, "")) ?? new UserData();
             GetChapterData();
             GetBoardData();
             GetCharacterData();
@@ -557,8 +558,8 @@ namespace MiveVex
 
         public int GetHighDistance(int chapterIndex)
         {
-            // Per-chapter bests use keys like "highDistance_3". The key without a suffix is a
-            // separate entry, and it is the only one SetHighDistance writes.
+            // Per-chapter bests use keys like "highDistance_3"; SetHighDistance writes the selected
+            // chapter's key as well as the one without a suffix.
             return PlayerPrefs.GetInt(HIGH_DISTANCE + "_" + chapterIndex, 0);
         }
 
@@ -570,6 +571,7 @@ namespace MiveVex
         public void SetHighDistance(int distance)
         {
             PlayerPrefs.SetInt(HIGH_DISTANCE, distance);
+            PlayerPrefs.SetInt(HIGH_DISTANCE + "_" + userData.selectChapterID, distance);
         }
 
         void OnEnable()

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.UI.InputField (Unity UI): holds its text and raises onValueChanged when
-// the text changes (not while a scene or prefab is being built); a click focuses it (selects it in the event system).
+// the text changes (not while a scene or prefab is being built); a click focuses it (selects it in the event system),
+// and while focused a digit or letter key adds its character (Backspace removes the last one).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -29,6 +30,16 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsInteractable()) Select();
+        }
+
+        private void Update()
+        {
+            if (EventSystem.current == null || EventSystem.current.currentSelectedGameObject != gameObject) return;
+            // A key counts on the frame it is pressed and still held (once per press).
+            bool Typed(KeyCode k) => Input.GetKeyDown(k) && Input.GetKey(k);
+            if (Typed(KeyCode.Backspace) && m_Text.Length > 0) text = m_Text.Substring(0, m_Text.Length - 1);
+            for (var k = KeyCode.Alpha0; k <= KeyCode.Z; k++)
+                if ((k <= KeyCode.Alpha9 || k >= KeyCode.A) && Typed(k)) text = m_Text + (char)k;
         }
     }
 }

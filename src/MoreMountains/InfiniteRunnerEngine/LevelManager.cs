@@ -217,7 +217,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 				}
 				else
 				{
-					GameDataManager.Instance.SetHighDistance(dataManager.userData.GetSelectedChapter().goalDistance);
+					SceneTestGameDataManager.Instance.SetHighDistance(dataManager.userData.GetSelectedChapter().goalDistance);
 				}
 			}
 			else
@@ -229,7 +229,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 				}
 				else
 				{
-					GameDataManager.Instance.SetHighDistance(dataManager.GetDistance());
+					SceneTestGameDataManager.Instance.SetHighDistance(dataManager.GetDistance());
 				}
 			}
 			
