@@ -8,6 +8,8 @@
 //   show [OBJECT]     print the texts shown under the object (all scenes' objects without one)
 //   scene             print the active scene and its root objects
 //   quit              end
+// The finger also drives the Rewired touch pad: its offset from where it went down, in half screens,
+// is the "Horizontal Axis" and "Vertical Axis" actions.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -47,15 +49,15 @@ public static class Program
                 Engine.Step();
                 break;
             case "touch":
-                Input.TouchAt(new Vector2(float.Parse(p[1]), float.Parse(p[2])));
+                Touch(new Vector2(float.Parse(p[1]), float.Parse(p[2])));
                 Engine.Step();
                 break;
-            case "release": Input.ReleaseTouch(); Engine.Step(); break;
+            case "release": Touch(null); Engine.Step(); break;
             case "swipe":
                 var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
                 var dir = p[1] switch { "left" => Vector2.left, "right" => Vector2.right, "up" => Vector2.up, "down" => Vector2.down, _ => throw new ArgumentException("swipe left|right|up|down") };
-                for (int i = 0; i <= 6; i++) { Input.TouchAt(from + dir * (Screen.width * 0.06f * i)); Engine.Step(); }
-                Input.ReleaseTouch(); Engine.Step();
+                for (int i = 0; i <= 6; i++) { Touch(from + dir * (Screen.width * 0.06f * i)); Engine.Step(); }
+                Touch(null); Engine.Step();
                 break;
             case "key":
                 var key = (KeyCode)Enum.Parse(typeof(KeyCode), p[1], true);
@@ -80,6 +82,18 @@ public static class Program
             default: Console.WriteLine("player: unknown input " + p[0]); break;
         }
         return true;
+    }
+
+    private static Vector2? touchStart;
+
+    /// <summary>Puts the finger down at (or moves it to) a point, or lifts it (null), with the touch pad axes.</summary>
+    private static void Touch(Vector2? at)
+    {
+        if (at == null) Input.ReleaseTouch(); else Input.TouchAt(at.Value);
+        touchStart = at == null ? null : touchStart ?? at;
+        var d = at == null ? Vector2.zero : at.Value - touchStart.Value;
+        Rewired.ReInput.SetAxis("Horizontal Axis", d.x / (Screen.width / 2f));
+        Rewired.ReInput.SetAxis("Vertical Axis", d.y / (Screen.height / 2f));
     }
 
     private static GameObject Find(string name) => GameObject.Find(name);

@@ -646,9 +646,8 @@ public class InGameUICanvasComp : Singleton<InGameUICanvasComp>
                 }
             }
 
-            // The displayed total is added to the mission gold on every call, so it adds up over
-            // repeated updates rather than storing the latest value.
-            miss.goldcoin += temp;
+            // The mission gold keeps the highest total shown in this level.
+            miss.goldcoin = Mathf.Max(miss.goldcoin, temp);
             miss.save();
         }
 
@@ -681,18 +680,10 @@ public class InGameUICanvasComp : Singleton<InGameUICanvasComp>
     }
 
     /// <summary>
-    /// A previous total of 0 returns early without changing the display. Otherwise any running
-    /// coin-add coroutine is stopped before the total is redrawn.
+    /// Any running coin-add coroutine is stopped before the total is redrawn.
     /// </summary>
     public void UpdateCoin(int prevTotalCoin, int totalCoin, int multiplier)
     {
-        if (prevTotalCoin == 0)
-        {
-            string strTotalCoin = MiveVexUtil.NumericFormatCommaString(totalCoin);
-
-            return;
-        }
-
         // Text Color Manipulation
         Color newColor = Color.yellow;
         bool isHigher = GameDataManager.Instance.LargerOrEqualsThan(prevTotalCoin.ToString());

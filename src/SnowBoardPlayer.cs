@@ -1234,6 +1234,12 @@ public class SnowBoardPlayer : PlayableCharacter
 
     protected override void TriggerEnter(GameObject collidingObject)
     {
+        // Each track section's volume is tagged "Map": entering it makes it the level's current map.
+        if (collidingObject.CompareTag("Map"))
+        {
+            LevelManager.Instance.LastEnterMap = collidingObject;
+        }
+
         if (collidingObject.CompareTag("NeonObstacles"))
         {
             if (healthComponent != null)
@@ -1371,6 +1377,19 @@ public class SnowBoardPlayer : PlayableCharacter
         {
             feverComponent.StartFlyFever(rocketDuration);
             _stateStackManager.ChangeToRocket(this, rocketPrepareDuration);
+        }
+    }
+
+    /// <summary>
+    /// At the finish line: the rider leaves its state for the path through the given points and
+    /// dances at its end. The path tween alone moves it from here.
+    /// </summary>
+    public void StartFinish(Vector3[] nodePositions)
+    {
+        if (!isDead)
+        {
+            _stateStackManager.ChangeToFinish(this, nodePositions);
+            _rigidbodyInterface.Velocity = Vector3.zero;
         }
     }
 

@@ -992,7 +992,7 @@ namespace MiveVex {
 		}
 
 		public int GetHighDistance (int chapterIndex) {
-			return 0;
+			return (int)chapterData.GetChapterByID(chapterIndex).highDistance;
 		}
 
 		public int GetHighDistance () {
@@ -1007,8 +1007,16 @@ namespace MiveVex {
 		{
 		}
 
+		/// <summary>
+		/// The chapter keeps its best distance and score (its stage progress, and the new-record
+		/// marker of its next run).
+		/// </summary>
 		public void SetHighDistance (int chapterIndex, int distance, int totalScore)
 		{
+			Chapter chapter = chapterData.GetChapterByID(chapterIndex);
+			chapter.highDistance = Mathf.Max(chapter.highDistance, distance);
+			chapter.highScore = Mathf.Max(chapter.highScore, totalScore);
+			DataManager.Instance.SaveChapterData();
 		}
 
 		void OnEnable()

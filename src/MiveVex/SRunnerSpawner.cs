@@ -59,6 +59,7 @@ namespace MiveVex
         
         public bool hideDeco = false;
         public List<ResetableGameObject> _cashedFeverMapList = null;
+        private List<IResetable> _cashedResetables = new List<IResetable>();
 
         protected MultipleObjectPooler _SRunPooler;
         
@@ -217,6 +218,7 @@ namespace MiveVex
             {
                 go.transform.SetPositionAndRotation(spawnPosition, Quaternion.identity);
                 go.SetActive(true);
+                RespawnSection(go);
                 // Fly items on the previous section are switched off when a coin map is placed
                 // after it.
                 RemoveLastMapFlyItem(LastSpawnedTransform);
@@ -325,6 +327,7 @@ namespace MiveVex
             {
                 throw new System.Exception(this.gameObject.name + " is trying to spawn objects that don't have a PoolableObject component.");
             }
+            RespawnSection(go);
 
             // The random z gap is skipped for the first section so it sits exactly at the
             // spawner's position.
@@ -366,6 +369,20 @@ namespace MiveVex
                 {
                     _cashedFeverMapList[i].OnRespawn();
                 }
+            }
+        }
+
+        /// <summary>
+        /// A pooled section comes back in its start state: every resetable piece on it (coins,
+        /// obstacles, panels), inactive ones included, is respawned.
+        /// </summary>
+        protected virtual void RespawnSection(GameObject section)
+        {
+            _cashedResetables.Clear();
+            section.GetComponentsInChildren(true, _cashedResetables);
+            for (int i = 0; i < _cashedResetables.Count; i++)
+            {
+                _cashedResetables[i].OnRespawn();
             }
         }
 

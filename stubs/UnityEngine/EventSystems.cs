@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.EventSystems (Unity engine core): the event system that the host's clicks
 // go through; a click calls IPointerClickHandler on the clicked object's components (not under a
-// CanvasGroup whose blocksRaycasts is off). EventTrigger runs its entries for the events it receives.
+// CanvasGroup whose blocksRaycasts is off). A finger put down anywhere (Input.TouchAt) goes down on the
+// topmost touch area, an active object stretched over the whole screen by its RectTransform anchors with
+// pointer down/up handlers, and its lift goes up on the same object. EventTrigger runs its entries for
+// the events it receives.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,6 +41,29 @@ namespace UnityEngine.EventSystems
         protected virtual void OnEnable() { _current = this; }
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
+
+        private GameObject pressed;
+
+        protected virtual void Update()
+        {
+            if (Input.GetMouseButtonDown(0))
+            {
+                pressed = Engine.SceneObjects().LastOrDefault(IsTouchArea);
+                foreach (var h in Handlers<IPointerDownHandler>(pressed)) h.OnPointerDown(new PointerEventData(this) { pointerPress = pressed, position = Input.mousePosition });
+            }
+            if (Input.GetMouseButtonUp(0) && pressed != null)
+            {
+                foreach (var h in Handlers<IPointerUpHandler>(pressed)) h.OnPointerUp(new PointerEventData(this) { pointerPress = pressed, position = Input.mousePosition });
+                pressed = null;
+            }
+        }
+
+        private static bool IsTouchArea(GameObject go) =>
+            go.activeInHierarchy && go.transform is RectTransform rt && rt.anchorMin == Vector2.zero && rt.anchorMax == Vector2.one
+            && !CanvasGroup.IsRaycastBlocked(go) && (Handlers<IPointerDownHandler>(go).Any() || Handlers<IPointerUpHandler>(go).Any());
+
+        private static List<T> Handlers<T>(GameObject go) =>
+            go == null ? new List<T>() : go.GetComponents<IEventSystemHandler>().Where(h => !(h is Behaviour b) || b.enabled).OfType<T>().ToList();
 
         /// <summary>What a tap on the object does: down, up and click on its handlers, if it is active.</summary>
         public static bool Click(GameObject target)

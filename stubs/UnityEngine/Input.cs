@@ -41,8 +41,10 @@ namespace UnityEngine
 
         // ---- what the host does ----
         /// <summary>Presses a key this frame (down now, up on the frame after next is stepped).</summary>
-        public static void PressKey(KeyCode key) { Expire(); down.Add(key); held.Add(key); keyFrame = Time.frameCount + 1; }
-        public static void ReleaseKey(KeyCode key) { held.Remove(key); up.Add(key); keyFrame = Time.frameCount + 1; }
+        public static void PressKey(KeyCode key) { Seen(); down.Add(key); held.Add(key); keyFrame = Time.frameCount + 1; }
+        public static void ReleaseKey(KeyCode key) { Seen(); held.Remove(key); up.Add(key); keyFrame = Time.frameCount + 1; }
+        /// <summary>Down/up events of a frame already run are over when the host acts again.</summary>
+        private static void Seen() { Expire(); if (Time.frameCount >= keyFrame) { down.Clear(); up.Clear(); } }
         /// <summary>Moves the pointer (touch 0 and the mouse) to a screen point and holds it down.</summary>
         public static void TouchAt(Vector2 pos)
         {

@@ -46,23 +46,22 @@ namespace MiveVex.State
         }
 
         /// <summary>
-        /// Starts the path at the player with both middle points at the midpoint to the first node,
-        /// then follows every node; nodes must hold at least one point.
+        /// Straight segments in groups of four (start, the midpoint twice, end): the player to the
+        /// first node, then node to node; nodes must hold at least one point.
         /// </summary>
         Vector3[] CreateLeanTweenPathPosition(Vector3 playerPosition, Vector3[] linesLocalPosition)
         {
             var nodes = linesLocalPosition;
-            // Two nodes give six points: player, midpoint, midpoint, node 0, node 0, node 1.
-            Vector3[] results = new Vector3[nodes.Length + 4];
-            results[0] = playerPosition;
-            results[1] = (playerPosition + nodes[0]) / 2;
-            results[2] = (playerPosition + nodes[0]) / 2;
-            results[3] = nodes[0];
-
+            // Two nodes give eight points: player, midpoint, midpoint, node 0, node 0, midpoint,
+            // midpoint, node 1.
+            Vector3[] results = new Vector3[nodes.Length * 4];
             for(int i=0; i<nodes.Length; ++i)
             {
-                int idx = i + 4;
-                results[idx] = nodes[i];
+                Vector3 from = i == 0 ? playerPosition : nodes[i - 1];
+                results[i * 4] = from;
+                results[i * 4 + 1] = (from + nodes[i]) / 2;
+                results[i * 4 + 2] = (from + nodes[i]) / 2;
+                results[i * 4 + 3] = nodes[i];
             }
 
             return results;

@@ -168,9 +168,8 @@ namespace MiveVex.State
             if (noUsePosition == Vector3.zero)
             {
                 // Each segment is start, two equal midpoint controls and end, which makes a
-                // straight line. There is one lead-in segment plus one per node pair, so the last
-                // group of four stays unset.
-                Vector3[] paths = new Vector3[(validPositions.Length + 1) * 4];
+                // straight line: one lead-in segment plus one per node pair.
+                Vector3[] paths = new Vector3[validPositions.Length * 4];
                 paths[0] = playerPosition;
                 paths[1] = (playerPosition + validPositions[0]) / 2.0f;
                 paths[2] = (playerPosition + validPositions[0]) / 2.0f;
@@ -189,7 +188,7 @@ namespace MiveVex.State
             }
             else
             {
-                Vector3[] paths = new Vector3[(validPositions.Length + 2) * 4];
+                Vector3[] paths = new Vector3[(validPositions.Length + 1) * 4];
                 // Projects the player onto the segment from the node behind to the first node
                 // ahead, so the path first joins the rail there.
                 Vector3 projectedPoint = Vector3.Project(playerPosition - noUsePosition, validPositions[0] - noUsePosition) + noUsePosition;

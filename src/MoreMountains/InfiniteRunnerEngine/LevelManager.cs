@@ -1072,13 +1072,14 @@ namespace MoreMountains.InfiniteRunnerEngine
 
 			var userData = GameDataManager.Instance.userData;
 			// Unlocks the level after the selected one. Example: selectedLevelIndex 3 raises
-			// optionalMaxLevel to 4 and unlocks chapterLevels[4]. chapterLevels must have that
-			// index.
+			// optionalMaxLevel to 4 and unlocks chapterLevels[4]; after the last level there is
+			// none to unlock.
 			if (userData.optionalMaxLevel < userData.selectedLevelIndex + 1)
 			{
 				userData.optionalMaxLevel = userData.selectedLevelIndex + 1;
 			}
-			GameDataManager.Instance.chapterLevels[userData.optionalMaxLevel].isUnLuck = true;
+			if (userData.optionalMaxLevel < GameDataManager.Instance.chapterLevels.Count)
+				GameDataManager.Instance.chapterLevels[userData.optionalMaxLevel].isUnLuck = true;
 			GameDataManager.Instance.GetCurrChapterLevel().isPass = true;
 			DataManager.Instance.SaveUserData();
 			

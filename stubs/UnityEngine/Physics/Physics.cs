@@ -3,7 +3,9 @@
 // velocity (Rigidbody.cs), the 2-D step runs (Physics2D.cs), then every pair of live colliders where
 // one is a trigger and one has a Rigidbody (on itself or a parent; not both the same one) is tested
 // for overlap: OnTriggerEnter on the first step they touch, OnTriggerStay on later ones, OnTriggerExit
-// when they part, sent to the collider's object and to its Rigidbody's object. Solids do not collide.
+// when they part, sent to the collider's object and to its Rigidbody's object. A moving body's solid
+// sphere that sinks into another solid is pushed back out onto its surface, losing the velocity into
+// it (a resting contact: no bounce, no friction); other solids pass through each other.
 // Queries test the same shapes, honour the layer mask, hit triggers (Unity's default) and, as in
 // Unity, miss a collider that the ray or sphere starts inside.
 using System.Collections.Generic;
@@ -53,7 +55,29 @@ namespace UnityEngine
             foreach (var b in bodies.ToArray())
                 if (!b.destroyed && b.gameObject.activeInHierarchy) b.Step(dt);
             Physics2D.Step(dt);
+            Contacts();
             Triggers();
+        }
+
+        private static void Contacts()
+        {
+            var solids = colliders.Where(c => c.Live && !c.isTrigger).ToArray();
+            foreach (var s in solids.OfType<SphereCollider>())
+            {
+                var rb = s.attachedRigidbody;
+                if (rb == null || rb.isKinematic || rb.IsSleeping()) continue;
+                foreach (var c in solids)
+                {
+                    if (c == s || c.attachedRigidbody == rb) continue;
+                    Vector3 center = s.WorldCenter, d = center - c.ClosestPoint(center);
+                    float r = s.WorldRadius, dist = d.magnitude;
+                    if (dist >= r || dist < 1e-6f) continue;
+                    Vector3 n = d / dist;
+                    rb.transform.position += n * (r - dist);
+                    float into = Vector3.Dot(rb.velocity, n);
+                    if (into < 0f) rb.velocity -= n * into;
+                }
+            }
         }
 
         private static void Triggers()
