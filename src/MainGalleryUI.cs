@@ -43,8 +43,9 @@ public class MainGalleryUI : MonoBehaviour
     {
 
         // Init is called again after the reward animation, so old listeners are dropped first to
-        // keep one claim handler.
+        // keep one claim handler and one Info handler.
         RewardBtn.onClick.RemoveAllListeners();
+        InfoBtn.onClick.RemoveAllListeners();
 
         Chapter parentChapter = null;
         // If several chapters share chapterIndex, the last match wins.
@@ -88,14 +89,14 @@ public class MainGalleryUI : MonoBehaviour
 
         string text = "";
 
-        // Any reward type other than Jewel uses sprite 6 of the TMP sprite asset.
+        // Sprite 6 of the TMP sprite asset is the jewel, 5 the coin.
         if (parentImage.rewardType == GalleryImage.RewardType.Jewel)
         {
-            text += "<sprite=5>";
+            text += "<sprite=6>";
         }
         else
         {
-            text += "<sprite=6>";
+            text += "<sprite=5>";
         }
 
         RewardText.text = text + parentImage.rewardAmount.ToString();

@@ -88,6 +88,20 @@ public class MainUITransition : MonoBehaviour
             CURRENT_OVERLAY = overlay;
             if (overlay >= 0 && overlay < all.Length && all[overlay] != null)
                 all[overlay].SetActive(true);
+            if (overlay == GALLERY) ShowGallery();
+        }
+    }
+
+    /// <summary>
+    /// Fills the gallery's pages (one MainGalleryUI per picture, imageIndex set in the scene) with
+    /// the pictures of the selected chapter.
+    /// </summary>
+    void ShowGallery()
+    {
+        foreach (MainGalleryUI page in galleryOverlay.GetComponentsInChildren<MainGalleryUI>(true))
+        {
+            page.chapterIndex = GameDataManager.Instance.userData.selectChapterID;
+            page.Init();
         }
     }
 

@@ -2,7 +2,8 @@
 // Play(name) enters the state of that name, whose normalizedTime then advances with game time and reaches
 // 1 after one play (a state lasts Animator.StateLength seconds unless the scene file sets stateLengths).
 // Animation events have no source here: the scene file may name, per state, a method that the state
-// sends to the object's components when it ends ("events": {"state": "Method"}).
+// sends to the object's components when it ends ("events": {"state": "Method"}). Shown again, it restarts
+// in the state the file names.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +86,14 @@ namespace UnityEngine
             new AnimatorStateInfo { stateName = state, normalizedTime = stateTime / Length(state), length = Length(state) };
 
         private float Length(string s) => stateLengths.TryGetValue(s, out var l) && l > 0f ? l : DefaultStateLength;
+
+        // As in Unity, an animator shown again (or re-enabled) starts over in its default state.
+        private string entryState;
+        private void OnEnable()
+        {
+            if (entryState == null) entryState = state;
+            else Enter(entryState);
+        }
 
         private void Enter(string s)
         {
