@@ -7,6 +7,7 @@
 //   key NAME          press and release a key (a UnityEngine.KeyCode name, e.g. Escape)
 //   show [OBJECT]     print the texts shown under the object (all scenes' objects without one)
 //   scene             print the active scene and its root objects
+//   load SCENE        load a scene by name (objects kept from earlier scenes stay) and run one frame
 //   quit              end
 using System;
 using System.Linq;
@@ -77,6 +78,7 @@ public static class Program
                 foreach (var go in Engine.RootObjects())
                     Console.WriteLine("  " + go.name + (go.activeSelf ? "" : " (inactive)"));
                 break;
+            case "load": SceneManager.LoadScene(rest); Engine.Step(); break;
             default: Console.WriteLine("player: unknown input " + p[0]); break;
         }
         return true;

@@ -141,9 +141,10 @@ public class CoinLuckDraw : MonoBehaviour
             Debug.Log("已领取");
             return;
         }
-        // This assumes a draw has started, since audioSource is only assigned in the Finished
-        // branch.
-        audioSource.Stop();
+        // audioSource is only assigned in the Finished branch. The draw timer is cleared so a
+        // later draw does not run the fallback on a stale start time.
+        audioSource?.Stop();
+        SetSkateboardDraw("-1");
         isReceive = true;
         PlayerPrefs.SetFloat("Multiple_Lottery", 0);
         Singleton<GUIManager>.Instance.UIWinCanvas.GetComponent<MiveVex.UI.UIWinCanvas>().GetChildByName("Raffle").GetComponent<Image>().fillAmount = 0;
