@@ -8,6 +8,7 @@
 //   key NAME          press and release a key (a UnityEngine.KeyCode name, e.g. Escape)
 //   show [OBJECT]     print the texts shown under the object (all scenes' objects without one)
 //   scene             print the active scene and its root objects
+//   load SCENE        load a scene by name (objects kept from earlier scenes stay) and run one frame
 //   quit              end
 // The finger also drives the Rewired touch pad: its offset from where it went down, in half screens,
 // is the "Horizontal Axis" and "Vertical Axis" actions.
@@ -80,6 +81,7 @@ public static class Program
                 foreach (var go in Engine.RootObjects())
                     Console.WriteLine("  " + go.name + (go.activeSelf ? "" : " (inactive)"));
                 break;
+            case "load": SceneManager.LoadScene(rest); Engine.Step(); break;
             default: Console.WriteLine("player: unknown input " + p[0]); break;
         }
         return true;
