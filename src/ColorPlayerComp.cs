@@ -482,6 +482,7 @@ public class ColorPlayerComp : MiveVex.DataManagerAccessClassParent
 			hpComp.OnHitSameColorObstacle();
 			sbp.OnHittedByColorObstacle(isSameColor: true);
 			Singleton<FeverComponent>.Instance.BreakBlock();
+			if(!LevelManager.Instance.IsTutorial) OnBreakColorToAchievement(obsColor, comboValue);
 			PlaySameBlockSoundByCombo();
 		}
 		else

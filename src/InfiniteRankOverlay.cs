@@ -42,8 +42,8 @@ public class InfiniteRankOverlay : MonoBehaviour
             long leaderBoardStartDateTime = scriptData.GetLong("weekEnd") ?? default;
 
 
-            // Every call starts a new countdown coroutine; only the last handle is kept and killed
-            // in OnDestroy.
+            // A new countdown replaces the one of the previous call.
+            Timing.KillCoroutines(handler);
             handler = Timing.RunCoroutine(printRemainTime(weekCount,leaderBoardStartDateTime));
             TimeText.gameObject.SetActive(true);
 
@@ -105,7 +105,7 @@ public class InfiniteRankOverlay : MonoBehaviour
                     SetRankListItem(RankListItems[4], thousandList[0], myUserID);
                 }
 
-                List<GSData> tenThousandList = scriptData.GetGSData("data").GetGSData("thousand").GetGSDataList("data");
+                List<GSData> tenThousandList = scriptData.GetGSData("data").GetGSData("tenThousand").GetGSDataList("data");
                 if (tenThousandList.Count != 0)
                 {
                     SetRankListItem(RankListItems[5], tenThousandList[0], myUserID);

@@ -197,7 +197,7 @@ public class MissionQuest : MonoBehaviour
                 endlesslevel.StartValue = Singleton<GameDataManager>.Instance.ingameTotalCoin;
                 break;
             case 2:
-                endlesslevel.StartValue = Singleton<LevelManager>.Instance.DebugCharacter.GetComponent<ColorPlayerComp>().ComboValue;
+                endlesslevel.StartValue = Singleton<LevelManager>.Instance.CurrentPlayingCharacter.colorComponent.ComboValue;
                 break;
             case 5:
                 // Type 5 is timed: one Collect tick per second, target times, for example target

@@ -43,6 +43,8 @@ public class MissionQuestPlayerPrefs
             penguin = PlayerPrefs.GetInt(key + id.ToString() + "penguin");
             fallground = PlayerPrefs.GetInt(key + id.ToString() + "fallground");
             rightcolor = PlayerPrefs.GetInt(key + id.ToString() + "rightcolor");
+            HowManyMeters = PlayerPrefs.GetInt(key + id.ToString() + "HowManyMeters");
+            Nowturnover = PlayerPrefs.GetInt(key + id.ToString() + "Nowturnover");
             goldcoin = PlayerPrefs.GetInt(key + id.ToString() + "goldcoin");
             Combonumber = PlayerPrefs.GetInt(key + id.ToString() + "Combonumber");
             Turnover = PlayerPrefs.GetInt(key + id.ToString() + "Turnover");
@@ -69,6 +71,8 @@ public class MissionQuestPlayerPrefs
         PlayerPrefs.SetInt(key + id.ToString() + "penguin", penguin);
         PlayerPrefs.SetInt(key + id.ToString() + "fallground", fallground);
         PlayerPrefs.SetInt(key + id.ToString() + "rightcolor", rightcolor);
+        PlayerPrefs.SetInt(key + id.ToString() + "HowManyMeters", HowManyMeters);
+        PlayerPrefs.SetInt(key + id.ToString() + "Nowturnover", Nowturnover);
         PlayerPrefs.SetInt(key + id.ToString() + "goldcoin", goldcoin);
         PlayerPrefs.SetInt(key + id.ToString() + "Combonumber", Combonumber);
         PlayerPrefs.SetInt(key + id.ToString() + "Turnover", Turnover);
@@ -86,6 +90,8 @@ public class MissionQuestPlayerPrefs
         penguin = 0;
         fallground = 0;
         rightcolor = 0;
+        HowManyMeters = 0;
+        Nowturnover = 0;
         goldcoin = 0;
         Combonumber = 0;
         Turnover = 999;

@@ -125,6 +125,8 @@ public class RankingList : MonoBehaviour
 
     private void SetRankingMessage(string str)
     {
+        // Each tab pins its own row, if it has one.
+        ownMessage.SetActive(false);
         // A null list, as after CloseGame, draws no rows.
         if (str == "levelList" && levelList != null)
         {

@@ -5,6 +5,9 @@ using DG.Tweening;
 using MiveVex;
 using Newtonsoft.Json;
 using System;
+using System.Collections.Generic;
+using GameSparks.Api.Requests;
+using GameSparks.Core;
 using UnityEngine.Events;
 using Random = UnityEngine.Random;
 
@@ -117,12 +120,40 @@ namespace MiveVex {
 
 		}
 		
+		/// <summary>
+		/// Posts a score to the server's board of that type ("level" or "distance"); the board keeps
+		/// each player's best.
+		/// </summary>
 		public void UploadRankInfo(string name, string type, int level){
 			Debug.Log("上传排行榜数据： 类型  "+type +" 数据  "+level);
+			new LogEventRequest().SetEventKey("postRankInfo").SetEventAttribute("leaderboard", type)
+				.SetEventAttribute("userName", name).SetEventAttribute("score", level).Send(null);
 		}
 		
+		/// <summary>
+		/// Fetches the level and distance boards into DataManager.rankingData ({"levelList", "distanceList"}
+		/// of Rank rows: the top three, then the rows around the player or up to rank 100) and redraws
+		/// an open ranking list once both have come.
+		/// </summary>
 		public void GetRankInfos(){
-
+			var infos = new Dictionary<string, List<Rank>>();
+			foreach (string type in new[] { "level", "distance" }) {
+				new LogEventRequest().SetEventKey("getRankLeaderboard").SetEventAttribute("leaderboard", type).Send(response => {
+					if (response.HasErrors) return;
+					GSData board = response.ScriptData, data = board.GetGSData("data");
+					data = data.GetGSData("top3And100") ?? data;
+					var rows = new List<Rank>();
+					foreach (string part in new[] { "first", "data" })
+						foreach (GSData row in data.GetGSDataList(part) ?? new List<GSData>())
+							rows.Add(new Rank { rank = row.GetInt("rank") ?? 0, nickname = row.GetString("userName"), score = row.GetInt("score") ?? 0,
+								myself = row.GetString("userId") == board.GetString("userID") });
+					infos[type + "List"] = rows;
+					if (infos.Count < 2) return;
+					DataManager.Instance.rankingData = JsonConvert.SerializeObject(infos);
+					RankingList list = FindObjectOfType<RankingList>();
+					if (list != null) list.SetRankingList();
+				});
+			}
 		}
 		
 		private void OnDestroy(){

@@ -972,7 +972,8 @@ namespace MiveVex {
 			return userData.mission_pack || userData.total_pack;
 		}
 
-		static readonly string[] SELECTED_MISSION_KEYS = { "selectedMission1", "selectedMission2", "selectedMission3" };
+		// Each chapter keeps its own three slots.
+		string[] SELECTED_MISSION_KEYS => new[] { SELECTED_MISSION_KEY1, SELECTED_MISSION_KEY2, SELECTED_MISSION_KEY3 };
 
 		public SnowRunAchievement GetSelectedMission (int index) {
 			if (index < 0 || index >= SELECTED_MISSION_KEYS.Length) return null;
@@ -991,11 +992,11 @@ namespace MiveVex {
 
 		public int GetHighTotalScore (int chapterIndex)
 		{
-			return 0;
+			return PlayerPrefs.GetInt (ChapterHighScoreKey (chapterIndex), 0);
 		}
 
 		public int GetHighDistance (int chapterIndex) {
-			return 0;
+			return PlayerPrefs.GetInt (ChapterHighDistanceKey (chapterIndex), 0);
 		}
 
 		public int GetHighDistance () {
@@ -1006,12 +1007,33 @@ namespace MiveVex {
 			PlayerPrefs.SetInt (HIGH_DISTANCE, distance);
 		}
 
+		/// <summary>
+		/// The server board of endless distances (AdManager.UploadRankInfo posts "distance" runs to it too).
+		/// </summary>
+		const string INFINITY_LEADERBOARD = "distance";
+
+		/// <summary>
+		/// Asks the server for this week's endless board.
+		/// </summary>
 		public void GetInfinityLeaderboard(Action<GSData> callback)
 		{
+			new LogEventRequest ().SetEventKey ("getInfinityLeaderboard").SetEventAttribute ("leaderboard", INFINITY_LEADERBOARD).Send (response => {
+				if (response.HasErrors) HandleLog (response.Errors.JSON);
+				else callback (response.ScriptData);
+			});
 		}
 
+		/// <summary>
+		/// Keeps the chapter's best distance and score; the endless chapter's distance also goes to
+		/// the server board.
+		/// </summary>
 		public void SetHighDistance (int chapterIndex, int distance, int totalScore)
 		{
+			PlayerPrefs.SetInt (ChapterHighDistanceKey (chapterIndex), Mathf.Max (distance, GetHighDistance (chapterIndex)));
+			PlayerPrefs.SetInt (ChapterHighScoreKey (chapterIndex), Mathf.Max (totalScore, GetHighTotalScore (chapterIndex)));
+			if (chapterData.GetChapterByID (chapterIndex).isInfinityMode)
+				new LogEventRequest ().SetEventKey ("postInfinityDistance").SetEventAttribute ("leaderboard", INFINITY_LEADERBOARD)
+					.SetEventAttribute ("userName", DataManager.Instance.GetPlayerName ()).SetEventAttribute ("score", distance).Send (null);
 		}
 
 		void OnEnable()

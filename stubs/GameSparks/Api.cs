@@ -45,7 +45,8 @@ namespace GameSparks.Api.Requests
         {
             // The server gets a copy, as it would get the request's JSON.
             var sent = new GSData((IDictionary<string, object>)GSJson.From(attributes.JSON));
-            callback?.Invoke(new LogEventResponse(LocalServer.LogEvent(eventKey, sent)));
+            var response = new LogEventResponse(LocalServer.LogEvent(eventKey, sent));
+            callback?.Invoke(response);
         }
     }
 }

@@ -75,7 +75,8 @@ namespace GameSparks.Core
             var end = now.Date.AddDays(days == 0 ? 7 : days);
             var data = mine > 0
                 ? Obj("first", Rows(1, 3), "data", Rows(Math.Max(4, mine - 2), mine + 2))
-                : Obj("top3And100", Obj("first", Rows(1, 3), "data", Rows(4, 100)), "thousand", Obj("data", Rows(101, 1000)));
+                : Obj("top3And100", Obj("first", Rows(1, 3), "data", Rows(4, 100)), "thousand", Obj("data", Rows(101, 1000)),
+                    "tenThousand", Obj("data", Rows(1001, 10000)));
             return Obj("scoreExist", mine > 0, "userID", PlayerId, "weekCount", (long)ISOWeek.GetWeekOfYear(now),
                 "weekEnd", (long)(end - new DateTime(1970, 1, 1)).TotalMilliseconds, "data", data);
         }

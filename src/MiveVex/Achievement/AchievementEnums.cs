@@ -9,7 +9,9 @@ namespace MiveVex.Achievement
         UseAccelPanel, UseJumpPanel, RunForSeconds, GetALotOfCoin, GetArtifact, GetBronzeCoin, GetSilverCoin,
         GetGoldCoin, GetMagnet, GetColorPaint, GetHeart, Gliding, Fever, CompleteCombo, JumpGetCoin,
         BreakColor, BreakColor1, BreakColor2, BreakColor3, BreakColor4,
-        JumpBreakColor1, JumpBreakColor2, JumpBreakColor3, JumpBreakColor4, RightBreakColor1
+        JumpBreakColor1, JumpBreakColor2, JumpBreakColor3, JumpBreakColor4,
+        // The name ColorPlayerComp tests for the first colour: the same mission as BreakColor1.
+        RightBreakColor1 = BreakColor1
     }
 
     /// <summary>Whether a mission's progress restarts at 0 after each run (Value) or carries over.</summary>

@@ -14,8 +14,7 @@ namespace MiveVex.Achievement
 	public class AchievementManager : Singleton<AchievementManager>, EventListener<AchievementEvent>
 	{
 		/// <summary>
-		/// Resources paths indexed by selectChapterID, so chapter IDs must stay within 0 to 5 when
-		/// running without the server.
+		/// Resources paths indexed by selectChapterID; chapter 6 and above use the last list.
 		/// </summary>
 		private string[] CHAPTER_ACHIEVEMENT = new string[]
 		{
@@ -47,9 +46,9 @@ namespace MiveVex.Achievement
             if (GameDataManager.IsExist())
             {
                 dataManager = GameDataManager.Instance;
-                // isOnServer is true only when GameDataManager exists at Awake; in that case
-                // _achievements is never loaded.
-                isOnServer = true;
+                // Missions come from the server only on the GameSparks version; otherwise from the
+                // chapter's local list.
+                isOnServer = GameDataManager.Instance.Version == GameVersion.GameSparks;
             }
         }
 
@@ -93,7 +92,7 @@ namespace MiveVex.Achievement
             int selectChapterID = dataManager.userData == null ? 0 : dataManager.userData.selectChapterID;
             if (!isOnServer)
             {
-                this.LoadAchievementList(this.CHAPTER_ACHIEVEMENT[selectChapterID]);
+                this.LoadAchievementList(this.CHAPTER_ACHIEVEMENT[Mathf.Min(selectChapterID, CHAPTER_ACHIEVEMENT.Length - 1)]);
             }
 
             selectedAchievement[0] = dataManager.GetSelectedMission(0);
@@ -126,6 +125,10 @@ namespace MiveVex.Achievement
 
 		public void ResetSelectedAchievementByChapter()
 		{
+			if (!isOnServer)
+			{
+				this.LoadAchievementList(this.CHAPTER_ACHIEVEMENT[Mathf.Min(dataManager.userData.selectChapterID, CHAPTER_ACHIEVEMENT.Length - 1)]);
+			}
 			selectedAchievement[0] = dataManager.GetSelectedMission(0);
             selectedAchievement[1] = dataManager.GetSelectedMission(1);
             selectedAchievement[2] = dataManager.GetSelectedMission(2);
@@ -212,8 +215,7 @@ namespace MiveVex.Achievement
 
         /// <summary>
         /// A server request returns immediately, and the slot only changes when the response
-        /// arrives. The local path sets the slot and saves it at once, and never invokes the
-        /// callback.
+        /// arrives. The local path sets the slot, saves it and invokes the callback at once.
         /// </summary>
         public void AddRandomMissionToSelectedSlot(int index, Action callback = null)
         {
@@ -225,12 +227,14 @@ namespace MiveVex.Achievement
 
             selectedAchievement[index] = SelectRandomAchievement();
             dataManager.SetSelectedMission(index, selectedAchievement[index]);
+            if (callback != null)
+                callback();
         }
 
         public void SelectAchievementOnServer(int slotIndex, Action callback)
         {
-            // Requests are only sent for the DEFENCE_LADDER server version. For any other version,
-            // nothing happens and the callback is never called.
+            // Requests are only sent for the GameSparks version. For any other version, nothing
+            // happens and the callback is never called.
             if (GameDataManager.Instance.Version == GameVersion.GameSparks)
             {
                 GameSparks.Api.Requests.LogEventRequest logEventRequest = new GameSparks.Api.Requests.LogEventRequest();

@@ -138,7 +138,7 @@ namespace MiveVex.Achievement
             // ID returns false.
             if(colorSetID == 0)
             {
-                if(this.eventType == AchievementGameEventType.BreakColor || this.eventType == AchievementGameEventType.JumpBreakColor1)
+                if(this.eventType == AchievementGameEventType.BreakColor1 || this.eventType == AchievementGameEventType.JumpBreakColor1)
                 {
                     return true;
                 }

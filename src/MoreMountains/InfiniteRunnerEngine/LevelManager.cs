@@ -1057,6 +1057,11 @@ namespace MoreMountains.InfiniteRunnerEngine
 			missionData.HowManyMeters = 1500;
 			missionData.Turnover = missionData.Nowturnover;
 			missionData.save();
+			// The level's stars are the tasks of its table row met so far; the best count is kept.
+			ChapterLevel chapterLevel = GameDataManager.Instance.GetCurrChapterLevel();
+			chapterLevel.stars = Mathf.Max(chapterLevel.stars, missionData.GetSatr().Count);
+			clsUserAchievement.LevelStar(chapterLevel.LevleID, chapterLevel.stars);
+			DataManager.Instance.SaveChapterLevel();
 			
 			GUIManager.Instance.InGameUIScreen.SetActive(false);
 			GUIManager.Instance.UIWinCanvas.SetActive(true);
