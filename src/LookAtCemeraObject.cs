@@ -19,5 +19,21 @@ public class LookAtCemeraObject : MonoBehaviour
         _transform = GetComponent<Transform>();
     }
 
+    private void OnEnable()
+    {
+        cameraTransform = Camera.main.transform;
+    }
+
+    /// <summary>
+    /// Turns the object to face the way the camera looks, after the camera has moved this frame.
+    /// </summary>
+    private void LateUpdate()
+    {
+        cameraRotation = cameraTransform.rotation;
+        forward = cameraRotation * Vector3.forward;
+        up = cameraRotation * Vector3.up;
+        _transform.LookAt(_transform.position + forward, up);
+    }
+
     private Transform _cameraTransform;
 }

@@ -55,11 +55,10 @@ public class MyCoinEffect : MonoBehaviour
 				return listToLookAt[i];
 			}
 		}
-		// A miss still returns null, and only a later call gets the added object. A burst of 20
-		// from a pool of one shows 10 icons and grows the pool to 11.
+		// A miss grows the pool by one and hands out the new object.
 		if (PoolCanExpand)
 		{
-			AddOneObjectToThePool(type);
+			return AddOneObjectToThePool(type);
 		}
 		return null;
 	}
