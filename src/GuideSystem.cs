@@ -93,14 +93,12 @@ public class GuideSystem : MonoBehaviour
             foreach (XmlElement xe in xmlNodeList)
             {
                 Debug.Log("node1 NAME :" + xe.Name);
-                // One Guide object is created per top-level element and reused for every child.
-                // All entries added to a list therefore share the same instance, holding the last
-                // child's values.
-                Guide currGuide = new Guide();
+                // Each step gets its own Guide object.
                 if (xe.Name == "WeakGuide")
                 {
                     foreach (XmlElement node in xe.ChildNodes)
                     {
+                        Guide currGuide = new Guide();
                         currGuide.ID = int.Parse(node.GetAttribute("ID"));
                         currGuide.description = node.GetAttribute("Description");
                         currGuide.location = int.Parse(node.GetAttribute("BtnLocation"));
@@ -116,6 +114,7 @@ public class GuideSystem : MonoBehaviour
                         fg.guideID = int.Parse(node.GetAttribute("ID"));
                         foreach (XmlElement node1 in node.ChildNodes)
                         {
+                            Guide currGuide = new Guide();
                             currGuide.ID = int.Parse(node1.GetAttribute("ID"));
                             currGuide.description = node1.GetAttribute("Description");
                             currGuide.location = int.Parse(node1.GetAttribute("BtnLocation"));
@@ -139,8 +138,9 @@ public class GuideSystem : MonoBehaviour
     void Start()
     {
         GuidePanel.GetComponent<Animator>().enabled = false;
-        // Every click on the panel's child button advances the active guide.
-        GuidePanel.GetComponentInChildren<Button>().onClick.AddListener(ClickGuide);
+        // Every click on the panel's child button advances the active guide. The panel is hidden
+        // by Awake, so the search includes inactive objects.
+        GuidePanel.GetComponentInChildren<Button>(true).onClick.AddListener(ClickGuide);
     }
     public void InitGuide()
     {
@@ -313,7 +313,7 @@ public class GuideSystem : MonoBehaviour
     public void CheckBoardAttr(List<Guide> _guides,out bool _isMatchCondition)
     {
         if (manager.DifferenceBoardDef() > 0
-            && manager.LargerOrEqualsThan(manager.GetEquipedBoard().power.price))
+            && manager.LargerOrEqualsThan(manager.GetEquipedBoard().defense.price))
         {
             CanGuides.Enqueue(_guides[1]);
             _isMatchCondition = true;
@@ -443,12 +443,8 @@ public class GuideSystem : MonoBehaviour
                 }
                 else if(forceGuides[currGuideIndex].guideID == 5)//解锁新角色
                 {
-                    // This writes index 1 onto the equipped character object itself, not only onto
-                    // the view.
-                    GameDataManager.Instance.GetEquipedCharacter().index = 1;
-                 
                     GuidePanel.GetComponent<Image>().color = Color.black;
-                    OpenCharacterOverlay(GameDataManager.Instance.GetEquipedCharacter().index);
+                    OpenCharacterOverlay(1);
                 }
                
                 Timing.CallDelayed(1.5f, () =>

@@ -272,6 +272,9 @@ public class MainUIController : Singleton<MainUIController>
             foreach (Button b in new[] { m.startBtn.GetComponent<Button>(), m.infinityBtn.GetComponent<Button>(), m.TicketplayBtn, m.jwelBtn, m.adBtn, m.XBtn })
                 b.onClick.RemoveAllListeners();
             m.SetLevelInfo(GameDataManager.Instance.GetCurrChapterLevel());
+            // With the level panel up, a forced guide chain whose turn has come walks the player on.
+            if (GuideSystem.instance != null)
+                GuideSystem.instance.CheckGuide();
         }
     }
 

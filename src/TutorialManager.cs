@@ -174,6 +174,8 @@ public class TutorialManager : Singleton<TutorialManager>
 
     public void SkipTutorial()
     {
+        GameDataManager.Instance.isTutorial = false;
+
         Tutorial.GetTutorial(tutorialIndex).IsComplete = true;
 
         // Stops every pending MEC coroutine, including the CallDelayed callbacks below, so none
@@ -193,8 +195,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
         EventLogManager.SendEventLog(string.Format("{0}", "new_one_tutorial_complete")); 
 
-        // Only a finished tutorial clears coins and resets isTutorial; a skip leaves both
-        // untouched.
+        // Only a finished tutorial clears coins; a skip keeps them.
         GameDataManager.Instance.ClearCoin();
 
         Timing.KillCoroutines();

@@ -2,8 +2,10 @@
 // Play(name) enters the state of that name, whose normalizedTime then advances with game time and reaches
 // 1 after one play (a state lasts Animator.StateLength seconds unless the scene file sets stateLengths).
 // Animation events have no source here: the scene file may name, per state, a method that the state
-// sends to the object's components when it ends ("events": {"state": "Method"}). Shown again, it restarts
-// in the state the file names.
+// sends to the object's components when it ends ("events": {"state": "Method"}); a key "state?Param=value"
+// sends only while that parameter holds that value. "next": {"state": "other"} moves on to another state
+// when the state ends (an exit-time transition; keys as for events). Shown again, it restarts in the state
+// the file names.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +39,7 @@ namespace UnityEngine
         [SerializeField] private string state = "Entry";
         [SerializeField] private Dictionary<string, float> stateLengths = new Dictionary<string, float>();
         [SerializeField] private Dictionary<string, string> events = new Dictionary<string, string>();
+        [SerializeField] private Dictionary<string, string> next = new Dictionary<string, string>();
         private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         private float stateTime;
         private bool eventSent;
@@ -105,11 +108,20 @@ namespace UnityEngine
         private void Advance(float dt)
         {
             stateTime += dt * speed;
-            if (!eventSent && stateTime >= Length(state) && events.TryGetValue(state, out var method))
-            {
-                eventSent = true;
-                gameObject.SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
-            }
+            if (eventSent || stateTime < Length(state)) return;
+            eventSent = true;
+            string method = ForState(events), following = ForState(next);
+            if (following != null) Enter(following);
+            if (method != null) gameObject.SendMessage(method, null, SendMessageOptions.DontRequireReceiver);
+        }
+
+        private string ForState(Dictionary<string, string> d) =>
+            d.FirstOrDefault(e => e.Key == state || e.Key.StartsWith(state + "?") && Holds(e.Key.Substring(state.Length + 1))).Value;
+
+        private bool Holds(string condition)
+        {
+            var kv = condition.Split('=');
+            return parameters.TryGetValue(kv[0], out var v) && string.Equals(v.ToString(), kv[1], StringComparison.OrdinalIgnoreCase);
         }
 
         private static readonly List<Animator> all = new List<Animator>();
