@@ -43,6 +43,10 @@ public class InGameUIRewardCanvas : MonoBehaviour
 
         // disable effect       
         RewardScreen.SetActive(false);
+        foreach (Transform model in BoardSpawnTransform)
+        {
+            Destroy(model.gameObject);
+        }
 
         gameObject.SetActive(false);
 
@@ -87,8 +91,8 @@ public class InGameUIRewardCanvas : MonoBehaviour
             board.ParticleOff();
         }
 
-        // A listener is added on every open and never removed, so reopening stacks Close calls on
-        // one click.
+        // The listener of an earlier open is removed, so one click closes once.
+        OKButton.onClick.RemoveAllListeners();
         OKButton.onClick.AddListener(() =>
         {
             Close();

@@ -118,6 +118,10 @@ public class SkateboardDraw : MonoBehaviour
             board.isUnLuck = true;
             board.isBuy = true;
             Singleton<DataManager>.Instance.SaveBoardData();
+            // Won at the end of a level, it is queued for the new-board screen that comes before
+            // the next game over.
+            if (LevelManager.IsExist())
+                LevelManager.obtainedBoards.Add(board);
         }
         else
         {

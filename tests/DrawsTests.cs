@@ -5,7 +5,6 @@ using MiveVex;
 using MiveVex.UI;
 using MoreMountains.InfiniteRunnerEngine;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -13,6 +12,7 @@ using Xunit;
 public class DrawsTests : GameTest
 {
     private const string Wheel = "MainUI/Canvas/LuckyWheel";
+    private const string W = "UI/Canvas/Win/";
     private static GameDataManager GDM => GameDataManager.Instance;
     private static long Now => MiveVexUtil.ToJavascriptTicks(DateTime.UtcNow);
     private static long Coins => long.Parse(GDM.GetLargeCoinStringN().Replace(",", ""));
@@ -27,12 +27,17 @@ public class DrawsTests : GameTest
         BootTo("main_runtime");
     }
 
-    /// <summary>The win screen of a level, with its draws, over the managers the menu keeps.</summary>
+    /// <summary>The win screen at the end of the first chapter's level, its lottery gauge full and 120 coins won.</summary>
     private void Win()
     {
         Menu();
-        SceneManager.LoadScene("WinDraw");
-        Engine.Step();
+        PlayerPrefs.SetFloat("Multiple_Lottery", 0.9f);
+        var chapter = GDM.chapterData.GetChapterByID(0);
+        LoadingSceneManager.LoadScene(chapter.MySceneName, null, chapter);
+        Assert.True(Engine.RunUntil(() => Scene == chapter.MySceneName && GameManager.Instance.Status == GameManager.GameStatus.GameInProgress, 15f));
+        LevelManager.Instance.GameFinish();
+        Assert.True(Engine.RunUntil(() => GUIManager.Instance.UIWinCanvas.activeSelf, 12f));
+        WinCanvas.Cion = 120;
     }
 
     /// <summary>The reel child resting in the window (y 0) once a reel has centred.</summary>
@@ -49,19 +54,19 @@ public class DrawsTests : GameTest
         Win();
         long coins = Coins;
         Click("ADBtn");
-        var draw = GameObject.Find("UIWinCanvas/CoinLuckDraw").GetComponent<CoinLuckDraw>();
-        Assert.Equal("X10", TextOf("UIWinCanvas/CoinLuckDraw/Reel/X0"));
-        Assert.Equal("CoinLuckDrawBg", StateOf("UIWinCanvas/CoinLuckDraw/Bg"));
+        var draw = GameObject.Find(W + "CoinLuckDraw").GetComponent<CoinLuckDraw>();
+        Assert.Equal("X10", TextOf(W + "CoinLuckDraw/Reel/X0"));
+        Assert.Equal("CoinLuckDrawBg", StateOf(W + "CoinLuckDraw/Bg"));
         Engine.RunSeconds(1.1f);
-        Assert.Null(GameObject.Find("UIWinCanvas/CoinLuckDraw/Bg"));
+        Assert.Null(GameObject.Find(W + "CoinLuckDraw/Bg"));
 
-        Click("UIWinCanvas/CoinLuckDraw/StartBtn");
+        Click(W + "CoinLuckDraw/StartBtn");
         Assert.True(Engine.RunUntil(() => draw.multiple > 0, 1f));
-        Assert.Equal("Rocker", StateOf("UIWinCanvas/CoinLuckDraw/Lever"));
+        Assert.Equal("Rocker", StateOf(W + "CoinLuckDraw/Lever"));
         Assert.True(Engine.RunUntil(() => WinCanvas.Double > 1, 10f));
         Assert.InRange(draw.multiple, 4, 10);
         Assert.Equal(draw.multiple, WinCanvas.Double);
-        Assert.Equal("X" + draw.multiple, Centred("UIWinCanvas/CoinLuckDraw/Reel").GetComponent<Text>().text);
+        Assert.Equal("X" + draw.multiple, Centred(W + "CoinLuckDraw/Reel").GetComponent<Text>().text);
         Assert.True(draw.upgrade03.isPlaying);
         Assert.Equal(0, PlayerPrefs.GetFloat("Multiple_Lottery"));
         Assert.Equal("-1", PlayerPrefs.GetString("QY_SkateboardDrawTime"));
@@ -82,20 +87,20 @@ public class DrawsTests : GameTest
         Assert.False(panel.activeSelf);
         WinCanvas.GetChildByName("Raffle").GetComponent<Image>().fillAmount = 1f;
         Click("ADBtn");
-        Click("UIWinCanvas/CoinLuckDraw/CloseBtn");
+        Click(W + "CoinLuckDraw/CloseBtn");
         Assert.False(panel.activeSelf);
 
         Click("ADBtn");
         ExampleAd.NextResult = Martian.ADResult.Failed;
-        Click("UIWinCanvas/CoinLuckDraw/StartBtn");
+        Click(W + "CoinLuckDraw/StartBtn");
         Engine.RunSeconds(1f);
         Assert.Equal(0, panel.GetComponent<CoinLuckDraw>().multiple);
-        Click("UIWinCanvas/CoinLuckDraw/StartBtn");
+        Click(W + "CoinLuckDraw/StartBtn");
         Engine.RunSeconds(1f);
         int multiple = panel.GetComponent<CoinLuckDraw>().multiple;
         Assert.NotEqual(0, multiple);
-        Click("UIWinCanvas/CoinLuckDraw/StartBtn");
-        Click("UIWinCanvas/CoinLuckDraw/CloseBtn");
+        Click(W + "CoinLuckDraw/StartBtn");
+        Click(W + "CoinLuckDraw/CloseBtn");
         Engine.RunSeconds(1f);
         Assert.True(panel.activeSelf);
         Assert.Equal(multiple, panel.GetComponent<CoinLuckDraw>().multiple);
@@ -261,17 +266,18 @@ public class DrawsTests : GameTest
         Win();
         int owned = OwnedBoards;
         long coins = Coins;
+        UnityEngine.Random.InitState(5);
         Click("Bonus Btn");
         var draw = WinCanvas.skateboardDraw.GetComponent<SkateboardDraw>();
         Engine.Step();
-        Assert.Equal("Rocker", StateOf("UIWinCanvas/SkateboardDraw/Lever"));
+        Assert.Equal("Rocker", StateOf(W + "SkateboardDraw/Lever"));
         Assert.True(Engine.RunUntil(() => OwnedBoards != owned || Coins != coins, 12f));
-        Assert.Same(draw.rewardImage, Centred("UIWinCanvas/SkateboardDraw/Reel").GetComponent<Image>().sprite);
+        Assert.Same(draw.rewardImage, Centred(W + "SkateboardDraw/Reel").GetComponent<Image>().sprite);
         Assert.True(OwnedBoards == owned + 1 && Coins == coins || OwnedBoards == owned && Coins > coins);
         owned = OwnedBoards;
         coins = Coins;
         draw.SkateboardAward();
-        Click("UIWinCanvas/SkateboardDraw/CloseBtn");
+        Click(W + "SkateboardDraw/CloseBtn");
         Assert.Equal(owned, OwnedBoards);
         Assert.Equal(coins, Coins);
         Assert.Equal("New State", draw.rockerAnimation.GetComponent<Animator>().CurrentState);

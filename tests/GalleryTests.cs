@@ -64,34 +64,30 @@ public class GalleryTests : GameTest
     }
 
     // J126: at the end of a run the level shows the piece on its artwork, reveals it with a sound; Back moves on to the
-    // next piece, then to the game-over screen. The level scene's GUIManager hosts the prefab in its GalleryScreen.
+    // next piece, then to the game-over screen. The level scene's GUIManager hosts the popup in its GalleryScreen.
     [Fact]
     public void PostRunPopupRevealsTheNewPiece()
     {
         Menu();
-        var gui = new GameObject("GUIManager").AddComponent<GUIManager>();
-        gui.InGameUIScreen = new GameObject("InGame");
-        gui.GalleryScreen = new GameObject("Gallery");
-        gui.GameOverScreen = new GameObject("GameOver");
-        var ui = Object.Instantiate(Resources.Load<GameObject>("UIPrefabs/InGameGalleryUI"), gui.GalleryScreen.transform).GetComponent<InGameGalleryUI>();
-        var cam = new GameObject("Camera");
-        cam.AddComponent<MobileBlur>().enabled = false;
-        cam.AddComponent<CameraBehavior>();
-        var level = new GameObject("Level");
-        level.SetActive(false);
-        var lm = level.AddComponent<LevelManager>();
-        lm.dataManager = GDM;
-        LevelManager.obtainedBoards = new System.Collections.Generic.List<BoardData>();
-
+        var chapter = GDM.chapterData.GetChapterByID(1);
         GDM.userData.selectChapterID = 1;
+        LevelManager.obtainedBoards?.Clear();
+        LoadingSceneManager.LoadScene(chapter.MySceneName, null, chapter);
+        Assert.True(Engine.RunUntil(() => Scene == chapter.MySceneName && GameManager.Instance.Status == GameManager.GameStatus.GameInProgress, 15f));
+        var gui = GUIManager.Instance;
+        var blur = CameraBehavior.Instance.GetComponent<MobileBlur>();
+
         GDM.ObtainArtifact();
         GDM.ObtainArtifact();
-        lm.SetGameOver();
+        GameManager.Instance.SetLives(1);
+        LevelManager.Instance.KillCharacter(LevelManager.Instance.CurrentPlayingCharacter, true);
+        Engine.Step();
+        var ui = InGameGalleryUI.Instance;
         var piece = GDM.collectedImagePieces[0].selectedPiece;
         var cover = ui.pieceImageCover[piece.pieceID];
         Assert.True(ui.panel.activeSelf);
         Assert.False(gui.InGameUIScreen.activeSelf);
-        Assert.True(cam.GetComponent<MobileBlur>().enabled);
+        Assert.True(blur.enabled);
         Assert.Equal("<sprite=6>10", ui.ImageReward.text);
         Assert.Equal(1f, cover.color.a);
         Assert.True(cover.transform.GetChild(0).gameObject.activeSelf);
@@ -100,15 +96,18 @@ public class GalleryTests : GameTest
         Assert.Equal(0f, cover.color.a);
         Assert.EndsWith("GalleryPiece", AudioSource.Played.Last());
 
-        ui.BackBtn.onClick.Invoke();
+        Click("UI/Canvas/Gallery/InGameGalleryUI/Panel/Back");
         Assert.True(ui.panel.activeSelf);
         Assert.True(ui.pieceImageCover[GDM.collectedImagePieces[1].selectedPiece.pieceID].transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal(GUIManager.GameGUIState.GALLERY, gui.currentState);
-        ui.BackBtn.onClick.Invoke();
+        Click("UI/Canvas/Gallery/InGameGalleryUI/Panel/Back");
         Assert.False(ui.panel.activeSelf);
-        Assert.False(cam.GetComponent<MobileBlur>().enabled);
+        Assert.False(blur.enabled);
         Assert.Equal(GUIManager.GameGUIState.GAMEOVER, gui.currentState);
         Assert.True(gui.GameOverScreen.activeSelf);
+        // Closed before the engine reset, whose teardown would otherwise leave the AchievementManager that the
+        // panel's OnDisable makes as a stray singleton for the next test.
+        gui.GameOverScreen.SetActive(false);
     }
 
     // J127: a tap on a chapter's 3D gallery button opens that chapter's gallery and clears its "new" flag; Back closes it.

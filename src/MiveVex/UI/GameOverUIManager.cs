@@ -245,8 +245,8 @@ namespace MiveVex.UI
                 MyPlayerPrefs.HaveSeenLevelUpTutorialInGameUI = true;
             }
 
-            // Both buttons start hidden. The anim coroutine later activates their shared parent
-            // object.
+            // Both buttons start hidden. The anim coroutine later activates them and their shared
+            // parent object.
             HomeBtn.gameObject.SetActive(false);
             ArtifactBtn.gameObject.SetActive(false);
         }
@@ -276,6 +276,8 @@ namespace MiveVex.UI
             // The bottom buttons appear 2 seconds after the double-reward button becomes
             // available.
             HomeBtn.transform.parent.gameObject.SetActive(true);
+            HomeBtn.gameObject.SetActive(true);
+            ArtifactBtn.gameObject.SetActive(true);
         }
 
         public IEnumerator BeTwiceAsMuch(int star, int end)

@@ -461,6 +461,7 @@ namespace MiveVex.UI
                     case "ADBtn_3":
                         Singleton<AdManager>.Instance.ShowRewardedAds("三倍",(ShowResult a)=>
                         {
+                            if (a != ShowResult.Finished) return;
                             // Two coin bursts and triple coins.
                             StartCoroutine(HomeLevel(2, 3));
                         });

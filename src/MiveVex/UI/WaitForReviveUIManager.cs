@@ -84,7 +84,8 @@ namespace MiveVex.UI
                     Singleton<AdManager>.Instance.FailLevel(Singleton<GameDataManager>.Instance.GetCurrLevel().ToString());
 
                     // The countdown is stopped before the ad so it cannot end the game while the
-                    // ad plays.
+                    // ad plays; with no ad ready it keeps running to game over.
+                    if (!Singleton<AdManager>.Instance.IsVideoAdReady("reviveWall")) return;
                     Timing.KillCoroutines("CountDown");
 
                     Singleton<AdManager>.Instance.ShowRewardedAds("reviveWall",(ShowResult result) =>
@@ -125,6 +126,7 @@ namespace MiveVex.UI
             CountBtn.onClick.RemoveAllListeners();
             ReviveByJewelBtn.onClick.RemoveAllListeners();
             ReviveByAdBtn.onClick.RemoveAllListeners();
+            ReviveByPackageBtn.onClick.RemoveAllListeners();
         }
         
         
