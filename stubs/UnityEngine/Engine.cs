@@ -219,7 +219,9 @@ namespace UnityEngine
         /// and the plugin stand-ins: a clean engine for the next test or start.</summary>
         public static void Reset()
         {
-            foreach (var go in RootObjects().ToArray()) Guard(() => DestroyNow(go));
+            // Teardown may create objects (a singleton fetched in OnDisable): they go too.
+            for (int pass = 0; pass < 5 && RootObjects().Any(); pass++)
+                foreach (var go in RootObjects().ToArray()) Guard(() => DestroyNow(go));
             objects.Clear(); behaviours.Clear(); registered.Clear(); destroyQueue.Clear();
             timers.Clear(); endOfFrame.Clear(); afterFixed.Clear(); posted.Clear(); Exceptions.Clear(); seenFaults.Clear();
             Resources.ClearCache();
