@@ -8,6 +8,7 @@
 //   key NAME          press and release a key (a UnityEngine.KeyCode name, e.g. Escape)
 //   show [OBJECT]     print the texts shown under the object (all scenes' objects without one)
 //   scene             print the active scene and its root objects
+//   where OBJECT      print an active object's world position and rotation
 //   load SCENE        load a scene by name (objects kept from earlier scenes stay) and run one frame
 //   quit              end
 // The finger also drives the Rewired touch pad: its offset from where it went down, in half screens,
@@ -82,6 +83,11 @@ public static class Program
                     Console.WriteLine("  " + go.name + (go.activeSelf ? "" : " (inactive)"));
                 break;
             case "load": SceneManager.LoadScene(rest); Engine.Step(); break;
+            case "where":
+                var w = Find(rest);
+                if (w == null) { Console.WriteLine("player: no active object " + rest); break; }
+                Console.WriteLine(Engine.PathOf(w) + ": position " + w.transform.position + " rotation " + w.transform.eulerAngles);
+                break;
             default: Console.WriteLine("player: unknown input " + p[0]); break;
         }
         return true;

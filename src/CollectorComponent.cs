@@ -239,8 +239,8 @@ public class CollectorComponent : DataManagerAccessClassParent {
       Timing.KillCoroutines(flipMagnetHandler);
     }
     playerEffect.FlipParticle.Stop();
-    // A second magnet starts a new coroutine without stopping the first, so the first one's end
-    // resets the radius early.
+    // A running magnet is stopped first, so its end cannot reset the radius during this one.
+    Timing.KillCoroutines(magnetHandler);
     magnetHandler = Timing.RunCoroutine(MagneticEffect(duration), "Magnet");
   }
 

@@ -26,6 +26,7 @@ public class ColorObstacle : ResetableGameObject
     /// </summary>
     protected override void Awake()
     {
+        base.Awake();
         _gameObject = gameObject;
         renderer = GetComponent<MeshRenderer>();
         if (LevelManager.Instance.IsTutorial)
@@ -131,6 +132,7 @@ public class ColorObstacle : ResetableGameObject
     #region Object Pooling
     public override void OnRespawn()
     {
+        base.OnRespawn();
         // Unity's overloaded bool test also treats a destroyed colorSet as missing.
         if (colorSet)
         {

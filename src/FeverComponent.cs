@@ -134,9 +134,9 @@ public enum FeverType
         if(player.CurrentState() is MinigameState)
             return;
 
-        // This runs an IEnumerator<float> through StartCoroutine, unlike the right-on fever which
-        // uses Timing.RunCoroutine.
-        StartCoroutine(CoStartFever(FeverTime, FeverType.NORMAL_FEVER));
+        // A MEC coroutine (IEnumerator<float>), so it runs through Timing like the right-on fever;
+        // untagged, so a right-on fever killing "Fever" does not cut it short.
+        MovementEffects.Timing.RunCoroutine(CoStartFever(FeverTime, FeverType.NORMAL_FEVER));
         if(MoreMountains.InfiniteRunnerEngine.LevelManager.Instance.IsTutorial)
             TutorialManager.Instance.OnFeverStarted();
         
@@ -144,7 +144,7 @@ public enum FeverType
 
     public void StartFlyFever(float flyDuration)
     {
-        StartCoroutine(CoStartFever(flyDuration, FeverType.FLY_FEVER));
+        MovementEffects.Timing.RunCoroutine(CoStartFever(flyDuration, FeverType.FLY_FEVER));
     }
 
     public void StartRightOnFever(float durationOveride = 0)

@@ -25,8 +25,7 @@ public class GuillotineComponent : ResetableGameObject, IEventPlay
     // Update is called once per frame
     void Update()
     {
-        // The swing stops once elapsed time reaches Duration, so it runs only once until
-        // elaspedTime is reset.
+        // The swing stops once elapsed time reaches Duration, so it runs once per respawn.
         if (isWorking && elaspedTime < Duration)
         {
             elaspedTime += Time.deltaTime;
@@ -41,6 +40,15 @@ public class GuillotineComponent : ResetableGameObject, IEventPlay
     public void OnAreaDetected(GameObject targetObject, GameObject myObject)
     {
         isWorking = true;
+    }
+
+    public override void OnRespawn()
+    {
+        base.OnRespawn();
+        isWorking = false;
+        elaspedTime = 0;
+        TargetTransform.eulerAngles = new Vector3(0, 0, 360);
+        currentAngle = 360f;
     }
 
     public void OnAreaExit(GameObject targetObject)

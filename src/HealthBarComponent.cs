@@ -170,8 +170,7 @@ public class HealthBarComponent : MonoBehaviour {
             addHealth += player.boardData.GetAbility();
         }
 
-     
-   
+        AddHealth(addHealth);
     }
 
     // 可能的各种回血状况都集中在此，参数用正负值 回血 扣血
@@ -226,6 +225,7 @@ public class HealthBarComponent : MonoBehaviour {
     {
         int AdditionalRecovery = (int)player.characterData.GetAbility(CharacterData.AbilityType.AdditionalRecovery);
         Debug.Log(string.Format("额外恢复：{0}", AdditionalRecovery ));
+        AddHealth(AdditionalRecovery);
 
         Singleton<HealthBarUI>.Instance.GetHeartItem();
     }

@@ -24,6 +24,7 @@ public class MoveTowardsChild : ResetableGameObject
     public override void OnRespawn()
     {
         base.OnRespawn();
+        moveToward = false;
     }
 
     protected virtual void Update()

@@ -11,6 +11,7 @@ public class NewObstacle : ResetableGameObject
 	MeshRenderer[] renderers;
 	protected override void Awake()
 	{
+		base.Awake();
 		// Renderers are collected again on respawn in case children changed while pooled.
 		renderers = GetComponentsInChildren<MeshRenderer>();
 		InitColor();
@@ -18,6 +19,7 @@ public class NewObstacle : ResetableGameObject
 
     public override void OnRespawn()
 	{
+		base.OnRespawn();
 		renderers = GetComponentsInChildren<MeshRenderer>();
 		InitColor();
 	}
@@ -25,6 +27,7 @@ public class NewObstacle : ResetableGameObject
 	void OnTriggerEnter(Collider other)
 	{
 		var playerComp = other.gameObject.GetComponent<ColorPlayerComp>();
+		if (playerComp == null) return;
 
 		if(playerComp.IsSameColorSet(colorSet))
 		{

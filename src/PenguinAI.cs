@@ -525,6 +525,10 @@ public class PenguinAI : ResetableGameObject
     }
     else if (carryType == CarryType.Coin)
     {
+      if (Singleton<GameDataManager>.IsExist())
+      {
+        Singleton<GameDataManager>.Instance.ObtainPenguinGold();
+      }
       Singleton<CoinCollectEffect>.Instance.ShowObtainCoinAnimation(CoinEffectPooler.CoinType.GOLD, GlobalProperties.GetInt("PenguinCoinAmount", 500));
       LevelManager.Instance.CurrentPlayingCharacter.playerEffectComp.CoinEffect(ItemType.Gold);
       SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.Gold);

@@ -1,3 +1,4 @@
+using System.Collections;
 using MoreMountains.Tools;
 using UnityEngine;
 
@@ -12,8 +13,26 @@ public class SlowComponent : MonoBehaviour
     {
         if (coll.gameObject.CompareTag("Player") && !alreadyCo)
         {
-            // Only the SnowBoardPlayer of the Player-tagged collider is stored here.
             sbp = coll.transform.GetComponent<SnowBoardPlayer>();
+            if (sbp != null) StartCoroutine(CoSlow());
         }
+    }
+
+    /// <summary>
+    /// Holds the rider's forward speed at slowVelocity for slowTime seconds, then gives back the
+    /// speed it came in with.
+    /// </summary>
+    IEnumerator CoSlow()
+    {
+        alreadyCo = true;
+        var body = sbp.rigidbodyInterface;
+        initVelocity = body.Velocity.z;
+        for (float t = 0; t < slowTime; t += Time.fixedDeltaTime)
+        {
+            body.Velocity = new Vector3(body.Velocity.x, body.Velocity.y, Mathf.Min(body.Velocity.z, slowVelocity));
+            yield return new WaitForFixedUpdate();
+        }
+        body.Velocity = new Vector3(body.Velocity.x, body.Velocity.y, initVelocity);
+        alreadyCo = false;
     }
 }

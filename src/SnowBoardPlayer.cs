@@ -290,7 +290,7 @@ public class SnowBoardPlayer : PlayableCharacter
         ConsoleProDebug.LogToFilter(string.Format("{0} : {1} => total {2}", trickName, trickScore, FlipTrickScore),
             "Flip Debug");
 
-        characterData.GetAbility(CharacterData.AbilityType.FlipCoin);
+        GameDataManager.Instance.ObtainCoinReward((int)characterData.GetAbility(CharacterData.AbilityType.FlipCoin));
         CoinCollectEffect.Instance.ShowFlipCoinAnimation(trickScore, trickName);
         return FlipTrickCount;
     }

@@ -8,6 +8,14 @@ public class TripleShooterComponent : BollardComponent, IEventPlay
     public GameObject ballPrefab = null;
     bool needShoot = false;
     bool isDone = false;
+
+    public override void OnRespawn()
+    {
+        base.OnRespawn();
+        needShoot = false;
+        isDone = false;
+    }
+
     protected override void Update()
     {
         base.Update();
