@@ -395,6 +395,7 @@ public class EndOfRunTests : GameTest
         Engine.RunSeconds(2f);
         var level = GDM.GetCurrChapterLevel();
         level.goalDistance = GDM.GetDistance() * 4;
+        TableManager.Instance.LevelConfiguration(GDM.GetCurrLevel()).score = 100000;   // the coin goal out of reach
         Finish();
         float rate = (float)GDM.GetDistance() / level.goalDistance;
         Assert.Equal(Mathf.CeilToInt(110 * 0.5f * rate), Win.Cion);
