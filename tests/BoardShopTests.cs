@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using MiveVex;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -26,6 +25,7 @@ public class BoardShopTests : GameTest
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("PrivacyPolicy", 1);
         PlayerPrefs.SetInt("IsTutorialComplete0", 1);
+        for (int i = 1; i <= 5; i++) PlayerPrefs.SetInt("guide-force-" + i, 1);   // the guide chains seen
         PlayerPrefs.SetString("flip_larget_coin", coins);
         var rows = JArray.Parse(Resources.Load<TextAsset>("flip_board_data").text);
         foreach (int i in owned ?? new int[0]) rows[i]["isBuy"] = true;
@@ -36,8 +36,10 @@ public class BoardShopTests : GameTest
         BootTo("LoadingScreen");
         // More boards than the data has join after the boot, whose odds table has a column per board.
         if (boards > 10)
+        {
             typeof(GameDataManager).GetProperty("boardArray").SetValue(GDM, Enumerable.Range(0, boards).Select(i => JObject.FromObject(Board(i % 10)).ToObject<BoardData>()).ToArray());
-        for (int i = 0; i < boards; i++) Board(i).ID = Board(i).index = i;
+            for (int i = 10; i < boards; i++) Board(i).ID = Board(i).index = i;
+        }
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 20f));
         Engine.RunFrames(2);
     }
@@ -60,20 +62,15 @@ public class BoardShopTests : GameTest
     private static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     private static bool Shown(string path) => GameObject.Find(path) != null;
 
-    /// <summary>The popup manager sits in the popups part of the menu; a bare one stands in when that part has none.
-    /// The popups end by refreshing the menu's level panel, which needs the level that the stage panel shows.</summary>
-    private static MainUIPopupManager Popups()
+    private static MainUIPopupManager Popups => MainUIPopupManager.instance;
+
+    /// <summary>A tap on the chapter in view and Back: the popups end by refreshing the level panel, which needs the
+    /// level that panel has shown.</summary>
+    private static void SeeTheLevelPanel()
     {
-        if (MainUIPopupManager.instance == null)
-        {
-            var go = new GameObject("PopupManager");
-            go.AddComponent<MainUIPopupManager>().MainCanvas = GameObject.Find("MainUI/Canvas");
-            Engine.Step();
-        }
-        var level = typeof(MainUIManager).GetField("chapterLevel", BindingFlags.Instance | BindingFlags.NonPublic);
-        var panel = MainUIController.Instance.mainUIManager;
-        if (level.GetValue(panel) == null) level.SetValue(panel, GDM.GetCurrChapterLevel());
-        return MainUIPopupManager.instance;
+        Input.TouchAt(new Vector2(540f, 960f)); Engine.Step();
+        Input.ReleaseTouch(); Engine.RunFrames(2);
+        Click("MainUI/Canvas/StageOverlay/Back");
     }
 
     // J31/J49: the menu button opens the shop on the equipped board; Close slides it away, Back hides it at once.
@@ -260,8 +257,8 @@ public class BoardShopTests : GameTest
     public void ContinueUpgradePopupSellsOneLevelForCoinsOrThreeForAnAd()
     {
         Menu("1000");
+        SeeTheLevelPanel();
         Open();
-        Popups();
         for (int i = 0; i < 3; i++) Click(O + "Upgrade/LifeButton");
         Assert.Equal((3, "790"), (Board(0).power.level, Coins));
         Assert.Equal("121", Text("MainUI/Canvas/BoardUpgradePopup/CoinBtn/Price"));
@@ -269,11 +266,12 @@ public class BoardShopTests : GameTest
         Assert.Equal((4, "669"), (Board(0).power.level, Coins));
 
         Engine.RunSeconds(0.6f);
-        Popups().ContinuUpgradePopup(Board(0), BoardData.BoardAbilityType.Defense);
+        Popups.ContinuUpgradePopup(Board(0), BoardData.BoardAbilityType.Defense);
         Engine.Step();
         Click("MainUI/Canvas/BoardUpgradePopup/AdBtn");
         Engine.RunSeconds(0.6f);
         Assert.Equal((4, "669"), (Board(0).defense.level, Coins));
+        Assert.Empty(Engine.Exceptions);
     }
 
     // C9: short of the stat's price the popup's coin button does nothing.
@@ -282,7 +280,7 @@ public class BoardShopTests : GameTest
     {
         Menu("120");
         Open();
-        Popups().ContinuUpgradePopup(Board(0), BoardData.BoardAbilityType.Defense);
+        Popups.ContinuUpgradePopup(Board(0), BoardData.BoardAbilityType.Defense);
         Engine.Step();
         var popup = GameObject.Find("MainUI/Canvas/BoardUpgradePopup").GetComponent<BoardUpgradePopup>();
         popup.CoinClickHandler();
@@ -294,8 +292,9 @@ public class BoardShopTests : GameTest
     public void UnlockPopupBuysAndEquipsTheBoard()
     {
         Menu("6000");
+        SeeTheLevelPanel();
         GDM.userData.selectedLevelIndex = 1;
-        Popups().HasPopup();
+        Popups.HasPopup();
         Engine.Step();
         Assert.Equal("120", Text("MainUI/Canvas/BoardUnlockPopup/Life"));
         Click("MainUI/Canvas/BoardUnlockPopup/CoinBtn");
@@ -304,14 +303,16 @@ public class BoardShopTests : GameTest
         Assert.Equal(2, SavedSelected);
 
         Menu("0");
+        SeeTheLevelPanel();
         GDM.userData.selectedLevelIndex = 1;
-        Popups().HasPopup();
+        Popups.HasPopup();
         Engine.Step();
         Assert.False(GameObject.Find("MainUI/Canvas/BoardUnlockPopup/CoinBtn").GetComponent<Button>().interactable);
         Click("MainUI/Canvas/BoardUnlockPopup/AdBtn");
         Engine.RunSeconds(0.6f);
         Assert.True(Board(2).isBuy);
         Assert.Equal(2, SavedSelected);
+        Assert.Empty(Engine.Exceptions);
     }
 
     // J44: the level-up button spends the board's price for a level and plays the rocker; once coins fall short

@@ -144,18 +144,4 @@ public class BootTests : GameTest
         Assert.Equal((int)tuning["reviveJewel"], GlobalProperties.currentReviveJewel);
         Assert.InRange(GlobalProperties.magnetPercent, 0f, 1f);
     }
-
-    // C11: an artifact marks its piece in the chapter being played, whatever the display order.
-    [Fact]
-    public void ArtifactMarksThePieceOfThePlayedChapter()
-    {
-        PlayerPrefs.SetInt("PrivacyPolicy", 1);
-        BootTo("Opening");
-        GDM.userData.selectChapterID = 1;
-        GDM.ObtainArtifact();
-        var pieces = GDM.chapterData.chapterList.Select(c => c.galleryImageList.SelectMany(g => g.pieceList).Count(p => p.isCollected)).ToList();
-        Assert.Equal(1, GDM.chapterData.GetChapterByID(1).galleryImageList.SelectMany(g => g.pieceList).Count(p => p.isCollected));
-        Assert.Equal(1, pieces.Sum());
-        Assert.Contains("\"isCollected\":true", PlayerPrefs.GetString("flip_chapter_data").Replace(" ", "").Replace("\n", ""));
-    }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MiveVex;
-using MiveVex.UI;
 using Newtonsoft.Json;
 using TMPro;
 using UnityEngine;
@@ -247,9 +246,6 @@ public class BoxesTests : GameTest
     {
         Menu();
         var balloon = GameObject.Find("AdBalloonManager/AdBalloonBtn");
-        if (MainUIPopupManager.instance == null) new GameObject("MainUIPopupManager").AddComponent<MainUIPopupManager>();
-        if (Resources.Load<GameObject>("UIPrefabs/ADballoonPopup") == null) CacheBalloonPopup();
-        _ = MainUIInputManager.Instance;
         Input.mousePosition = Camera.main.WorldToScreenPoint(balloon.transform.position);
         Rewired.ReInput.SetButton("MainAction", true);
         Engine.Step();
@@ -267,17 +263,6 @@ public class BoxesTests : GameTest
         Assert.InRange(Now - long.Parse(PlayerPrefs.GetString("skipMissionTime")), 0, 5000);
         Engine.RunSeconds(0.6f);
         Assert.True(popup == null);
-    }
-
-    /// <summary>The balloon popup as MainUIPopupManager caches it, for a build without the popup prefab.</summary>
-    private static void CacheBalloonPopup()
-    {
-        var go = new GameObject("ADballoonPopup");
-        go.SetActive(false);
-        var popup = go.AddComponent<ADballoonPopup>();
-        foreach (var b in new[] { popup.adBtn, popup.CoinBtn, popup.CloseBtn }) b.AddComponent<Button>();
-        popup.popupType = PopupType.ADBalloon;
-        MainUIPopupManager.instance.popupDicts[PopupType.ADBalloon] = go;
     }
 
     // J90: idle coins build up from the saved time at wait_gold per 10 s, and stop at the 4-hour cap.
@@ -306,12 +291,6 @@ public class BoxesTests : GameTest
     {
         PlayerPrefs.SetString("Q_OfflineRewardCoin", "40");
         Menu();
-        if (GuideSystem.instance == null)
-        {
-            var guide = new GameObject("GuideSystem");
-            guide.SetActive(false);
-            GuideSystem.instance = guide.AddComponent<GuideSystem>();
-        }
         Engine.Step();
         long before = Coins;
         Click("MainUI/Canvas/FreeCoinsButton");
@@ -401,7 +380,8 @@ public class BoxesTests : GameTest
     [Fact]
     public void BalloonIntervalAndDailyCount()
     {
-        var manager = new GameObject("balloon").AddComponent<AdBalloonManager>();
+        Menu();
+        var manager = UnityEngine.Object.FindObjectOfType<AdBalloonManager>();
         PlayerPrefs.SetString("skipMissionTime", (Now - 299000).ToString());
         Assert.False(manager.IsAdballoonReady());
         PlayerPrefs.SetString("skipMissionTime", (Now - 301000).ToString());

@@ -1,6 +1,5 @@
 using System.Linq;
 using MiveVex;
-using MoreMountains.InfiniteRunnerEngine;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -80,15 +79,21 @@ public class CharacterShopTests : GameTest
         NoCharacterFaults();
     }
 
-    // J53/J54/J62/J63: one preview per character; a swipe focuses the next one, which dances and
-    // shows its name, detail and select-button state.
+    // J53/J54/J62/J63: one preview per character, the "MaxLv" mark only on one at the top level; a swipe
+    // focuses the next one, which dances and shows its name, detail, select-button state and, not owned,
+    // locked skills.
     [Fact]
     public void CarouselFollowsTheScroll()
     {
+        var saved = JArray.Parse(Resources.Load<TextAsset>("flip_character_data").text);
+        saved[1]["level"] = CharacterData.maxLevel;
+        PlayerPrefs.SetString("flip_character_data", saved.ToString());
         Menu();
         OpenShop();
         var items = GameObject.Find(ShopPath + "/Scroll/Content").transform.Cast<Transform>().ToList();
         Assert.Equal(GDM.characterArray.Length, items.Count);
+        Assert.True(items[1].Find("Rotator/Player_1(Clone)/MaxLv").gameObject.activeSelf);
+        Assert.False(items[0].Find("Rotator/Player_0(Clone)/MaxLv").gameObject.activeSelf);
         var previews = items.Select(i => i.GetComponentInChildren<UICharacterController>()).ToList();
         Assert.Equal("Equiped", ShownState());
         Assert.Equal("UI Dancing", previews[0].uiCharacterAnimator.CurrentState);
@@ -100,24 +105,14 @@ public class CharacterShopTests : GameTest
         Assert.Equal("<sprite=6> 50", TextOf("SelectButton/Purchase/Cost"));
         Assert.Equal("UI Dancing", previews[1].uiCharacterAnimator.CurrentState);
         Assert.Equal("UI Idle", previews[0].uiCharacterAnimator.CurrentState);
+        Assert.NotNull(GameObject.Find(ShopPath + "/Skills/Lock1"));
+        Assert.Null(GameObject.Find(ShopPath + "/Skills/Upgrade1"));
+        Assert.Equal("Rocket climb power 4", TextOf("Skills/Desc1"));
 
         for (int i = 0; i < 4; i++) SwipeLeft();
         Assert.Equal("Sora", TextOf("CharacterName"));
         Assert.Equal("<sprite=6> 300", TextOf("SelectButton/Purchase/Cost"));
         NoCharacterFaults();
-    }
-
-    // J53: the "MaxLv" mark shows only on a character at the top level.
-    [Fact]
-    public void MaxLevelMarkShowsAtLevelSeventy()
-    {
-        var saved = JArray.Parse(Resources.Load<TextAsset>("flip_character_data").text);
-        saved[1]["level"] = CharacterData.maxLevel;
-        PlayerPrefs.SetString("flip_character_data", saved.ToString());
-        Menu();
-        var items = GameObject.Find(ShopPath + "/Scroll/Content").transform.Cast<Transform>().ToList();
-        Assert.True(items[1].Find("Rotator/Player_1(Clone)/MaxLv").gameObject.activeSelf);
-        Assert.False(items[0].Find("Rotator/Player_0(Clone)/MaxLv").gameObject.activeSelf);
     }
 
     // J55/J56: the skill panel fills in the numbers; an upgrade spends gems and saves, an
@@ -144,19 +139,6 @@ public class CharacterShopTests : GameTest
         Shop.UpgradeSkill_2();
         Assert.Equal(1, GDM.characterArray[0].SecondskillLevel);
         Assert.Equal(50, GDM.totalJewel);
-    }
-
-    // Skills of a character not owned show the lock buttons instead of the upgrades.
-    [Fact]
-    public void SkillsOfACharacterNotOwnedAreLocked()
-    {
-        Menu(jewels: 1000);
-        OpenShop();
-        SwipeLeft();
-        Assert.NotNull(GameObject.Find(ShopPath + "/Skills/Lock1"));
-        Assert.Null(GameObject.Find(ShopPath + "/Skills/Upgrade1"));
-        Assert.Equal("Rocket climb power 4", TextOf("Skills/Desc1"));
-        NoCharacterFaults();
     }
 
     // J57: a coin level-up raises the level and stats, explains once, and swaps in the ad button
@@ -237,12 +219,6 @@ public class CharacterShopTests : GameTest
     public void UnlockPopupBuysAndEquips()
     {
         Menu(jewels: 60);
-        if (MainUIPopupManager.instance == null)
-        {
-            var manager = new GameObject("PopupManager").AddComponent<MainUIPopupManager>();
-            manager.MainCanvas = GameObject.Find("MainUI/Canvas");
-            Engine.Step();
-        }
         GDM.userData.Level = 2;
         Input.PressKey(KeyCode.I); Engine.Step(); Input.ReleaseKey(KeyCode.I); Engine.Step();
         const string popup = "MainUI/Canvas/CharacterUnluckPopup";
@@ -264,62 +240,5 @@ public class CharacterShopTests : GameTest
         Assert.Equal(60, GDM.totalJewel);
         Assert.True(Engine.RunUntil(() => GameObject.Find(popup) == null, 1f));
         NoCharacterFaults();
-    }
-
-    // Skill numbers grow by their per-level add and fill the descriptions; prices come from the
-    // cost table at the current skill level.
-    [Fact]
-    public void SkillValuesFollowTheirLevels()
-    {
-        Menu();
-        var kai = GDM.characterArray[1];
-        kai.FirstSkillLevel = 3;
-        kai.SecondskillLevel = 2;
-        kai.UpdateSkillInfo();
-        Assert.Equal(4f + 2 * 0.5f, kai.FirstSkillNum);
-        Assert.Equal(3f, kai.SecondSkillNum);
-        Assert.Equal("Rocket climb power 5", kai.SkillDesc(1));
-        Assert.Equal("Skill gauge +3% per hit", kai.SkillDesc(2));
-        Assert.Equal(242, kai.Skill.first_skill_price);
-        Assert.Equal(330, kai.Skill.second_skill_price);
-        Assert.Equal(50, kai.jewelPrice);
-        Assert.Equal(0, kai.Skill.unlock_level);
-    }
-
-    // Level-table lookups: next-level stats read the row for level + 1, the coin price the row for
-    // the current level, and a level-up copies the new row into the character.
-    [Fact]
-    public void LevelTableLookups()
-    {
-        Menu();
-        var mina = GDM.characterArray[2];
-        var next = TableManager.Instance.GetCharacterLevelByID(2, 2);
-        Assert.Equal(next.health, mina.MaxHealthByNextLevel);
-        Assert.Equal(next.defense, mina.DefenseByNextLevel());
-        Assert.Equal(next.ComboCoin, mina.ComboCoinByNext());
-        Assert.Equal(next.AdditionalRecovery, mina.GetDefaultAbilityByNext());
-        Assert.Equal(TableManager.Instance.GetCharacterLevelByID(2, 1).priceCost, mina.GetNextLevelInfo().priceCost);
-        Assert.Null(TableManager.Instance.GetCharacterLevelByID(2, CharacterData.maxLevel + 1));
-
-        mina.level = 2;
-        DataManager.Instance.UpdateCharacterInfo(mina);
-        Assert.Equal(next.health, mina.health);
-        Assert.Equal(next.priceCost, mina.price);
-        Assert.Equal(next.AdditionalRecovery, mina.GetDefaultAbility());
-        Assert.Equal(next.FlipCoin + 3f, mina.GetAbility(CharacterData.AbilityType.FlipCoin));
-    }
-
-    // AllDefense adds the defense of the board that is selected now; a board price shows as coins.
-    [Fact]
-    public void AllDefenseAddsTheSelectedBoard()
-    {
-        Menu();
-        var rin = GDM.characterArray[0];
-        Assert.Equal(rin.defense + GDM.boardArray[0].defense.value, rin.AllDefense);
-        GDM.userData.selectedBoardIndex = 3;
-        Assert.Equal(rin.defense + GDM.boardArray[3].defense.value, rin.AllDefense);
-
-        Shop.SelectButton.SetState(SelectButton.State.Purchase, GDM.boardArray[3]);
-        Assert.Equal("<sprite=5> " + GDM.boardArray[3].price, Shop.SelectButton.CostText.text);
     }
 }

@@ -76,7 +76,8 @@ public class DrawsTests : GameTest
     }
 
     // J96: the reel opens only on a full gauge; it closes before a spin, a failed ad starts nothing,
-    // and once spinning neither a second tap nor Close does anything.
+    // and once spinning neither a second tap nor Close does anything. Its multiplier table: 4 to 10,
+    // weighted 9/10/15/30/15/10/10 in 99.
     [Fact]
     public void WinReelClosesOnlyBeforeASpin()
     {
@@ -105,6 +106,12 @@ public class DrawsTests : GameTest
         Assert.True(panel.activeSelf);
         Assert.Equal(multiple, panel.GetComponent<CoinLuckDraw>().multiple);
         Assert.Single(Log, l => l.Contains("倍率：  "));
+
+        var roll = typeof(CoinLuckDraw).GetMethod("SkateIndex", BindingFlags.Instance | BindingFlags.NonPublic);
+        var counts = Enumerable.Range(0, 4000).Select(_ => (int)roll.Invoke(panel.GetComponent<CoinLuckDraw>(), null)).GroupBy(m => m).ToDictionary(g => g.Key, g => g.Count() / 4000f);
+        Assert.Equal(new[] { 4, 5, 6, 7, 8, 9, 10 }, counts.Keys.OrderBy(k => k));
+        float[] weights = { 9, 10, 15, 30, 15, 10, 10 };
+        for (int m = 4; m <= 10; m++) Assert.InRange(counts[m], weights[m - 4] / 99f - 0.03f, weights[m - 4] / 99f + 0.03f);
     }
 
     // C53: a draw time left from an earlier draw runs the payout fallback once, without a spin and
@@ -119,20 +126,6 @@ public class DrawsTests : GameTest
         Assert.Equal("-1", PlayerPrefs.GetString("QY_SkateboardDrawTime"));
         Assert.DoesNotContain(Log, l => l.Contains("Exception"));
         Assert.Equal(0, WinCanvas.Double);
-    }
-
-    // The reel's multiplier table: 4 to 10, weighted 9/10/15/30/15/10/10 in 99.
-    [Fact]
-    public void ReelMultiplierFollowsItsWeights()
-    {
-        Win();
-        Click("ADBtn");
-        var draw = WinCanvas.coinLuckDraw.GetComponent<CoinLuckDraw>();
-        var roll = typeof(CoinLuckDraw).GetMethod("SkateIndex", BindingFlags.Instance | BindingFlags.NonPublic);
-        var counts = Enumerable.Range(0, 4000).Select(_ => (int)roll.Invoke(draw, null)).GroupBy(m => m).ToDictionary(g => g.Key, g => g.Count() / 4000f);
-        Assert.Equal(new[] { 4, 5, 6, 7, 8, 9, 10 }, counts.Keys.OrderBy(k => k));
-        float[] weights = { 9, 10, 15, 30, 15, 10, 10 };
-        for (int m = 4; m <= 10; m++) Assert.InRange(counts[m], weights[m - 4] / 99f - 0.03f, weights[m - 4] / 99f + 0.03f);
     }
 
     // J97: a free spin watches an ad, takes one of three spins and stamps the refill time; the wheel

@@ -222,35 +222,11 @@ public class EndOfRunTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 5f));
     }
 
-    // J202: an ad doubles the game-over coins once: the button hides, the coins count up to twice and the run's
-    // coins are paid; after a failed ad the button comes back and nothing is paid.
+    // J202 and the rules of the game-over coins: with a combined multiplier m (board × lucky wheel) the panel shows
+    // the run's coins × m and pays the share above them, (m − 1) × coins; after a failed ad the double button comes
+    // back and nothing is paid; a watched one hides it, counts up to twice and pays the coins and that share again, once.
     [Fact]
     public void DoubleCoinsWithAnAdPaysOnce()
-    {
-        Run();
-        GameOver();
-        int run = GDM.ingameTotalCoin;
-        Assert.True(Engine.RunUntil(() => Shown(Over + "Double"), 1.5f));
-        long coins = Coins;
-        ExampleAd.NextResult = Martian.ADResult.Failed;
-        Click(Over + "Double");
-        Engine.RunSeconds(0.6f);
-        Assert.True(Shown(Over + "Double"));
-        Assert.Equal(coins, Coins);
-
-        Click(Over + "Double");
-        Assert.False(Shown(Over + "Double"));
-        Engine.RunSeconds(3f);
-        Assert.Equal((2 * run).ToString("n0"), Text(Over + "ObtainCoins"));
-        Assert.Equal(coins + run, Coins);
-        Assert.False(Shown(Over + "Double"));
-        Assert.Equal(2, ExampleAd.VideoShows);
-    }
-
-    // Rules of the game-over coins: with a combined multiplier m (board × lucky wheel) the panel shows the run's
-    // coins × m and pays the share above them, (m − 1) × coins; the ad then pays the coins and that share again.
-    [Fact]
-    public void GameOverCoinsFollowTheMultiplier()
     {
         Run();
         GDM.ObtainCoin(100);
@@ -261,10 +237,19 @@ public class EndOfRunTests : GameTest
         Assert.Equal(coins + 2 * run, Coins);
         Assert.True(Engine.RunUntil(() => Shown(Over + "Double"), 1.5f));
         Assert.Equal((3 * run).ToString("n0"), Text(Over + "ObtainCoins"));
+        ExampleAd.NextResult = Martian.ADResult.Failed;
         Click(Over + "Double");
+        Engine.RunSeconds(0.6f);
+        Assert.True(Shown(Over + "Double"));
+        Assert.Equal(coins + 2 * run, Coins);
+
+        Click(Over + "Double");
+        Assert.False(Shown(Over + "Double"));
         Engine.RunSeconds(3f);
-        Assert.Equal(coins + 5 * run, Coins);
         Assert.Equal((6 * run).ToString("n0"), Text(Over + "ObtainCoins"));
+        Assert.Equal(coins + 5 * run, Coins);
+        Assert.False(Shown(Over + "Double"));
+        Assert.Equal(2, ExampleAd.VideoShows);
     }
 
     // J200 (C57): a board won in the win screen's draw waits for the next game over: the new-board screen flashes

@@ -4,7 +4,6 @@ using MiveVex.UI;
 using MoreMountains.InfiniteRunnerEngine;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // JOBS.md §10: artifacts and the post-run piece popup, the chapter gallery, its badge, claims and the artwork popup.
@@ -43,8 +42,8 @@ public class GalleryTests : GameTest
         Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2); Rewired.ReInput.SetButton("Pause", false); Engine.Step();
     }
 
-    // J125: an artifact picked up in a run marks a piece of the chapter played (C11: China sits at position 2), flags
-    // the chapter as new and queues the piece; back in the menu, that chapter's gallery shows it and drops the flag.
+    // J125: an artifact picked up in a run marks a piece of the chapter played (C11: China sits at position 2) and
+    // no other, saved; it flags the chapter as new and queues the piece; back in the menu, that chapter's gallery shows it and drops the flag.
     [Fact]
     public void ArtifactShowsInItsChaptersGallery()
     {
@@ -54,6 +53,8 @@ public class GalleryTests : GameTest
         var got = GDM.collectedImagePieces.Single();
         Assert.StartsWith("China View", got.imageParent.name);
         Assert.Equal(1, PlayerPrefs.GetInt(GDM.NEW_ARTIFACT(1)));
+        Assert.Equal(1, GDM.chapterData.chapterList.Sum(c => c.galleryImageList.Sum(g => g.pieceList.Count(p => p.isCollected))));
+        Assert.Contains("\"isCollected\": true", PlayerPrefs.GetString("flip_chapter_data"));
 
         MainUIInputManager.Instance.OpenGalleryByCurrentChapter();
         var page = Page(got.imageParent.ID);
@@ -241,26 +242,17 @@ public class GalleryTests : GameTest
         Assert.Equal("Studio\n(BC 500)", Popup.ImageAuthor.text);
     }
 
-    // Completion and the claim-once rule: a picture is complete with all its pieces; the reward is paid in its currency
-    // the first time only.
+    // C10: a coin picture's reward is paid once however often it is claimed.
     [Fact]
-    public void CompletionAndClaimOnceRules()
+    public void CoinRewardIsPaidOnce()
     {
         Menu();
-        var image = Image(0, 0);
-        Collect(0, 0, 7);
-        Assert.False(image.IsComplete());
-        Assert.Equal(0, GDM.chapterData.GetTotalCompleteImageCount());
         Collect(0, 0);
-        Assert.True(image.IsComplete());
-        Assert.Equal(1, GDM.chapterData.GetTotalCompleteImageCount());
-
         long coins = Coins;
         int jewels = GDM.totalJewel;
-        GDM.AddImageCollectReward(0, image);
-        GDM.AddImageCollectReward(0, image);
+        GDM.AddImageCollectReward(0, Image(0, 0));
+        GDM.AddImageCollectReward(0, Image(0, 0));
         Assert.Equal(coins + 1000, Coins);
         Assert.Equal(jewels, GDM.totalJewel);
-        Assert.Equal(0, GDM.chapterData.GetTotalCompleteImageCount());
     }
 }

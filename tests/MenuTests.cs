@@ -1,7 +1,6 @@
 using System.Linq;
 using MiveVex;
 using MiveVex.UI;
-using MoreMountains.InfiniteRunnerEngine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -25,6 +24,10 @@ public class MenuTests : GameTest
         user["Level"] = level;
         user["selectChapterID"] = chapter;
         PlayerPrefs.SetString("flip_player_data", user.ToString());
+        // A returning player: the guide chains seen and the hint before play turned off.
+        for (int i = 1; i <= 5; i++) PlayerPrefs.SetInt("guide-force-" + i, 1);
+        PlayerPrefs.SetInt("guide_system_start_first_level", 1);
+        PlayerPrefs.SetInt("guide-weak-ID-1", 1);
         MainUIInputManager.backBtnJobStack.Clear();
         BootTo("main_runtime");
         Engine.RunFrames(2);
@@ -49,16 +52,6 @@ public class MenuTests : GameTest
     private static string Tmp(string path) => GameObject.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
     private static Transform Stage(int chapterID) => Menu.StageObjects[chapterID].transform;
     private static int Tickets { get => MissionQuest.Instance.GetDailyTaskClass().Ticket; set => MissionQuest.Instance.GetDailyTaskClass().Ticket = value; }
-
-    /// <summary>The guide layer that PlayClick and the side panel consult; the tutorial area places it in the menu
-    /// (issue 16). Built here from a returning player's saved guides, with the hint before play turned off.</summary>
-    private static void AddGuideSystem()
-    {
-        PlayerPrefs.SetString("GUIDE_SYSTEM_FORCE_DATA", "[]");
-        PlayerPrefs.SetString("GUIDE_SYSTEM_WEAK_DATA", "[{\"ID\":1,\"location\":0}]");
-        PlayerPrefs.SetInt("guide-weak-ID-1", 1);
-        new GameObject("GuideSystem").AddComponent<GuideSystem>();
-    }
 
     private void AssertLoads(string scene)
     {
@@ -150,7 +143,6 @@ public class MenuTests : GameTest
     public void StartPlaysTheChapterOfTheLevel()
     {
         BootMenu();
-        AddGuideSystem();
         Drag(-400f);
         TapChapter();
         MissionQuest.Instance.GetMissData(GDM.GetCurrLevel()).HowManyMeters = 5;
@@ -207,7 +199,6 @@ public class MenuTests : GameTest
     public void EndlessPlaySpendsADailyTicket()
     {
         BootMenu(level: 7);
-        AddGuideSystem();
         TapChapter();
         Click(Panel + "Infinity");
         Tickets = 0;
@@ -264,9 +255,7 @@ public class MenuTests : GameTest
         var china = GDM.chapterData.GetChapterByID(1);
         int slot = GDM.chapterData.GetUIOrderIndexByID(1);
         MainUIInputManager.backBtnJobStack.Push(() => { });
-        // The strip's buttons are prefab copies, whose persistent onClick the Instantiate stand-in drops
-        // (reported); their handler is called as the button would.
-        GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + slot).GetComponent<StageUnlockButton>().UnlockPopup();
+        Click("MainUI/Canvas/StageTitle/Unlock" + slot);
         Assert.Contains(china.chapterName, Text("MainUI/Canvas/ChapterPopup/PopupText"));
         Click("MainUI/Canvas/ChapterPopup/TopButton");
         Assert.True(china.isPurchased);
@@ -285,15 +274,15 @@ public class MenuTests : GameTest
         BootMenu(jewels: 100);
         var japan = GDM.chapterData.GetChapterByID(2);
         japan.coinPrice = 1;
-        var unlock = GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(2)).GetComponent<StageUnlockButton>();
-        Assert.Equal("<sprite=6>60", unlock.CostText.text);
-        unlock.UnlockPopup();
+        string unlock = "MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(2);
+        Assert.Equal("<sprite=6>60", Tmp(unlock + "/Cost"));
+        Click(unlock);
         Click("MainUI/Canvas/ChapterPopup/TopButton");
         Assert.True(japan.isPurchased);
         Assert.Equal(40, GDM.totalJewel);
 
         var seoul = GDM.chapterData.GetChapterByID(6);
-        GameObject.Find("MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(6)).GetComponent<StageUnlockButton>().UnlockPopup();
+        Click("MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(6));
         Assert.Equal(LanguageManager.GetCurrentLanguageByCountryCode("t030"), Text("MainUI/Canvas/ChapterPopup/PopupText"));
         Assert.Null(GameObject.Find("MainUI/Canvas/ChapterPopup/TopButton"));
         Click("MainUI/Canvas/ChapterPopup/BottomButton");
@@ -306,12 +295,11 @@ public class MenuTests : GameTest
     public void FreePlayAfterAnAd()
     {
         BootMenu();
-        var free = GameObject.Find("MainUI/Canvas/StageTitle/FreePlay1").GetComponent<FreePlayAdButton>();
         ExampleAd.NextResult = Martian.ADResult.Failed;
-        free.ShowAd();
+        Click("MainUI/Canvas/StageTitle/FreePlay1");
         Engine.RunSeconds(1f);
         Assert.Equal("main_runtime", Scene);
-        free.ShowAd();
+        Click("MainUI/Canvas/StageTitle/FreePlay1");
         AssertLoads("Seoul");
         Assert.False(GDM.userData.isPlayingPurchasedChapter);
         Assert.Equal(6, GDM.userData.selectChapterID);
@@ -340,7 +328,6 @@ public class MenuTests : GameTest
     public void SidePanelSlides()
     {
         BootMenu();
-        AddGuideSystem();
         var panel = GameObject.Find("MainUI/Canvas/LeftPanel");
         Click("MainUI/Canvas/LeftPanel/Toggle");
         Engine.RunSeconds(0.6f);

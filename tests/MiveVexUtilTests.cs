@@ -2,6 +2,7 @@ using System;
 using MiveVex;
 using Xunit;
 
+// The time and colour helpers that the timers, boxes and mission rows rest on.
 public class MiveVexUtilTests
 {
     // SLIPS C26: the time-span helpers read milliseconds (they were 10 000x too short).
@@ -20,10 +21,7 @@ public class MiveVexUtilTests
         Assert.StartsWith("26:03:0", MiveVexUtil.GetRemainTimeString(end));
         Assert.Equal("00:00:00", MiveVexUtil.GetRemainTimeString(0));
     }
-}
 
-public class MiveVexUtilColourTests
-{
     // SLIPS C44: the dim mission colour keeps its alpha.
     [Fact]
     public void AlphaColourTextKeepsTheAlpha()

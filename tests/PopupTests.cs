@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using MiveVex;
 using MiveVex.UI;
 using Newtonsoft.Json.Linq;
@@ -66,32 +65,32 @@ public class PopupTests : GameTest
         Assert.DoesNotContain(Engine.Exceptions, e => e.StackTrace?.Contains("BasePopup") == true);
     }
 
-    // J64: the price shows, and the coin button greys (and blocks its click) while the wallet is
-    // short, for coins and for jewels; a balloon popup skips the check.
+    // J64: the price shows, and the coin button greys (and blocks its click) while the wallet is short, for
+    // coins and for jewels; a balloon popup skips the check.
     [Fact]
     public void PriceButtonGreysWhileTheWalletIsShort()
     {
         BootToMenu();
-        var popup = new GameObject("Popup").AddComponent<BasePopup>();
-        popup.CoinBtn = new GameObject("Coin", typeof(Image), typeof(Button), typeof(ButtonImageComponent));
-        popup.CoinText = new GameObject("Price").AddComponent<Text>();
-        var coinBtn = popup.CoinBtn.GetComponent<Button>();
+        var popups = MainUIPopupManager.instance;
+        Button Coin(string popup) => GameObject.Find("MainUI/Canvas/" + popup + "/CoinBtn").GetComponent<Button>();
+        var board = GDM.boardArray[0];
+        popups.ContinuUpgradePopup(board, BoardData.BoardAbilityType.Power);
+        Assert.Equal(GDM.SetCoinString(board.power.price), Text("MainUI/Canvas/BoardUpgradePopup/CoinBtn/Price"));
+        Assert.False(Coin("BoardUpgradePopup").interactable);
+        GDM.AddCoin(board.power.price);
+        popups.ContinuUpgradePopup(board, BoardData.BoardAbilityType.Power);
+        Assert.True(Coin("BoardUpgradePopup").interactable);
 
-        popup.SetModelInfo(null, "999999999", CoinType.Coin);
-        Assert.Equal(GDM.SetCoinString("999999999"), popup.CoinText.text);
-        Assert.False(coinBtn.interactable);
-        popup.SetModelInfo(null, "0", CoinType.Coin);
-        Assert.True(coinBtn.interactable);
+        popups.ShowAdBalloon(GDM.totalJewel + 10);
+        Assert.True(Coin("ADballoonPopup").interactable);
 
-        popup.SetModelInfo(null, (GDM.totalJewel + 1).ToString(), CoinType.Jewel);
-        Assert.False(coinBtn.interactable);
-        GDM.AddJewel(1);
-        popup.SetModelInfo(null, GDM.totalJewel.ToString(), CoinType.Jewel);
-        Assert.True(coinBtn.interactable);
-
-        popup.popupType = PopupType.ADBalloon;
-        popup.SetModelInfo(null, "999999999", CoinType.Coin);
-        Assert.True(coinBtn.interactable);
+        GDM.userData.Level = GDM.characterArray[2].unlockLevel;
+        popups.HasPopup();
+        Assert.False(Coin("CharacterUnluckPopup").interactable);
+        GDM.AddJewel(GDM.characterArray[2].jewelPrice);
+        PlayerPrefs.DeleteKey("CharacterUnluckPopup_Index_");
+        popups.HasPopup();
+        Assert.True(Coin("CharacterUnluckPopup").interactable);
     }
 
     // J66/J67: a jewel offer the wallet cannot pay shows one button, one it can pays shows a second
@@ -119,7 +118,6 @@ public class PopupTests : GameTest
     public void BackKeyActsAsTheFirstButton()
     {
         BootToMenu();
-        if (!MainUIInputManager.IsExist()) new GameObject("Input").AddComponent<MainUIInputManager>();
         bool ran = false;
         Message.ShowPopup(new UIPopup.PopupInfo("Sure?", "OK", () => ran = true));
         Assert.Equal("Sure?", Message.PopupText.text);

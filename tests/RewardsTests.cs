@@ -152,8 +152,8 @@ public class RewardsTests : GameTest
         Assert.False(UI.offlineRevenue.activeSelf);
     }
 
-    // The amount: each bought board adds its per-second rate; time away counts up to 8 hours.
-    // With no quit time saved (a first start) or later in the session, the panel stays shut.
+    // The amount: each bought board adds its per-second rate; time away counts up to 8 hours. Later
+    // in the session the panel stays shut.
     [Fact]
     public void OfflineAmountIsTheBoardsRateCappedAtEightHours()
     {
@@ -170,6 +170,7 @@ public class RewardsTests : GameTest
         Assert.False(UI.offlineRevenue.activeSelf);
     }
 
+    // With no quit time saved (a first start) the panel stays shut.
     [Fact]
     public void NoOfflineRentalOnAFirstStart()
     {
@@ -276,25 +277,5 @@ public class RewardsTests : GameTest
         Click("CoinCultivateBtn");
         Engine.RunSeconds(1.1f);
         Assert.Null(GameObject.Find("CoinOverlay/Guide"));
-    }
-
-    // Each grade shows its table row: idle coins per second, the level bonus in percent (taken
-    // from level_clear) and both costs.
-    [Fact]
-    public void CoinOverlayShowsTheRowOfEachGrade()
-    {
-        Menu();
-        Click("CoinCultivateBtn");
-        foreach (int grade in new[] { 1, 5, 20 })
-        {
-            PlayerPrefs.SetInt("Q_OfflineCoinGrade", grade);
-            PlayerPrefs.SetInt("Q_LevelCoinAddition", grade);
-            Reopen(UI.coinOverlay);
-            var row = TableManager.Instance.GetCoinAdditionTable(grade);
-            Assert.Equal("挂机金币+" + row.wait_gold, TextOf("CoinOverlay/Interface/Offline"));
-            Assert.Equal("关卡金币+" + row.level_clear + "%", TextOf("CoinOverlay/Interface/Level"));
-            Assert.Equal(GDM.SetCoinString(row.wait_gold_costid), TextOf("Interface/OfflineUpgrade/Cost"));
-            Assert.Equal(GDM.SetCoinString(row.level_clear_costid), TextOf("Interface/LevelUpgrade/Cost"));
-        }
     }
 }

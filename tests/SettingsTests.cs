@@ -188,9 +188,9 @@ public class SettingsTests : GameTest
         Engine.RunSeconds(1.2f);
         Assert.False(shot.gameObject.activeSelf);
 
-        var rider = new GameObject("Rider");
-        var draft = SM.PlaySoundInParent(SM.BoardDraft[0], rider.transform, true, "Right Draft", "draftRight");
-        Assert.Same(draft, SM.PlaySoundInParent(SM.BoardDraft[1], rider.transform, true, "Right Draft", "draftRight"));
+        var parent = Camera.main.transform;
+        var draft = SM.PlaySoundInParent(SM.BoardDraft[0], parent, true, "Right Draft", "draftRight");
+        Assert.Same(draft, SM.PlaySoundInParent(SM.BoardDraft[1], parent, true, "Right Draft", "draftRight"));
         Assert.Equal("TempAudio Right Draft", draft.name);
         SM.StopSound(draft, "draftRight");
         Engine.RunSeconds(0.2f);

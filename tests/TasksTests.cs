@@ -52,17 +52,15 @@ public class TasksTests : GameTest
         Resources.Load<AchievementListSO>("Achievements/SnowRunAchievementList1").achievements.First(a => a.AchievementID == id).Copy();
     private static void Send(AchievementGameEventType type, float amount) => EventManager.TriggerEvent(new AchievementEvent(type, amount));
 
-    /// <summary>The run's LevelManager without its level (the level scene is another area's): here only its
-    /// tutorial flag is read.</summary>
-    private class RunLevel : LevelManager { protected override void Awake() { _instance = this; } }
-    private static LevelManager InRun()
+    /// <summary>Into the chapter's level, as its play button does, until the rider stands there.</summary>
+    private static void StartLevel()
     {
-        var level = new GameObject("LevelManager").AddComponent<RunLevel>();
-        level.enabled = false;
-        return level;
+        var chapter = GDM.chapterData.GetChapterByID(GDM.userData.selectChapterID);
+        LoadingSceneManager.LoadScene(chapter.MySceneName, null, chapter);
+        Assert.True(Engine.RunUntil(() => Scene == chapter.MySceneName && LevelManager.Instance.CurrentPlayingCharacter != null, 10f));
     }
 
-    /// <summary>The in-run notice as the HUD carries it: a displayer over an item with its texts.</summary>
+    /// <summary>The in-run notice, which the level's HUD does not carry yet: a displayer over an item with its texts.</summary>
     private static AchievementDisplayItem Notice()
     {
         var root = new GameObject("AchievementDisplayer");
@@ -121,17 +119,18 @@ public class TasksTests : GameTest
     [Fact]
     public void EachChapterKeepsItsSlotsAndChapterSixUsesTheLastList()
     {
+        PlayerPrefs.SetString("flip_larget_coin", "5000");
         Menu(chapter: 6);
         TapChapter();
         Assert.StartsWith("ch6_", Slots[0].AchievementID);
         string kept = PlayerPrefs.GetString("selectedMission1_6");
 
-        GDM.userData.selectChapterID = 2;
-        AchievementManager.Instance.ResetSelectedAchievementByChapter();
-        AchievementManager.Instance.AddMissionToAllSlot();
-        Assert.All(Slots, s => Assert.StartsWith("ch3_", s.AchievementID));
+        Click("MainUI/Canvas/StageOverlay/Back");
+        Click("MainUI/Canvas/StageTitle/Unlock" + GDM.chapterData.GetUIOrderIndexByID(1));
+        Click("MainUI/Canvas/ChapterPopup/TopButton");
+        Assert.All(Slots, s => Assert.StartsWith("ch2_", s.AchievementID));
         Assert.Equal(3, Slots.Select(s => s.AchievementID).Distinct().Count());
-        Assert.Contains("ch3_", PlayerPrefs.GetString("selectedMission3_2"));
+        Assert.Contains("ch2_", PlayerPrefs.GetString("selectedMission3_1"));
         Assert.Equal(kept, PlayerPrefs.GetString("selectedMission1_6"));
     }
 
@@ -146,7 +145,7 @@ public class TasksTests : GameTest
         Slots[0] = Mission("ch1_accel");
         Slots[1] = Mission("ch1_combo");
         Slots[2] = Mission("ch1_color");
-        var level = InRun();
+        StartLevel();
         Assert.Equal(AchievementGameEventType.BreakColor1, AchievementGameEventType.RightBreakColor1);
         Assert.True(Slots[2].isCurrentAchievementBreakSameBlock(0));
         Send(AchievementGameEventType.RightBreakColor1, 1);
@@ -171,7 +170,7 @@ public class TasksTests : GameTest
         Assert.True(Slots[1].IsClear());
         Assert.Equal("", notice.Title.text);
 
-        level.IsTutorial = true;
+        LevelManager.Instance.IsTutorial = true;
         Send(AchievementGameEventType.UseAccelPanel, 1);
         Assert.Equal(2f, Slots[0].ProgressCurrent);
     }
