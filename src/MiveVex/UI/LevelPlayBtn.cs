@@ -26,6 +26,8 @@ namespace MiveVex.UI
             Debug.Log("GOto加载关卡：" + sceneName.SceneName);
             // The chapter must be selected before GetSelectedChapter is passed to the loader.
             Singleton<GameDataManager>.Instance.userData.selectChapterID = chapterID;
+            // The chapter's missions are loaded as a tap on the chapter does, so the run and its end screens have them.
+            MiveVex.Achievement.AchievementManager.Instance.LoadSelectedAchievementList();
             LoadingSceneManager.LoadScene(sceneName.SceneName, null, Singleton<GameDataManager>.Instance.userData.GetSelectedChapter());
 
             
