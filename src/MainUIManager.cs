@@ -205,10 +205,12 @@ public class MainUIManager : MonoBehaviour
 
 
     /// <summary>
-    /// Stat text turns red when the board differences are positive, white otherwise.
+    /// Stat text turns red when the board differences are positive, white otherwise. Before the
+    /// panel has shown a level there is nothing to refresh.
     /// </summary>
     public void UpdateInfo()
     {
+        if (chapterLevel == null) return;
         healthTxt.text = TableManager.Instance.LevelConfiguration(chapterLevel.LevleID).hp.ToString();
         defenseTxt.text = TableManager.Instance.LevelConfiguration(chapterLevel.LevleID).def.ToString();
 
