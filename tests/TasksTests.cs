@@ -60,23 +60,6 @@ public class TasksTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == chapter.MySceneName && LevelManager.Instance.CurrentPlayingCharacter != null, 10f));
     }
 
-    /// <summary>The in-run notice, which the level's HUD does not carry yet: a displayer over an item with its texts.</summary>
-    private static AchievementDisplayItem Notice()
-    {
-        var root = new GameObject("AchievementDisplayer");
-        root.SetActive(false);
-        var item = new GameObject("Item");
-        item.transform.SetParent(root.transform);
-        item.AddComponent<CanvasGroup>();
-        var display = item.AddComponent<AchievementDisplayItem>();
-        display.Title = new GameObject("Title").AddComponent<TextMeshProUGUI>();
-        display.ThreeStarText = new GameObject("Target").AddComponent<TextMeshProUGUI>();
-        display.Icon = new GameObject("Icon").AddComponent<Image>();
-        root.AddComponent<AchievementDisplayer>();
-        root.SetActive(true);
-        return display;
-    }
-
     /// <summary>Another player's score, sent to the server's board.</summary>
     private static void Post(string board, string userId, string name, int score) =>
         new LogEventRequest().SetEventKey("postRankInfo").SetEventAttribute("leaderboard", board).SetEventAttribute("userId", userId)
@@ -151,7 +134,7 @@ public class TasksTests : GameTest
         Send(AchievementGameEventType.RightBreakColor1, 1);
         Assert.Equal(1f, Slots[2].ProgressCurrent);
 
-        var notice = Notice();
+        var notice = GameObject.Find("UI/Canvas/InGame/Mission Notice/Item").GetComponent<AchievementDisplayItem>();
         Send(AchievementGameEventType.UseAccelPanel, 1);
         Send(AchievementGameEventType.UseAccelPanel, 1);
         Assert.Equal(2f, Slots[0].ProgressCurrent);
