@@ -188,10 +188,10 @@ public class OtherModesTests : GameTest
     private static EventTrigger JumpButton => GameObject.Find("Canvas/Jump").GetComponent<EventTrigger>();
 
     // J260: standing on the ground it has both jumps; a tap jumps; the second jump, held, grapples the bar
-    // above and swings on a shortening rope until released; falling back past the ground gives the jumps back,
-    // and below the level's fall line (y -4) the level kills it.
+    // above and swings on a shortening rope until released; it lands back on the ground (and stays there) with
+    // its jumps back; with the ground gone, below the level's fall line (y -4) the level kills it.
     [Fact]
-    public void JumperJumpsSwingsOnTheRopeAndDiesBelowTheFallLine()
+    public void JumperJumpsSwingsOnTheRopeLandsAndDiesBelowTheFallLine()
     {
         Engine.Boot("RocketJumper");
         Assert.True(Engine.RunUntil(() => Jumper._numberOfJumpsLeft == 2, 0.2f));
@@ -216,7 +216,11 @@ public class OtherModesTests : GameTest
         Assert.False(joint.enabled);
         Assert.False(GameObject.Find("RocketJumper/RightHand").GetComponent<LineRenderer>().enabled);
         Assert.True(Engine.RunUntil(() => Jumper._numberOfJumpsLeft == 2, 4f));
+        Engine.RunSeconds(1f);
+        Assert.Equal(0.5f, Jumper.transform.position.y, 2);
+        Assert.Equal(2, Jumper._numberOfJumpsLeft);
         Assert.DoesNotContain(Log, l => l.Contains("玩家死亡"));
+        GameObject.Find("Ground").SetActive(false);
         Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("玩家死亡") && l.Contains("RocketJumper")), 3f));
         Assert.True(Jumper.transform.position.y < -4f);
     }

@@ -4,8 +4,8 @@
 // one is a trigger and one has a Rigidbody (on itself or a parent; not both the same one) is tested
 // for overlap: OnTriggerEnter on the first step they touch, OnTriggerStay on later ones, OnTriggerExit
 // when they part, sent to the collider's object and to its Rigidbody's object. A moving body's solid
-// sphere that sinks into another solid is pushed back out onto its surface, losing the velocity into
-// it (a resting contact: no bounce, no friction); other solids pass through each other.
+// sphere (or box, by its bounds) that sinks into another solid is pushed back out onto its surface, losing
+// the velocity into it (a resting contact: no bounce, no friction); other solids pass through each other.
 // Queries test the same shapes, honour the layer mask, hit triggers (Unity's default) and, as in
 // Unity, miss a collider that the ray or sphere starts inside.
 using System.Collections.Generic;
@@ -62,22 +62,42 @@ namespace UnityEngine
         private static void Contacts()
         {
             var solids = colliders.Where(c => c.Live && !c.isTrigger).ToArray();
-            foreach (var s in solids.OfType<SphereCollider>())
+            foreach (var s in solids)
             {
                 var rb = s.attachedRigidbody;
                 if (rb == null || rb.isKinematic || rb.IsSleeping()) continue;
                 foreach (var c in solids)
                 {
                     if (c == s || c.attachedRigidbody == rb) continue;
-                    Vector3 center = s.WorldCenter, d = center - c.ClosestPoint(center);
-                    float r = s.WorldRadius, dist = d.magnitude;
-                    if (dist >= r || dist < 1e-6f) continue;
-                    Vector3 n = d / dist;
-                    rb.transform.position += n * (r - dist);
+                    Vector3 push = s is SphereCollider sp ? SpherePush(sp, c) : BoxPush(s.bounds, c.bounds);
+                    if (push == Vector3.zero) continue;
+                    Vector3 n = push.normalized;
+                    rb.transform.position += push;
                     float into = Vector3.Dot(rb.velocity, n);
                     if (into < 0f) rb.velocity -= n * into;
                 }
             }
+        }
+
+        private static Vector3 SpherePush(SphereCollider s, Collider c)
+        {
+            Vector3 center = s.WorldCenter, d = center - c.ClosestPoint(center);
+            float r = s.WorldRadius, dist = d.magnitude;
+            return dist >= r || dist < 1e-6f ? Vector3.zero : d * ((r - dist) / dist);
+        }
+
+        /// <summary>A box body goes by the world bounds: out along the axis where they overlap least.</summary>
+        private static Vector3 BoxPush(Bounds a, Bounds b)
+        {
+            Vector3 push = Vector3.zero;
+            float least = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = Mathf.Min(a.max[i], b.max[i]) - Mathf.Max(a.min[i], b.min[i]);
+                if (o <= 0f) return Vector3.zero;
+                if (o < least) { least = o; push = Vector3.zero; push[i] = a.center[i] < b.center[i] ? -o : o; }
+            }
+            return push;
         }
 
         private static void Triggers()

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine core): velocity, forces and gravity applied by the
 // physics step of Physics.cs each fixed step. A kinematic or sleeping body does not move by itself;
-// MovePosition/MoveRotation place it at once. Nothing pushes it back out of solids.
+// MovePosition/MoveRotation place it at once. Physics.cs pushes a moving solid back out of solids.
 using System;
 
 namespace UnityEngine
