@@ -1,5 +1,5 @@
 // Stand-in for the ad SDK's Unity bridge (global ExampleAd, namespace Martian): an interstitial shows at once
-// and a rewarded video plays for VideoSeconds of real time (it runs while the game is paused) and then
+// and a rewarded video plays for half a second of real time (it runs while the game is paused) and then
 // reports NextResult (Success unless a test sets it; it returns to Success after each video) or Failed when
 // VideoReady is false. The counters say how many were shown.
 using System;
@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace Martian
 {
-    public enum ADResult { Success, Failed, Skipped }
+    public enum ADResult { Success, Failed }
 }
 
 public class ExampleAd
@@ -18,7 +18,7 @@ public class ExampleAd
     public static bool VideoReady = true;
     public static bool InterstitialReady = true;
     public static Martian.ADResult NextResult = Martian.ADResult.Success;
-    public static float VideoSeconds = 0.5f;
+    private const float VideoSeconds = 0.5f;
     public static int VideoShows { get; private set; }
     public static int InterstitialShows { get; private set; }
 
@@ -26,7 +26,7 @@ public class ExampleAd
     {
         Engine.OnReset += () =>
         {
-            VideoReady = InterstitialReady = true; NextResult = Martian.ADResult.Success; VideoSeconds = 0.5f;
+            VideoReady = InterstitialReady = true; NextResult = Martian.ADResult.Success;
             VideoShows = InterstitialShows = 0;
         };
     }
@@ -49,7 +49,7 @@ public class ExampleAd
         NextResult = Martian.ADResult.Success;
         if (VideoReady) VideoShows++;
         Debug.Log("Ad: rewarded video " + (VideoReady ? "playing" : "not ready"));
-        if (VideoSeconds <= 0f || !VideoReady) callback?.Invoke(result);
+        if (!VideoReady) callback?.Invoke(result);
         else Timing.CallDelayed(VideoSeconds, () => callback?.Invoke(result));
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace BlendModes
 {
-    public enum BlendMode { Normal, Darken, Multiply, ColorBurn, Lighten, Screen, ColorDodge, Overlay, SoftLight, HardLight, Difference, Exclusion }
+    public enum BlendMode { Normal }
 
     public class BlendModeEffect : MonoBehaviour
     {

@@ -62,18 +62,14 @@ namespace DG.Tweening
             }
         }
 
+        // The cubic and back curves are LeanTween's (stubs/LeanTween).
         private static float Evaluate(Ease ease, float t)
         {
             switch (ease)
             {
                 case Ease.OutQuad: return t * (2f - t);
-                case Ease.OutCubic: t -= 1f; return t * t * t + 1f;
-                case Ease.InOutBack:
-                    const float s = 1.70158f * 1.525f;
-                    t *= 2f;
-                    if (t < 1f) return 0.5f * t * t * ((s + 1f) * t - s);
-                    t -= 2f;
-                    return 0.5f * (t * t * ((s + 1f) * t + s) + 2f);
+                case Ease.OutCubic: return LeanTween.Ease(LeanTweenType.easeOutCubic, t);
+                case Ease.InOutBack: return LeanTween.Ease(LeanTweenType.easeInOutBack, t);
                 default: return t;
             }
         }

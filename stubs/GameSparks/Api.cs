@@ -1,6 +1,6 @@
 // Stand-in for the GameSparks SDK's requests, responses and messages (GameSparks.Api.*): a LogEventRequest
-// is answered at once by the in-process server of LocalServer.cs; server messages reach
-// GSMessageHandler._AllMessages.
+// is answered at once by the in-process server of LocalServer.cs; GSMessageHandler._AllMessages holds the
+// game's handler of server messages.
 using System;
 using GameSparks.Core;
 
@@ -13,7 +13,6 @@ namespace GameSparks.Api.Messages
 
     public static class GSMessageHandler
     {
-        /// <summary>Receives every message the server pushes (LocalServer.Push).</summary>
         public static Action<GSMessage> _AllMessages;
     }
 }
@@ -39,7 +38,6 @@ namespace GameSparks.Api.Requests
         public LogEventRequest SetEventKey(string key) { eventKey = key; return this; }
         public LogEventRequest SetEventAttribute(string key, long value) { attributes.BaseData[key] = value; return this; }
         public LogEventRequest SetEventAttribute(string key, string value) { attributes.BaseData[key] = value; return this; }
-        public LogEventRequest SetEventAttribute(string key, GSData value) { attributes.BaseData[key] = value; return this; }
 
         public void Send(Action<LogEventResponse> callback)
         {

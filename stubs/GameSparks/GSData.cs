@@ -151,8 +151,6 @@ namespace GameSparks.Core
     public static class GS
     {
         public static PlatformBase GSPlatform { get; } = new PlatformBase();
-        /// <summary>How many times the connection was reset (the game does it when logging out).</summary>
-        public static int ResetCount { get; private set; }
-        public static void Reset() { ResetCount++; Debug.Log("GameSparks: connection reset"); }
+        public static void Reset() => Debug.Log("GameSparks: connection reset");
     }
 }

@@ -2,13 +2,11 @@
 // answers LogEventRequests from what was sent. An event carrying a numeric "score" records it (best per
 // player) on the board named by its "leaderboard" attribute, else on the event key; an event whose key
 // contains "Leaderboard" answers that board (its "leaderboard" attribute, else the board scored last) in the
-// weekly shape the rank screen reads; a key with a script (LocalServer.Scripts) answers what the script
-// returns; any other event answers the error {"eventKey": "INVALID"}.
+// weekly shape the rank screen reads; any other event answers the error {"eventKey": "INVALID"}.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using GameSparks.Api.Messages;
 using UnityEngine;
 
 namespace GameSparks.Core
@@ -21,27 +19,17 @@ namespace GameSparks.Core
         private static string lastBoard;
 
         /// <summary>The signed-in player: the one whose scores are recorded and who "scoreExist" refers to.</summary>
-        public static string PlayerId = "local-player";
-        public static string PlayerName = "";
-        /// <summary>Event scripts: the attributes sent → the scriptData answered.</summary>
-        public static readonly Dictionary<string, Func<GSData, GSData>> Scripts = new Dictionary<string, Func<GSData, GSData>>();
-        /// <summary>Every event received, in order: its key and attributes.</summary>
-        public static readonly List<KeyValuePair<string, GSData>> Received = new List<KeyValuePair<string, GSData>>();
+        private const string PlayerId = "local-player";
 
         static LocalServer()
         {
-            Engine.OnReset += () => { boards.Clear(); lastBoard = null; Scripts.Clear(); Received.Clear(); PlayerId = "local-player"; PlayerName = ""; };
+            Engine.OnReset += () => { boards.Clear(); lastBoard = null; };
         }
-
-        /// <summary>Pushes a server message to the game's message handler.</summary>
-        public static void Push(GSData message) => GSMessageHandler._AllMessages?.Invoke(new GSMessage(message));
 
         internal static GSData LogEvent(string eventKey, GSData attributes)
         {
-            Received.Add(new KeyValuePair<string, GSData>(eventKey, attributes));
             GSData script;
-            if (eventKey != null && Scripts.TryGetValue(eventKey, out var run)) script = run(attributes) ?? new GSData();
-            else if (attributes.GetLong("score") is long score) script = Record(attributes.GetString("leaderboard") ?? eventKey, attributes, score);
+            if (attributes.GetLong("score") is long score) script = Record(attributes.GetString("leaderboard") ?? eventKey, attributes, score);
             else if (eventKey != null && eventKey.IndexOf("Leaderboard", StringComparison.OrdinalIgnoreCase) >= 0)
                 script = Board(attributes.GetString("leaderboard") ?? lastBoard);
             else
@@ -54,7 +42,7 @@ namespace GameSparks.Core
             if (!boards.TryGetValue(board, out var entries)) boards[board] = entries = new Dictionary<string, Entry>();
             string id = attributes.GetString("userId") ?? PlayerId;
             if (!entries.TryGetValue(id, out var e)) entries[id] = e = new Entry { userId = id, score = long.MinValue };
-            e.userName = attributes.GetString("userName") ?? (id == PlayerId ? PlayerName : e.userName ?? "");
+            e.userName = attributes.GetString("userName") ?? e.userName ?? "";
             e.score = Math.Max(e.score, score);
             lastBoard = board;
             return Obj("score", e.score, "rank", (long)Ranked(board).FindIndex(x => x.userId == id) + 1);

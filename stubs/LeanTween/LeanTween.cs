@@ -18,7 +18,7 @@ public class LTDescr
     internal LeanTweenType tweenType = LeanTweenType.linear;
     internal Action onComplete;
     internal Action<float> onUpdate, apply;
-    internal Action begin;   // reads the start value (and sets distance for setSpeed)
+    internal Action begin;   // reads the start value (and sets a path's distance for setSpeed)
 
     internal LTDescr(GameObject gameObject, float time)
     {
@@ -99,7 +99,7 @@ public static class LeanTween
         var tr = gameObject.transform;
         Quaternion from = Quaternion.identity;
         var d = new LTDescr(gameObject, time);
-        d.begin = () => { from = tr.localRotation; d.distance = Math.Abs(add); };
+        d.begin = () => from = tr.localRotation;
         d.apply = r => tr.localRotation = from * Quaternion.AngleAxis(Lerp(0f, add, r), axis);
         return Add(d);
     }
@@ -170,7 +170,7 @@ public static class LeanTween
         if (tr == null) return null;
         Vector3 from = default;
         var d = new LTDescr(tr.gameObject, time);
-        d.begin = () => { from = get(tr); d.distance = (to - from).magnitude; };
+        d.begin = () => from = get(tr);
         d.apply = r => set(tr, new Vector3(Lerp(from.x, to.x, r), Lerp(from.y, to.y, r), Lerp(from.z, to.z, r)));
         return Add(d);
     }
@@ -188,7 +188,6 @@ public static class LeanTween
             if (angle)
                 foreach (float e in new[] { to - 360f, to + 360f })
                     if (Math.Abs(e - from) < Math.Abs(end - from)) end = e;
-            d.distance = Math.Abs(end - from);
         };
         d.apply = r => { var v = get(tr); v[axis] = Lerp(from, end, r); set(tr, v); };
         return Add(d);

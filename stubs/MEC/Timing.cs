@@ -9,13 +9,13 @@ using UnityEngine;
 
 namespace MovementEffects
 {
-    public enum Segment { Update, FixedUpdate, LateUpdate, SlowUpdate, RealtimeUpdate, EditorUpdate, EditorSlowUpdate, EndOfFrame, ManualTimeframe }
+    /// <summary>Both run on the frame's update; a RealtimeUpdate coroutine waits in real time.</summary>
+    public enum Segment { Update, RealtimeUpdate }
 
     public struct CoroutineHandle : IEquatable<CoroutineHandle>
     {
         internal readonly int id;
         internal CoroutineHandle(int id) { this.id = id; }
-        public bool IsValid => id != 0;
         public bool IsRunning => id != 0 && Timing.IsRunning(this);
         public bool Equals(CoroutineHandle other) => id == other.id;
         public override bool Equals(object obj) => obj is CoroutineHandle h && h.id == id;
@@ -39,16 +39,12 @@ namespace MovementEffects
         private static bool hooked;
 
         public static float WaitForOneFrame => float.NegativeInfinity;
-        public static float LocalTime => Time.time;
-        public static float DeltaTime => Time.deltaTime;
 
         private static void Hook()
         {
             if (hooked) return;
             hooked = true;
-            Engine.AfterUpdate += () => Tick(Segment.Update);
-            Engine.AfterFixedUpdate += () => Tick(Segment.FixedUpdate);
-            Engine.AfterLateUpdate += () => { Tick(Segment.LateUpdate); Tick(Segment.EndOfFrame); };
+            Engine.AfterUpdate += Tick;
             Engine.OnReset += () => routines.Clear();
         }
 
@@ -59,7 +55,6 @@ namespace MovementEffects
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, int layer) => Run(coroutine, Segment.Update, layer, null);
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, Segment segment) => Run(coroutine, segment, null, null);
         public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, Segment segment, string tag) => Run(coroutine, segment, null, tag);
-        public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, Segment segment, int layer) => Run(coroutine, segment, layer, null);
 
         private static CoroutineHandle Run(IEnumerator<float> body, Segment segment, int? layer, string tag)
         {
@@ -87,12 +82,11 @@ namespace MovementEffects
         }
         private static void Finish(Routine r) { r.done = true; routines.Remove(r); }
 
-        private static void Tick(Segment segment)
+        private static void Tick()
         {
             foreach (var r in routines.ToArray())
             {
-                bool mine = r.segment == segment || (segment == Segment.Update && (r.segment == Segment.RealtimeUpdate || r.segment == Segment.SlowUpdate));
-                if (r.done || !mine) continue;
+                if (r.done) continue;
                 if (r.waitingOn != null) { if (!r.waitingOn.done) continue; r.waitingOn = null; }
                 else if (Now(r.segment) + 1e-5f < r.resumeAt) continue;
                 Step(r);

@@ -18,25 +18,20 @@ namespace MoreMountains.InfiniteRunnerEngine
         }
 
         /// <summary>Takes a piece from the pooler, places it at position and activates it (null when the
-        /// pooler has none). With triggerObjectActivation it also reports the spawn to its PoolableObject;
-        /// callers passing false do that themselves.</summary>
-        public virtual GameObject Spawn(Vector3 position, bool triggerObjectActivation = true)
+        /// pooler has none). The scripts pass triggerObjectActivation false and report the spawn to the
+        /// piece's PoolableObject themselves.</summary>
+        public virtual GameObject Spawn(Vector3 position, bool triggerObjectActivation)
         {
             if (_objectPooler == null) _objectPooler = GetComponent<ObjectPooler>();
             GameObject go = _objectPooler != null ? _objectPooler.GetPooledGameObject() : null;
             if (go == null) return null;
             go.transform.position = position;
             go.SetActive(true);
-            if (triggerObjectActivation)
-            {
-                var poolable = go.GetComponent<PoolableObject>();
-                if (poolable != null) poolable.TriggerOnSpawnComplete();
-            }
             return go;
         }
     }
 
-    public class DistanceSpawner : Spawner
+    public abstract class DistanceSpawner : Spawner
     {
         public enum GapOriginModes { Self, Relative }
 
@@ -65,25 +60,11 @@ namespace MoreMountains.InfiniteRunnerEngine
                 DistanceSpawn(transform.position + transform.rotation * ClampedPosition(MMMaths.RandomVector3(MinimumGap, MaximumGap)));
         }
 
-        /// <summary>Spawns a piece at spawnPosition with a new random scale and remembers it.</summary>
-        protected virtual void DistanceSpawn(Vector3 spawnPosition)
-        {
-            GameObject go = Spawn(spawnPosition);
-            if (go == null) { _lastSpawnedTransform = null; return; }
-            MakeNewScale(go);
-            if (SpawnRotatedToDirection) go.transform.rotation = transform.rotation;
-            var poolable = go.GetComponent<PoolableObject>();
-            _nextSpawnDistance = poolable != null ? poolable.Size.x / 2f : 0f;
-            _lastSpawnedTransform = go.transform;
-        }
+        /// <summary>Spawns a piece at spawnPosition and remembers it.</summary>
+        protected abstract void DistanceSpawn(Vector3 spawnPosition);
 
-        /// <summary>A random scale between MinimumSize and MaximumSize (uniform, from x, with PreserveRatio).</summary>
-        protected virtual void MakeNewScale(GameObject go)
-        {
-            go.transform.localScale = PreserveRatio
-                ? Vector3.one * Random.Range(MinimumSize.x, MaximumSize.x)
-                : MMMaths.RandomVector3(MinimumSize, MaximumSize);
-        }
+        /// <summary>Gives the piece a random scale between MinimumSize and MaximumSize.</summary>
+        protected abstract void MakeNewScale(GameObject go);
 
         protected virtual Vector3 ClampedPosition(Vector3 offset)
         {

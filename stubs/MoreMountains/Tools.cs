@@ -68,13 +68,7 @@ namespace MoreMountains.Tools
     [AttributeUsage(AttributeTargets.Field)]
     public class InformationAttribute : PropertyAttribute
     {
-        public enum InformationType { Info, Warning, Error }
-        public readonly string Message;
-        public readonly InformationType Type;
-        public readonly bool MessageAfterProperty;
-        public InformationAttribute(string message, InformationType type, bool messageAfterProperty)
-        {
-            Message = message; Type = type; MessageAfterProperty = messageAfterProperty;
-        }
+        public enum InformationType { Info }
+        public InformationAttribute(string message, InformationType type, bool messageAfterProperty) { }
     }
 }

@@ -1,19 +1,15 @@
-// Stand-in for the NativeShare plugin (global NativeShare): nothing leaves the game; the share is recorded.
+// Stand-in for the NativeShare plugin (global NativeShare): nothing leaves the game; the shared image is kept.
 using UnityEngine;
 
 public static class NativeShare
 {
     public static Texture2D LastTexture { get; private set; }
-    public static string LastText { get; private set; }
-    public static int Shares { get; private set; }
 
-    static NativeShare() { Engine.OnReset += () => { LastTexture = null; LastText = null; Shares = 0; }; }
+    static NativeShare() { Engine.OnReset += () => LastTexture = null; }
 
     public static void ShareTexture(Texture2D texture, string text)
     {
         LastTexture = texture;
-        LastText = text;
-        Shares++;
         Debug.Log("NativeShare: " + (texture != null ? texture.name : "no image") + " " + text);
     }
 }

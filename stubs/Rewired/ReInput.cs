@@ -26,7 +26,7 @@ namespace Rewired
             internal readonly Dictionary<int, Player> all = new Dictionary<int, Player>();
             public Player GetPlayer(int playerId)
             {
-                if (!all.TryGetValue(playerId, out var p)) all[playerId] = p = new Player(playerId);
+                if (!all.TryGetValue(playerId, out var p)) all[playerId] = p = new Player();
                 return p;
             }
         }
@@ -38,9 +38,6 @@ namespace Rewired
         private readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
         // Per axis: the values set, each with the frame it shows from.
         private readonly Dictionary<string, List<KeyValuePair<int, float>>> axes = new Dictionary<string, List<KeyValuePair<int, float>>>();
-
-        internal Player(int id) { this.id = id; }
-        public int id { get; }
 
         public void SetButton(string action, bool down)
         {

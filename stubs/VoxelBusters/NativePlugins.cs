@@ -12,7 +12,7 @@ namespace VoxelBusters.NativePlugins
     [Flags]
     public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
 
-    public enum eNotificationRepeatInterval { NONE, MINUTE, HOUR, DAY, WEEK, MONTH, YEAR }
+    public enum eNotificationRepeatInterval { NONE }
 
     public enum eShareResult { CLOSED }
 
