@@ -45,7 +45,7 @@ public class BoardData  {
 
     public BoardAbilityObj power;
     public BoardAbilityObj defense;
-    public static BoardData[] boardArray { get { return Singleton<GameDataManager>.Instance.boardArray; } }
+    public static BoardData[] boardArray;
     public BoardState boardState;
 
 

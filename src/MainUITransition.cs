@@ -69,7 +69,7 @@ public class MainUITransition : MonoBehaviour
     GameObject[] Overlays => new[] { null, galleryOverlay, characterOverlay, stageOverlay, infiniteRankOverlay, null, boardsOverlay, coinOverlay };
 
     /// <summary>
-    /// Hides every other overlay and shows this one; the shops and the coin overlay slide in.
+    /// Hides every other overlay and shows this one; the character shop slides in.
     /// </summary>
     public void Switch(int overlay)
     {
@@ -81,8 +81,6 @@ public class MainUITransition : MonoBehaviour
         }
 
         if (overlay == CHARACTER) AnimationPlayer_In();
-        else if (overlay == BOARD) AnimationBoard_In();
-        else if (overlay == COIN) AnimationCoin_In();
         else
         {
             CURRENT_OVERLAY = overlay;

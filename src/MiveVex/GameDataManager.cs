@@ -327,11 +327,6 @@ namespace MiveVex {
 				this.CNSDKInit();
 			}
 		}
-		void OnApplicationPause (bool pause)
-		{
-			if (pause) OnApplicationQuit ();
-		}
-
 		void OnApplicationQuit ()
 		{
 			DataManager.Instance.SetQuitGame (DateTime.UtcNow.ToJavascriptTicks ().ToString ());
