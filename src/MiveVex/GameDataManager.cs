@@ -327,6 +327,11 @@ namespace MiveVex {
 				this.CNSDKInit();
 			}
 		}
+		void OnApplicationPause (bool pause)
+		{
+			if (pause) OnApplicationQuit ();
+		}
+
 		void OnApplicationQuit ()
 		{
 			DataManager.Instance.SetQuitGame (DateTime.UtcNow.ToJavascriptTicks ().ToString ());
