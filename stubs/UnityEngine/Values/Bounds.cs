@@ -20,27 +20,13 @@ namespace UnityEngine
 
         /// <summary>Full size (twice the extents).</summary>
         [Newtonsoft.Json.JsonIgnore]
-        public Vector3 size
-        {
-            get => extents * 2f;
-            set => extents = value * 0.5f;
-        }
+        public Vector3 size => extents * 2f;
 
-        /// <summary>Corner with the smallest coordinates; setting keeps max fixed.</summary>
+        /// <summary>Corners with the smallest and the largest coordinates.</summary>
         [Newtonsoft.Json.JsonIgnore]
-        public Vector3 min
-        {
-            get => center - extents;
-            set => SetMinMax(value, max);
-        }
-
-        /// <summary>Corner with the largest coordinates; setting keeps min fixed.</summary>
+        public Vector3 min => center - extents;
         [Newtonsoft.Json.JsonIgnore]
-        public Vector3 max
-        {
-            get => center + extents;
-            set => SetMinMax(min, value);
-        }
+        public Vector3 max => center + extents;
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -76,18 +62,8 @@ namespace UnityEngine
                 Mathf.Clamp(point.z, lo.z, hi.z));
         }
 
-        /// <summary>Grows the box to include point.</summary>
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
         /// <summary>Grows the box to include bounds.</summary>
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        /// <summary>Grows the size by amount on every axis (extents by half of it).</summary>
-        public void Expand(float amount) => extents += new Vector3(amount, amount, amount) * 0.5f;
+        public void Encapsulate(Bounds bounds) => SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max));
 
         public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
         public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);

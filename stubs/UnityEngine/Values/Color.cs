@@ -38,11 +38,7 @@ namespace UnityEngine
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         /// <summary>Unity's yellow is (1, 0.92, 0.016).</summary>
         public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         /// <summary>Channel-wise linear interpolation with t clamped to [0, 1].</summary>
         public static Color Lerp(Color a, Color b, float t)
@@ -72,13 +68,6 @@ namespace UnityEngine
             }
         }
 
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        public static Color operator *(float f, Color a) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        public static Color operator /(Color a, float f) => new Color(a.r / f, a.g / f, a.b / f, a.a / f);
-
         /// <summary>Approximate equality: squared channel distance below 1e-10.</summary>
         public static bool operator ==(Color lhs, Color rhs)
         {
@@ -88,9 +77,6 @@ namespace UnityEngine
 
         public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
 
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-
         /// <summary>Exact channel equality (== is the approximate one), matching GetHashCode.</summary>
         public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
         public override bool Equals(object other) => other is Color c && Equals(c);
@@ -98,13 +84,7 @@ namespace UnityEngine
             => r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
 
         /// <summary>"RGBA(1.000, 0.000, 0.000, 1.000)", invariant culture.</summary>
-        public override string ToString() => ToString("F3");
-
-        public string ToString(string format)
-            => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})",
-                r.ToString(format, CultureInfo.InvariantCulture),
-                g.ToString(format, CultureInfo.InvariantCulture),
-                b.ToString(format, CultureInfo.InvariantCulture),
-                a.ToString(format, CultureInfo.InvariantCulture));
+        public override string ToString()
+            => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 }

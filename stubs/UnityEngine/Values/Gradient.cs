@@ -74,12 +74,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         /// <summary>Color at time (clamped to [0, 1]). With no color keys rgb is white; with no
         /// alpha keys alpha is 1.</summary>
         public Color Evaluate(float time)

@@ -40,26 +40,6 @@ namespace UnityEngine
             return -1;
         }
 
-        /// <summary>Name of a layer index, or "" for an unnamed or out-of-range layer.</summary>
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= LayerNames.Length) return string.Empty;
-            return LayerNames[layer];
-        }
-
-        /// <summary>Mask with the bits of all named layers set; unknown names are skipped.</summary>
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
-
         private static string[] BuildLayerNames()
         {
             var names = new string[32];

@@ -27,14 +27,6 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
-
         /// <summary>Euler angles in degrees, each in [0, 360). Setting replaces the rotation
         /// with Euler(value).</summary>
         [Newtonsoft.Json.JsonIgnore]
@@ -43,9 +35,6 @@ namespace UnityEngine
             get => ToEulerDegrees(this);
             set => this = Euler(value);
         }
-
-        [Newtonsoft.Json.JsonIgnore]
-        public Quaternion normalized => Normalize(this);
 
         /// <summary>Rotation of z degrees about Z, then x about X, then y about Y.</summary>
         public static Quaternion Euler(float x, float y, float z)
@@ -123,13 +112,6 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        /// <summary>Angle in degrees between two rotations.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return d > 1f - kEpsilon ? 0f : (float)(Math.Acos(d) * 2.0 * (180.0 / Math.PI));
-        }
-
         public static Quaternion Normalize(Quaternion q)
         {
             double mag = Math.Sqrt(Dot(q, q));
@@ -137,13 +119,10 @@ namespace UnityEngine
             return new Quaternion((float)(q.x / mag), (float)(q.y / mag), (float)(q.z / mag), (float)(q.w / mag));
         }
 
-        public void Normalize() => this = Normalize(this);
-
         /// <summary>Normalized linear blend along the shorter arc, t clamped to [0, 1].</summary>
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
+            t = Mathf.Clamp01(t);
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             return Normalize(new Quaternion(
                 a.x + (b.x - a.x) * t,
@@ -153,10 +132,9 @@ namespace UnityEngine
         }
 
         /// <summary>Constant-speed turn along the shorter arc, t clamped to [0, 1].</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
+            t = Mathf.Clamp01(t);
             a = Normalize(a);
             b = Normalize(b);
             double cos = Dot(a, b);
@@ -184,14 +162,6 @@ namespace UnityEngine
                 (float)(a.y * wa + b.y * wb),
                 (float)(a.z * wa + b.z * wb),
                 (float)(a.w * wa + b.w * wb)));
-        }
-
-        /// <summary>Turns from toward to by at most maxDegreesDelta.</summary>
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         /// <summary>Composition: the result applies rhs first, then lhs.</summary>
@@ -226,14 +196,8 @@ namespace UnityEngine
         public override int GetHashCode()
             => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
 
-        public override string ToString() => ToString("F1");
-
-        public string ToString(string format)
-            => string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-                x.ToString(format, CultureInfo.InvariantCulture),
-                y.ToString(format, CultureInfo.InvariantCulture),
-                z.ToString(format, CultureInfo.InvariantCulture),
-                w.ToString(format, CultureInfo.InvariantCulture));
+        public override string ToString()
+            => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 
         // Quaternion from an orthonormal basis given as the images of +x (r), +y (u) and +z (f).
         private static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)

@@ -30,9 +30,6 @@ namespace UnityEngine
             set => _direction = value.normalized;
         }
 
-        /// <summary>origin + direction * distance.</summary>
-        public Vector3 GetPoint(float distance) => _origin + _direction * distance;
-
         public override string ToString()
             => string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", _origin, _direction);
     }

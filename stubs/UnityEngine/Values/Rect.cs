@@ -22,77 +22,23 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-        {
-            x = position.x;
-            y = position.y;
-            width = size.x;
-            height = size.y;
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
-        /// <summary>The minimum corner (x, y).</summary>
-        [Newtonsoft.Json.JsonIgnore]
-        public Vector2 position
-        {
-            get => new Vector2(x, y);
-            set { x = value.x; y = value.y; }
-        }
-
         /// <summary>(width, height).</summary>
         [Newtonsoft.Json.JsonIgnore]
-        public Vector2 size
-        {
-            get => new Vector2(width, height);
-            set { width = value.x; height = value.y; }
-        }
+        public Vector2 size => new Vector2(width, height);
 
-        /// <summary>Middle point; setting moves the rectangle and keeps its size.</summary>
+        /// <summary>Middle point.</summary>
         [Newtonsoft.Json.JsonIgnore]
-        public Vector2 center
-        {
-            get => new Vector2(x + width / 2f, y + height / 2f);
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
+        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
-        /// <summary>Left edge; setting keeps xMax fixed.</summary>
+        /// <summary>Edges: left, right, bottom, top.</summary>
         [Newtonsoft.Json.JsonIgnore]
-        public float xMin
-        {
-            get => Math.Min(x, x + width);
-            set { float oldMax = xMax; x = value; width = oldMax - x; }
-        }
-
-        /// <summary>Right edge; setting keeps xMin fixed.</summary>
+        public float xMin => Math.Min(x, x + width);
         [Newtonsoft.Json.JsonIgnore]
-        public float xMax
-        {
-            get => Math.Max(x, x + width);
-            set => width = value - x;
-        }
-
-        /// <summary>Bottom edge; setting keeps yMax fixed.</summary>
+        public float xMax => Math.Max(x, x + width);
         [Newtonsoft.Json.JsonIgnore]
-        public float yMin
-        {
-            get => Math.Min(y, y + height);
-            set { float oldMax = yMax; y = value; height = oldMax - y; }
-        }
-
-        /// <summary>Top edge; setting keeps yMin fixed.</summary>
+        public float yMin => Math.Min(y, y + height);
         [Newtonsoft.Json.JsonIgnore]
-        public float yMax
-        {
-            get => Math.Max(y, y + height);
-            set => height = value - y;
-        }
-
-        /// <summary>True when point is within [xMin, xMax) x [yMin, yMax).</summary>
-        public bool Contains(Vector2 point)
-            => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
+        public float yMax => Math.Max(y, y + height);
 
         public static bool operator ==(Rect lhs, Rect rhs)
             => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;

@@ -58,31 +58,9 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 v = this;
-                v.Normalize();
-                return v;
+                float mag = magnitude;
+                return mag > 1e-05f ? this / mag : zero;
             }
-        }
-
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if (mag > 1e-05f)
-            {
-                x /= mag;
-                y /= mag;
-            }
-            else
-            {
-                x = 0f;
-                y = 0f;
-            }
-        }
-
-        public void Set(float newX, float newY)
-        {
-            x = newX;
-            y = newY;
         }
 
         /// <summary>Linear interpolation with t clamped to [0, 1].</summary>
@@ -91,8 +69,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
-
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
         public static float Dot(Vector2 lhs, Vector2 rhs) => lhs.x * rhs.x + lhs.y * rhs.y;
 
@@ -124,11 +100,7 @@ namespace UnityEngine
         public override bool Equals(object other) => other is Vector2 v && Equals(v);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
 
-        public override string ToString() => ToString("F1");
-
-        public string ToString(string format)
-            => string.Format(CultureInfo.InvariantCulture, "({0}, {1})",
-                x.ToString(format, CultureInfo.InvariantCulture),
-                y.ToString(format, CultureInfo.InvariantCulture));
+        public override string ToString()
+            => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
     }
 }

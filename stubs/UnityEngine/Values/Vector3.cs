@@ -75,44 +75,13 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 v = this;
-                v.Normalize();
-                return v;
+                float mag = magnitude;
+                return mag > kEpsilon ? this / mag : zero;
             }
         }
 
         /// <summary>Makes this vector unit length in place (zero if too short).</summary>
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if (mag > kEpsilon)
-            {
-                x /= mag;
-                y /= mag;
-                z /= mag;
-            }
-            else
-            {
-                x = 0f;
-                y = 0f;
-                z = 0f;
-            }
-        }
-
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
-
-        /// <summary>Component-wise multiplication in place.</summary>
-        public void Scale(Vector3 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-            z *= scale.z;
-        }
+        public void Normalize() => this = normalized;
 
         /// <summary>Component-wise product.</summary>
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -146,9 +115,6 @@ namespace UnityEngine
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
-            => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-
         /// <summary>Spherical interpolation (t clamped to [0, 1]): the direction turns along the great
         /// circle from a to b while the length goes linearly from |a| to |b|.</summary>
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
@@ -169,7 +135,7 @@ namespace UnityEngine
             Vector3 dir;
             if (theta < 1e-4)
             {
-                dir = LerpUnclamped(dirA, dirB, t).normalized;
+                dir = Lerp(dirA, dirB, t).normalized;
             }
             else if (Math.PI - theta < 1e-4)
             {
@@ -210,17 +176,6 @@ namespace UnityEngine
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
             => vector - Project(vector, planeNormal);
 
-        /// <summary>Copy whose length is at most maxLength.</summary>
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength)
-            {
-                return vector / (float)Math.Sqrt(sqrMag) * maxLength;
-            }
-            return vector;
-        }
-
         public static Vector3 Min(Vector3 a, Vector3 b)
             => new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 
@@ -251,12 +206,7 @@ namespace UnityEngine
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2);
 
         /// <summary>"(1.0, 2.0, 3.0)": one decimal, invariant culture.</summary>
-        public override string ToString() => ToString("F1");
-
-        public string ToString(string format)
-            => string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})",
-                x.ToString(format, CultureInfo.InvariantCulture),
-                y.ToString(format, CultureInfo.InvariantCulture),
-                z.ToString(format, CultureInfo.InvariantCulture));
+        public override string ToString()
+            => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 }
