@@ -16,22 +16,11 @@ namespace UnityEngine
     {
         internal string stateName;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public int shortNameHash => Animator.StringToHash(stateName ?? "");
-        public int fullPathHash => shortNameHash;
         public bool IsName(string name) => string.Equals(stateName, name, StringComparison.OrdinalIgnoreCase)
                                            || (stateName != null && name.EndsWith("." + stateName, StringComparison.OrdinalIgnoreCase));
     }
 
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
-    }
-
-    public class AnimationClip : Object
-    {
-        public float length { get; set; } = 1f;
-    }
+    public class AnimationClip : Object { }
 
     public class Animator : Behaviour
     {
@@ -45,9 +34,7 @@ namespace UnityEngine
         private bool eventSent;
         private static readonly Dictionary<int, string> hashes = new Dictionary<int, string>();
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
         /// <summary>The state the animator is in (what a trigger or Play moved it to).</summary>
         public string CurrentState => state;
@@ -63,30 +50,20 @@ namespace UnityEngine
         public void SetTrigger(string name) { parameters[name] = true; Enter(name); }
         public void SetTrigger(int id) => SetTrigger(NameOf(id));
         public void ResetTrigger(string name) => parameters.Remove(name);
-        public void ResetTrigger(int id) => ResetTrigger(NameOf(id));
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetBool(int id, bool value) => SetBool(NameOf(id), value);
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetInteger(int id, int value) => SetInteger(NameOf(id), value);
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public void SetFloat(int id, float value) => SetFloat(NameOf(id), value);
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public float GetFloat(int id) => GetFloat(NameOf(id));
 
         public void Play(string stateName) => Play(stateName, -1, 0f);
-        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
         public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName); stateTime = normalizedTime * Length(state); }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) => Play(NameOf(stateNameHash), layer, normalizedTime);
-        public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
+
         public void StopPlayback() { }
-        public void StartPlayback() { }
-        public void Rebind() { }
-        public void Update(float deltaTime) => Advance(deltaTime);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo { stateName = state, normalizedTime = stateTime / Length(state), length = Length(state) };
+            new AnimatorStateInfo { stateName = state, normalizedTime = stateTime / Length(state) };
 
         private float Length(string s) => stateLengths.TryGetValue(s, out var l) && l > 0f ? l : DefaultStateLength;
 

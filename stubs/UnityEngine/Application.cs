@@ -23,19 +23,11 @@ namespace UnityEngine
             Enum.TryParse(Environment.GetEnvironmentVariable("PLAYER_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         static Application() { Engine.OnReset += () => platform = startPlatform; }
         public static RuntimePlatform platform { get; set; } = startPlatform;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";
-        public static string productName => "SnowRunner";
-        public static string identifier => "com.mivevex.snowrunner";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static string persistentDataPath => System.IO.Path.GetTempPath();
-        public static string dataPath => AppContext.BaseDirectory;
-        public static bool runInBackground { get; set; }
 
         public static void Quit()
         {
@@ -55,10 +47,5 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi => 440f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 }

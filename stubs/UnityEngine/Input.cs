@@ -14,64 +14,26 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
-    }
-
     public static class Input
     {
         private static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         private static readonly Dictionary<KeyCode, int> downAt = new Dictionary<KeyCode, int>();
         private static readonly Dictionary<KeyCode, int> upAt = new Dictionary<KeyCode, int>();
-        private static Touch? touch;
-        private static int touchFrame = -1;
 
-        public static bool multiTouchEnabled { get; set; }
         public static Vector3 mousePosition { get; set; }
-        public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => downAt.ContainsValue(Time.frameCount);
 
         // ---- what the host does; each event shows on the next frame that is stepped ----
         public static void PressKey(KeyCode key) { downAt[key] = Time.frameCount + 1; held.Add(key); }
         public static void ReleaseKey(KeyCode key) { held.Remove(key); upAt[key] = Time.frameCount + 1; }
-        /// <summary>Moves the pointer (touch 0 and the mouse) to a screen point and holds it down.</summary>
+        /// <summary>Moves the pointer (the mouse) to a screen point and holds it down.</summary>
         public static void TouchAt(Vector2 pos)
         {
-            ExpireTouch();
-            var phase = touch.HasValue && touch.Value.phase != TouchPhase.Ended ? TouchPhase.Moved : TouchPhase.Began;
-            var prev = touch?.position ?? pos;
-            touch = new Touch { fingerId = 0, position = pos, deltaPosition = pos - prev, phase = phase, tapCount = 1 };
             mousePosition = pos;
-            if (phase == TouchPhase.Began) PressKey(KeyCode.Mouse0); else held.Add(KeyCode.Mouse0);
-            touchFrame = Time.frameCount + 1;
+            if (!held.Contains(KeyCode.Mouse0)) PressKey(KeyCode.Mouse0);
         }
-        public static void ReleaseTouch()
-        {
-            ExpireTouch();
-            if (!touch.HasValue) return;
-            var t = touch.Value; t.phase = TouchPhase.Ended; t.deltaPosition = Vector2.zero; touch = t;
-            ReleaseKey(KeyCode.Mouse0);
-            touchFrame = Time.frameCount + 1;
-        }
-        internal static void Reset() { held.Clear(); downAt.Clear(); upAt.Clear(); touch = null; mousePosition = Vector3.zero; }
-
-        private static void ExpireTouch()
-        {
-            // A touch phase lasts for the one frame that follows the host's action.
-            if (touch.HasValue && Time.frameCount > touchFrame)
-            {
-                var t = touch.Value;
-                if (t.phase == TouchPhase.Ended) touch = null;
-                else if (t.phase != TouchPhase.Stationary) { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; touch = t; }
-            }
-        }
+        public static void ReleaseTouch() { if (held.Contains(KeyCode.Mouse0)) ReleaseKey(KeyCode.Mouse0); }
+        internal static void Reset() { held.Clear(); downAt.Clear(); upAt.Clear(); mousePosition = Vector3.zero; }
 
         // ---- what the game reads ----
         public static bool GetKey(KeyCode key) => held.Contains(key);
@@ -80,12 +42,5 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && held.Contains(KeyCode.Mouse0);
         public static bool GetMouseButtonDown(int button) => button == 0 && GetKeyDown(KeyCode.Mouse0);
         public static bool GetMouseButtonUp(int button) => button == 0 && GetKeyUp(KeyCode.Mouse0);
-        public static int touchCount { get { ExpireTouch(); return touch.HasValue ? 1 : 0; } }
-        public static Touch GetTouch(int index) { ExpireTouch(); return touch ?? default; }
-        public static Touch[] touches { get { ExpireTouch(); return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
-        public static float GetAxis(string axisName) => 0f;
-        public static float GetAxisRaw(string axisName) => 0f;
-        public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButton(string buttonName) => false;
     }
 }
