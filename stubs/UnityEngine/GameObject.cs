@@ -24,10 +24,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool addToScene, bool rect = false)
         {
             this.name = name;
@@ -59,7 +55,6 @@ namespace UnityEngine
                 return !isTemplate && inScene;
             }
         }
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
 
         public void SetActive(bool value)
         {
@@ -120,15 +115,11 @@ namespace UnityEngine
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => GetComponents(typeof(T)).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive) =>
             Walk(includeInactive).Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
 
@@ -173,7 +164,6 @@ namespace UnityEngine
         // ---- messages ----
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool any = false;
@@ -181,10 +171,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && Messages.Send(mb, methodName, value)) any = true;
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in Walk(false).ToArray()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
 
         // ---- find ----
@@ -214,7 +200,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
@@ -228,7 +213,5 @@ namespace UnityEngine
             }
             return go;
         }
-
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
     }
 }
