@@ -12,8 +12,6 @@ namespace TMPro
         [SerializeField] private string m_text = "";
         public virtual string text { get => m_text; set => m_text = value ?? ""; }
         public TMP_FontAsset font { get; set; }
-        public float fontSize { get; set; } = 36f;
-        public void SetText(string value) => text = value;
     }
 
     public class TextMeshProUGUI : TMP_Text { }
