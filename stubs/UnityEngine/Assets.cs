@@ -48,8 +48,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
         public Shader shader { get; set; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public int renderQueue { get; set; }
         public void SetColor(string name, Color value) => props[Shader.PropertyToID(name)] = value;
         public void SetColor(int id, Color value) => props[id] = value;
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
@@ -61,14 +59,10 @@ namespace UnityEngine
         public void SetInt(string name, int value) => SetFloat(name, value);
         public void SetVector(string name, Vector4 value) => props[Shader.PropertyToID(name)] = value;
         public void SetVector(int id, Vector4 value) => props[id] = value;
-        public Vector4 GetVector(string name) => props.TryGetValue(Shader.PropertyToID(name), out var v) && v is Vector4 f ? f : default;
         public void SetTexture(string name, Texture value) => props[Shader.PropertyToID(name)] = value;
         public void SetTexture(int id, Texture value) => props[id] = value;
         public Texture GetTexture(string name) => GetTexture(Shader.PropertyToID(name));
         public Texture GetTexture(int id) => props.TryGetValue(id, out var v) ? v as Texture : null;
-        public bool HasProperty(string name) => props.ContainsKey(Shader.PropertyToID(name));
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
 
     /// <summary>Shader names and property ids; global properties are held like a material's.</summary>
@@ -88,8 +82,5 @@ namespace UnityEngine
         public static void SetGlobalColor(int id, Color value) => globals.SetColor(id, value);
         public static void SetGlobalFloat(string name, float value) => globals.SetFloat(name, value);
         public static void SetGlobalFloat(int id, float value) => globals.SetFloat(id, value);
-        public static Vector4 GetGlobalVector(string name) => globals.GetVector(name);
-        public static Color GetGlobalColor(string name) => globals.GetColor(name);
-        public static float GetGlobalFloat(string name) => globals.GetFloat(name);
     }
 }
