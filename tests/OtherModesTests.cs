@@ -110,6 +110,30 @@ public class OtherModesTests : GameTest
         Assert.Equal(0f, Travel());
     }
 
+    // J257 in a run: the chapter level's minigame button starts a round over the run and hides the touch
+    // pad; a hit pays the minigame coins (60) to the run's coin counter, and the round's
+    // end gives the touch pad back.
+    [Fact]
+    public void InARunANoteHitPaysTheMinigameCoins()
+    {
+        PlayerPrefs.SetInt("PrivacyPolicy", 1);
+        PlayerPrefs.SetInt("IsTutorialComplete0", 1);
+        BootTo("main_runtime");
+        Click("Stages/Stage0/PlayBtn");
+        Assert.True(Engine.RunUntil(() => Scene == "Arctic", 10f));
+        Engine.RunSeconds(5f);
+        Click("UI/Canvas/InGame/MinigameButton");
+        Assert.Null(GameObject.Find("UI/Canvas/Touch Controller"));
+        var note = GameObject.Find("Minigame/Container/Nodes").GetComponentsInChildren<Node2>()[0];
+        UntilInRing(note);
+        int coins = MiveVex.GameDataManager.Instance.ingameTotalCoin;
+        Click("Minigame/InputCanvas/Button" + note.type);
+        Assert.True(note.isHitted);
+        Assert.InRange(MiveVex.GameDataManager.Instance.ingameTotalCoin - coins, 60, 62);
+        Assert.True(Engine.RunUntil(() => Round == "Finish", 5f));
+        Assert.NotNull(GameObject.Find("UI/Canvas/Touch Controller"));
+    }
+
     // ---- SBall (J259) ----
     private static GameObject Ball => GameObject.Find("SBall");
 
