@@ -280,8 +280,7 @@ public class MainUIController : Singleton<MainUIController>
 
     /// <summary>
     /// Keeps the selected level if it belongs to the chapter, otherwise selects the chapter's
-    /// highest unlocked level (its first when none is unlocked). A chapter without levels keeps
-    /// the selection.
+    /// highest unlocked level. A chapter without an unlocked level keeps the selection.
     /// </summary>
     private void SelectChapterLevel(int chapterID)
     {
@@ -291,7 +290,7 @@ public class MainUIController : Singleton<MainUIController>
         int idx = -1;
         for (int i = 0; i < data.chapterLevels.Count; i++)
         {
-            if (data.chapterLevels[i].chapterID == chapterID && (idx < 0 || data.GetCurrLevelIsUnlock(data.chapterLevels[i].LevleID)))
+            if (data.chapterLevels[i].chapterID == chapterID && data.GetCurrLevelIsUnlock(data.chapterLevels[i].LevleID))
                 idx = i;
         }
         if (idx >= 0)

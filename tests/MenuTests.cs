@@ -118,6 +118,7 @@ public class MenuTests : GameTest
         Assert.Equal("无尽模式", Text(Panel + "Infinity/Label"));
 
         Click("MainUI/Canvas/StageOverlay/Back");
+        GDM.SetCurrLevelVUnlock(10);
         Drag(-400f);
         TapChapter();
         Assert.Equal(6, GDM.userData.selectChapterID);
@@ -137,20 +138,31 @@ public class MenuTests : GameTest
         Assert.Null(GameObject.Find("MainUI/Canvas/StageOverlay"));
     }
 
-    // J18: Start saves the chapter, clears the level's mission counters and loads the chapter's scene through
-    // the loading screen; a level of chapter 6 plays that chapter's scene, not the one at display place 6 (C11).
+    // J18: Start saves the chapter, clears the level's mission counters and loads the scene of the level's chapter
+    // through the loading screen. A chapter with no open level (Seoul, level 10) keeps the selected level; one with
+    // an open level plays it in its own scene (China, chapter 1, level 11).
     [Fact]
     public void StartPlaysTheChapterOfTheLevel()
     {
         BootMenu();
         Drag(-400f);
         TapChapter();
-        MissionQuest.Instance.GetMissData(GDM.GetCurrLevel()).HowManyMeters = 5;
         Click(Panel + "Start");
-        AssertLoads("Seoul");
-        Assert.Equal(6, GDM.userData.selectChapterID);
-        Assert.Contains("\"selectChapterID\":6", PlayerPrefs.GetString("flip_player_data").Replace(" ", ""));
-        Assert.Equal(0, MissionQuest.Instance.GetMissData(GDM.GetCurrLevel()).HowManyMeters);
+        AssertLoads("Arctic");
+        Assert.Equal(1, GDM.GetCurrLevel());
+
+        Engine.Reset();
+        PlayerPrefs.SetString("Curr_Level_Is_Unlock_11", "0");
+        BootMenu();
+        Drag(-400f);
+        Drag(-400f);
+        TapChapter();
+        MissionQuest.Instance.GetMissData(11).HowManyMeters = 5;
+        Click(Panel + "Start");
+        AssertLoads("China");
+        Assert.Equal(11, GDM.GetCurrLevel());
+        Assert.Contains("\"selectChapterID\":1", PlayerPrefs.GetString("flip_player_data").Replace(" ", ""));
+        Assert.Equal(0, MissionQuest.Instance.GetMissData(11).HowManyMeters);
     }
 
     // J22: the play button of a chapter object loads its scene.
