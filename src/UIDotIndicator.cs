@@ -21,15 +21,21 @@ public class UIDotIndicator : MonoBehaviour
 
    
     /// <summary>
-    /// The dot count follows chapterLevels, not chapterList.
+    /// One dot per chapter page, ItemMargin apart and centred in ownTransform; a chapter not bought
+    /// shows the lock.
     /// </summary>
     public void SetStages(List<Chapter> chapterList, List<ChapterLevel> chapterLevels)
     {
         int length = chapterList.Count;
-        length = chapterLevels.Count;
         items = new UIDotComponent[length];
 
         float vec3x = (ownTransform.rect.width - ItemMargin * (length-1)) / 2f;
+        for (int i = 0; i < length; i++)
+        {
+            items[i] = Instantiate(DotPrefab, ownTransform).GetComponent<UIDotComponent>();
+            ((RectTransform)items[i].transform).anchoredPosition = new Vector2(vec3x + ItemMargin * i, 0f);
+            items[i].SetImage(chapterList[i].isPurchased);
+        }
     }
 
     public void MoveIndicator(int targetIdx, bool isRight)
@@ -37,8 +43,7 @@ public class UIDotIndicator : MonoBehaviour
         if (isMoving || targetIdx == currIdx)
             return;
 
-        // From here targetIdx is a chapter id, not a list position.
-        targetIdx = GameDataManager.Instance.chapterLevels[targetIdx].chapterID;
+        StartCoroutine(FadeAnimation(targetIdx, isRight, FadeTime));
     }
 
     public void Unlock(int index)
@@ -48,9 +53,14 @@ public class UIDotIndicator : MonoBehaviour
         items[index].SetImage(true);
     }
 
+    /// <summary>
+    /// Without a fade running, the dot of idx shows at once and the others at FadeAlpha.
+    /// </summary>
     public void SetIndex(int idx)
     {
         currIdx = idx;
+        for (int i = 0; i < items.Length && !isMoving; i++)
+            items[i].SetAlpha(i == idx ? 1f : FadeAlpha);
     }
 
     /// <summary>

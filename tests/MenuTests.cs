@@ -78,6 +78,21 @@ public class MenuTests : GameTest
         Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
     }
 
+    // J29: one dot per chapter page, the lock on a chapter not bought; the current page's dot is lit and a
+    // swipe fades it down and the next one up.
+    [Fact]
+    public void DotsFollowTheSwipe()
+    {
+        BootMenu();
+        var dots = GameObject.Find("MainUI/Canvas/Dots").GetComponentsInChildren<UIDotComponent>();
+        Assert.Equal(GDM.chapterData.chapterList.Count, dots.Length);
+        Assert.Equal("DotSprite", dots[0].SpriteImage.sprite.name);
+        Assert.Equal("LockSprite", dots[1].SpriteImage.sprite.name);
+        Assert.Equal(new[] { 1f, 0.3f, 0.3f }, dots.Take(3).Select(d => d.SpriteImage.color.a));
+        Drag(-400f);
+        Assert.Equal(new[] { 0.3f, 1f, 0.3f }, dots.Take(3).Select(d => d.SpriteImage.color.a));
+    }
+
     // MainUIStates: a drag of 5% of a page or less slides back; a longer one goes on to the next page; the
     // ends do not move further; the menu buttons are off while dragging.
     [Fact]
