@@ -95,7 +95,8 @@ public class MainUIController : Singleton<MainUIController>
     {
         dotIndicator.SetStages(chapters, GameDataManager.Instance.chapterLevels);
         JumpTo(GameDataManager.Instance.chapterData.GetUIOrderIndexByID(GameDataManager.Instance.userData.selectChapterID));
-        RefreshChapterNavigation();
+        // After the chapter objects' Start, which hides the new-picture badge.
+        Invoke(nameof(RefreshChapterNavigation), 0f);
     }
 
     void Update()
