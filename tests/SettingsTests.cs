@@ -104,7 +104,8 @@ public class SettingsTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "Opening", 10f));
     }
 
-    // J231: log out marks the reset and goes back to the intro, which then brings the menu again.
+    // J231: log out marks the reset and goes back to the intro, which then brings the menu again,
+    // with one table and sound manager and the tables' skill prices.
     [Fact]
     public void LogOutGoesBackToTheIntro()
     {
@@ -113,6 +114,11 @@ public class SettingsTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("isReset"));
         Assert.True(Engine.RunUntil(() => Scene == "Intro", 10f));
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 20f));
+        Engine.Step();
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<TableManager>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<SoundManager>());
+        Assert.Equal("200", GameObject.Find("CharacterShop/Skills/Upgrade1").GetComponentInChildren<Text>(true).text);
+        Assert.Empty(Engine.Exceptions);
     }
 
     // J232: user id and version are shown; the copy button puts the id on the clipboard.

@@ -473,6 +473,8 @@ namespace MiveVex {
 			GS.Reset ();
 			PlayerPrefs.SetInt ("isReset", 1);
 			LoadingSceneManager.LoadScene ("intro");
+			Destroy (TableManager.Instance.gameObject);
+			Destroy (SoundManager.Instance.gameObject);
 			Destroy (this.gameObject);
 		}
 
