@@ -201,6 +201,7 @@ public class TutorialTests : GameTest
         TM.OnTriggerLevel(7, Rider.rigidbodyInterface, Rider.gameObject);
         RunToPrompt(7);
         Click(T + "Complete/Finish");
+        Assert.Single(Log, l => l == "加载关卡，关卡名称为:main_runtime");
         Assert.True(Tutorial.IsAllComplete());
         Assert.False(GDM.isTutorial);
         Assert.True(GDM.LargerOrEqualsThan(0) && !GDM.LargerOrEqualsThan(1));
@@ -213,19 +214,21 @@ public class TutorialTests : GameTest
         Assert.DoesNotContain("加载关卡，关卡名称为:Opening", Log);
     }
 
-    // J217 (C19): home from the pause panel skips the tutorial: it is marked done and tutorial mode is off,
-    // and the coins stay.
+    // J217 (C19): home from the pause panel (opened by the HUD's pause button too) skips the tutorial: it
+    // is marked done and tutorial mode is off, and the coins stay.
     [Fact]
     public void HomeFromPauseSkipsTheTutorial()
     {
         StartTutorial();
         GDM.AddCoin(500);
-        Click(T + "Pause Btn");
+        Click("UI/Canvas/InGame/Pause Btn");
+        Assert.True(Prompt.GetBool("IsPause"));
         Click(T + "Pause/Home");
         Assert.Equal(1, PlayerPrefs.GetInt("IsTutorialComplete0"));
         Assert.False(GDM.isTutorial);
         Assert.True(GDM.LargerOrEqualsThan(500));
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 10f));
+        Assert.Empty(Engine.Exceptions);
     }
 
     // J218: steered off the bridge the rider falls, and instead of losing a life it is put back on the
