@@ -205,6 +205,9 @@ public class OtherModesTests : GameTest
         Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("玩家死亡") && l.Contains("SBall")), 6f));
         Assert.Equal(first.color, ball.color);
         Assert.Equal(-first.transform.position.x, ball.transform.position.x, 1);
+        Engine.RunSeconds(5f);
+        Assert.Equal("SBall", Scene);
+        Assert.Empty(Engine.Exceptions);
     }
 
     // ---- rocket jumper (J260) ----
@@ -247,6 +250,9 @@ public class OtherModesTests : GameTest
         GameObject.Find("Ground").SetActive(false);
         Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("玩家死亡") && l.Contains("RocketJumper")), 3f));
         Assert.True(Jumper.transform.position.y < -4f);
+        Engine.RunSeconds(5f);
+        Assert.Equal("RocketJumper", Scene);
+        Assert.Empty(Engine.Exceptions);
     }
 
     // Jump rules: no third jump in the air; with no ground in reach the last jump is a plain jump, not a grapple.

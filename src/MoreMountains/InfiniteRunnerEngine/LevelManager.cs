@@ -1101,16 +1101,22 @@ namespace MoreMountains.InfiniteRunnerEngine
 		/// </summary>
 		protected virtual void AllCharactersAreDead()
 		{	
-			// Saved before branching, so tutorial deaths are saved too.
-			DataManager.Instance.SaveChapterData();
-			DataManager.Instance.SaveChapterLevel();
+			// Saved before branching, so tutorial deaths are saved too; the scene-test data manager
+			// keeps no chapter data.
+			if (GameDataManager.IsExist())
+			{
+				DataManager.Instance.SaveChapterData();
+				DataManager.Instance.SaveChapterLevel();
+			}
 			
 			//检查所有运动员是否都已死亡，如果所有运动员都已死亡，则淡出到黑色
 			if (IsTutorial)
 			{
 				// The tutorial costs no lives. It resets every ResetableGameObject in the scene
-				// and needs at least one character in the list.
-				TutorialManager.Instance.OnPlayerCharacterDead(CurrentPlayableCharacters[0].transform.position);
+				// and needs at least one character in the list; the other modes' scenes borrow its
+				// fall line but have no tutorial to respawn in.
+				if (TutorialManager.IsExist())
+					TutorialManager.Instance.OnPlayerCharacterDead(CurrentPlayableCharacters[0].transform.position);
 				
 				foreach (var item in FindObjectsOfType<ResetableGameObject>())
 				{
