@@ -150,7 +150,7 @@ public class SettingsTests : GameTest
         Click("SettingPanel/Languages/KR");
         Assert.Equal("음악 ON", Label("SettingPanel/Music/Label"));
         Assert.Equal("Font_KR", GameObject.Find("SettingPanel/Tutorial/Label").GetComponent<TMP_Text>().font.name);
-        Assert.Equal("", Label("SettingPanel/RateUs/Label"));   // "-": no Korean text
+        Assert.Equal("평가하기", Label("SettingPanel/RateUs/Label"));
         Assert.Equal(8, GameDataManager.Instance.chapterData.chapterList.Count);
 
         LoadingSceneManager.LoadScene("main_runtime");
@@ -270,11 +270,13 @@ public class SettingsTests : GameTest
         Assert.Equal("震动 OFF", Label("SettingPanel/Shake/Label"));
     }
 
-    // Look-up rules: an unknown language reads English, a key missing in one language falls back to
+    // Look-up rules (on a cached table with "-" texts): an unknown language reads English, a key missing in one language falls back to
     // English, "-" and a key missing everywhere give the default, and no table gives "".
     [Fact]
     public void LanguageFallback()
     {
+        PlayerPrefs.SetString("LanguageDictionaly", "{\"t024\":{\"KR\":\"설정\",\"JP\":\"設定\",\"CN\":\"设置\",\"TW\":\"設定\",\"EN\":\"SETTINGS\"},"
+            + "\"t051\":{\"KR\":\"-\",\"JP\":\"-\",\"CN\":\"给我们评分\",\"TW\":\"-\",\"EN\":\"Rate us\"}}");
         OpenSettings();
         Assert.Equal("SETTINGS", LanguageManager.GetStringByCountryCode("FR", "t024"));
         Assert.Null(LanguageManager.GetCurrentLanguageByCountryCode("t999"));
