@@ -267,6 +267,22 @@ public class RunTests : GameTest
         Assert.Contains("玩家死亡：  Player_0(Clone) (SnowBoardPlayer)   True", Log);
     }
 
+    // J198: after an ad revive the rider flies back in at the track's middle, and a drag steers it as before the death.
+    [Fact]
+    public void DragSteersTheRiderAfterARevive()
+    {
+        Run();
+        RunUntilState<FreeRunState>();
+        LevelManager.Instance.KillCharacter(Rider, false);
+        Assert.True(Engine.RunUntil(() => GUIManager.Instance.LifeLostScreen.activeSelf, 3.5f));
+        Click("UI/Canvas/LifeLost/Revive/ReviveByAdBtn");
+        RunUntilState<FlyState>(1f);
+        Assert.Equal(0f, Rider.transform.position.x);
+        Swipe(1);
+        Engine.RunSeconds(0.3f);
+        Assert.True(Rider.transform.position.x > 0.5f, "x " + Rider.transform.position.x);
+    }
+
     // J190/J191/J192/J194/J195: the pools hold the map's pieces; sections are laid end to end ahead
     // of the camera, bridged by a coin map into the hardcore list at z 300, and hidden behind it.
     [Fact]

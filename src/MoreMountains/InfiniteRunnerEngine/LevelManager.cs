@@ -433,7 +433,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 
 					if (startWithFly && playableCharacter != null)
 					{
-						playableCharacter.StartFly(true, false);
+						playableCharacter.StartFly(false, false);
 					}
 				}
 			}
