@@ -27,7 +27,9 @@ public class MainTaskBtn : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-       
+        // The day's tasks are picked (and the day's counters cleared) when the menu starts, before
+        // the day's first run counts anything.
+        Singleton<GameDataManager>.Instance.RandomDailyTasksID();
     }
 
     private int lastTotalCount = -1;

@@ -245,8 +245,9 @@ public class TasksTests : GameTest
     }
 
     // J118/J119: daily counters and tickets live under today's date (another day's are not read; tickets
-    // start at 3); the day's three tasks are picked once and clear the day's counters; lifetime counters add
-    // up (flips), keep the best (combo) or count once a day (log-in), feeding today's counters too.
+    // start at 3); the day's three tasks, picked as the menu started, stay, and so do the day's counters;
+    // lifetime counters add up (flips), keep the best (combo) or count once a day (log-in), feeding today's
+    // counters too.
     [Fact]
     public void DailyCountersLiveUnderTodaysDateAndLifetimeOnesAddOrKeepTheBest()
     {
@@ -266,7 +267,7 @@ public class TasksTests : GameTest
         Assert.Equal(3, picked.Distinct().Count());
         Assert.All(picked, id => Assert.Equal(2, GDM.GetCumulativetable(id).taskType));
         Assert.Equal(picked, GDM.RandomDailyTasksID());
-        Assert.Equal(0, new DailyTaskClass().perfectFlip);
+        Assert.Equal(4, new DailyTaskClass().perfectFlip);
         Assert.Equal(2, new DailyTaskClass().Ticket);
 
         clsUserAchievement.PerfectFlip(2);
@@ -276,6 +277,23 @@ public class TasksTests : GameTest
         Assert.Equal(5, MissionQuest.Instance.GetDailyTaskClass().perfectFlip);
         Assert.Equal(12, MissionQuest.Instance.GetDailyTaskClass().combo);
         Assert.Equal(clsUserAchievement.LogIn(), clsUserAchievement.LogIn(1));
+    }
+
+    // J118: the day's tasks are picked as the menu starts, so the perfect landings of a run played before the task
+    // panel's first opening of the day still count when the panel shows the day's tasks.
+    [Fact]
+    public void ARunBeforeTheDaysFirstTaskPanelKeepsItsDailyCounts()
+    {
+        Menu();
+        StartLevel();
+        Assert.True(Engine.RunUntil(() => MissionQuest.Instance.GetDailyTaskClass().perfectFlip > 0, 30f));
+        int landings = MissionQuest.Instance.GetDailyTaskClass().perfectFlip;
+        Click("UI/Canvas/InGame/Pause Btn");
+        Click("UI/Canvas/Pause/Menu/Home");
+        Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 5f));
+        Click("MainUI/Canvas/TaskBtn");
+        Click("MainUI/Canvas/TaskPanel/Daily");
+        Assert.Equal(landings, new DailyTaskClass().perfectFlip);
     }
 
     // J120/J121: the task button opens the panel on the novice tab; a done task pays once and shows as
