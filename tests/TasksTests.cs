@@ -158,6 +158,33 @@ public class TasksTests : GameTest
         Assert.Equal(2f, Slots[0].ProgressCurrent);
     }
 
+    // J111/J112/J113: the coins picked up in a run count for the level's coin mission and show its notice; done, it
+    // leaves its slot as the win screen goes home, and the menu shows the slots as the run left them.
+    [Fact]
+    public void CoinMissionCountsThePickupsAndLeavesItsSlotAfterTheWin()
+    {
+        Menu();
+        TapChapter();
+        Slots[0] = Mission("ch1_combo");
+        Slots[1] = Mission("ch1_coins");
+        Slots[1].ProgressCurrent = 290;
+        StartLevel();
+        var notice = GameObject.Find("UI/Canvas/InGame/Mission Notice/Item").GetComponent<AchievementDisplayItem>();
+        Assert.True(Engine.RunUntil(() => Slots[1].ProgressCurrent > 290, 40f));
+        Assert.Equal("Collect 300 coins", notice.Title.text);
+        Assert.True(Engine.RunUntil(() => Slots[1].IsClear(), 40f));
+
+        LevelManager.Instance.GameFinish();
+        Assert.True(Engine.RunUntil(() => GUIManager.Instance.UIWinCanvas.activeSelf, 12f));
+        Click("OrdinaryBtn");
+        Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 6f));
+        Engine.RunFrames(2);
+        TapChapter();
+        Assert.Equal("ch1_combo", Slots[0].AchievementID);
+        Assert.Null(Slots[1]);
+        Assert.True(GameObject.Find(Rows + "1/AddMission").activeSelf);
+    }
+
     // J113: between runs a finished mission leaves its slot, the rest move up (a per-run mission restarts,
     // a cumulative one keeps its progress) and the free slot is refilled; a mission pack refills all three.
     [Fact]

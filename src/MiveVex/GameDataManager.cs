@@ -678,6 +678,8 @@ namespace MiveVex {
 			int currTotalCoin = ingameTotalCoin;
 			ingameTotalCoin += addedCoin;
 			InGameUICanvasComp.Instance.UpdateCoin(currTotalCoin,ingameTotalCoin,coinMultiplier);
+
+			EventManager.TriggerEvent(new AchievementEvent(AchievementGameEventType.GetALotOfCoin, addedCoin, AchievementTypes.AddProgress));
 		}
 		public void ObtainCoinReward ( int addedCoin )
 		{

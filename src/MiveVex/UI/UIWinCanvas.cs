@@ -435,6 +435,7 @@ namespace MiveVex.UI
                         Singleton<LevelManager>.Instance.GotoLevel("main_runtime");
 
                         Singleton<AchievementManager>.Instance.ClearCompletedAchievements();
+                        dataManager.SaveAllSelectedMission();
                         break;
 
                     case "Artifact Btn":
