@@ -69,18 +69,6 @@ public class BoxesTests : GameTest
         Assert.Equal(0, ExampleAd.InterstitialShows);
     }
 
-    // J77: Escape quits from the menu.
-    [Fact]
-    public void EscapeQuits()
-    {
-        Menu();
-        Input.PressKey(KeyCode.Escape);
-        Engine.Step();
-        Input.ReleaseKey(KeyCode.Escape);
-        Engine.Step();
-        Assert.True(Engine.QuitRequested);
-    }
-
     // J78/J79/J80: a box found in a run is saved; back on the menu the small button counts down
     // with its model waiting, and turns complete when the time is up. No box hides the button.
     [Fact]

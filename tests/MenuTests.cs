@@ -305,21 +305,34 @@ public class MenuTests : GameTest
         Assert.Equal(6, GDM.userData.selectChapterID);
     }
 
-    // J15: back closes an open overlay; on the main screen it asks before quitting (C47) and quits on "Yes".
+    // J15/J66: Escape, the menu's back key, closes an open overlay, runs an open popup's back job (the shop
+    // stays), and on the main screen asks before quitting (C47); it quits on "Yes" only.
     [Fact]
-    public void BackKeyClosesThenAsksBeforeQuitting()
+    public void EscapeClosesThenAsksBeforeQuitting()
     {
+        static void Escape() { Input.PressKey(KeyCode.Escape); Engine.Step(); Input.ReleaseKey(KeyCode.Escape); Engine.Step(); }
         BootMenu();
         TapChapter();
-        Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2); Rewired.ReInput.SetButton("Pause", false);
+        Escape();
         Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
         Assert.Null(GameObject.Find("MainUI/Canvas/StageOverlay"));
 
-        Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2); Rewired.ReInput.SetButton("Pause", false);
+        Click("MainUI/Canvas/CharacterBtn");
+        Engine.RunSeconds(1.1f);
+        Click("MainUI/Canvas/CharacterShop/infoBtn");
+        var info = GameObject.Find("MainUI/Canvas/CharacterShop/Popup").GetComponent<UIPopup>();
+        Assert.True(info.isOn);
+        Escape();
+        Assert.False(info.isOn);
+        Assert.Equal(MainUITransition.CHARACTER, MainUITransition.CURRENT_OVERLAY);
+        Escape();
+        Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
+
+        Escape();
         Assert.Equal("Quit", NPBinding.UI.LastTitle);
         Assert.False(Engine.QuitRequested);
         NPBinding.UI.NextAnswer = "Yes";
-        Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2);
+        Escape();
         Assert.True(Engine.QuitRequested);
     }
 

@@ -160,15 +160,6 @@ namespace MiveVex {
 
 		}
 		
-		/// <summary>
-		/// Escape (the Android back button) quits the app from any scene.
-		/// </summary>
-		private void Update(){
-			if (Input.GetKeyUp(KeyCode.Escape)){
-				Application.Quit();
-			}
-		}
-		
 		public bool IsVideoAdReady(string adkey) {
 			// Only Android asks the ad SDK; every other platform reports ready.
 			if (Application.platform == RuntimePlatform.Android) {
