@@ -229,6 +229,7 @@ public class CharacterShop : MonoBehaviour
 					isChangeFree = false;
 					characterDatas[currFocusedIndex].level++;
 					Singleton<DataManager>.Instance.UpdateCharacterInfo(characterDatas[currFocusedIndex]);
+					updateLeveInfo(characterDatas[currFocusedIndex]);
 					Singleton<SoundManager>.Instance.PlaySoundOneTime(Singleton<SoundManager>.Instance.LevelUP);
 					animationScript.PlayAnimation();
 					Singleton<MainUIController>.Instance.CharacterShopBtn.GetComponent<MainCharacterBtn>().ChangeCharacterData(currFocusedIndex);
