@@ -1,7 +1,7 @@
 // Stand-in for the SimpleUI kit (SimpleUI.ThreeD, SimpleUI.ScrollExtensions): a canvas mesh element scales
 // its renderers; a scroll focus controller keeps the focused point and, when it has a content transform,
-// keeps it moved so the point sits at the content's origin; a finger held down drags the content sideways
-// and, when lifted, the nearest point is focused.
+// keeps it moved so the point sits at the content's origin; a finger put down over its own rect (the canvas's
+// origin at the screen's middle) drags the content sideways and, when lifted, the nearest point is focused.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,11 +41,13 @@ namespace SimpleUI.ScrollExtensions
         }
         public DynamicScrollPoint current { get; private set; }
         private float? dragX;
+        private bool taken;
 
         void Update()
         {
             if (content == null) return;
-            if (Input.GetMouseButton(0))
+            if (Input.GetMouseButtonDown(0)) taken = Over(Input.mousePosition);
+            if (Input.GetMouseButton(0) && taken)
             {
                 float x = Input.mousePosition.x;
                 if (dragX.HasValue) content.anchoredPosition += new Vector2(x - dragX.Value, 0f);
@@ -64,6 +66,12 @@ namespace SimpleUI.ScrollExtensions
                 if (p != null && (nearest == null || Mathf.Abs(p.transform.localPosition.x + content.anchoredPosition.x) < Mathf.Abs(nearest.transform.localPosition.x + content.anchoredPosition.x)))
                     nearest = p;
             if (nearest != null) MoveTo(nearest);
+        }
+
+        private bool Over(Vector3 screen)
+        {
+            Vector2 p = transform.InverseTransformPoint(screen - new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+            return transform is RectTransform rt && p.x >= rt.rect.xMin && p.x <= rt.rect.xMax && p.y >= rt.rect.yMin && p.y <= rt.rect.yMax;
         }
 
         public void MoveToBoard(DynamicScrollPoint point) => MoveTo(point);
