@@ -56,6 +56,7 @@ public class BoardUnlockPopup : BasePopup
     {
         boardData.isUnLuck = true;
         boardData.isBuy = true;
+        boardData.boardState = BoardState.Used;
         Singleton<GameDataManager>.Instance.EquipBoard(boardData.index);
         Singleton<DataManager>.Instance.SaveBoardData();
         Singleton<DataManager>.Instance.SaveUserData();

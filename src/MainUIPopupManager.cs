@@ -24,6 +24,7 @@ public class MainUIPopupManager : MonoBehaviour
     public Dictionary<PopupType, GameObject> popupDicts = new Dictionary<PopupType, GameObject>();
     private PopupType prevPupupType = PopupType.Null;
     private int _boardIndex = 1;
+    private int overlayUnderPopup = MainUITransition.MAIN;
 
     void Awake()
     {
@@ -40,6 +41,7 @@ public class MainUIPopupManager : MonoBehaviour
     {
 
         Initialized();
+        HasPopup();
     }
     public void HasPopup()
     {
@@ -115,7 +117,9 @@ public class MainUIPopupManager : MonoBehaviour
             popupDicts.Add(popupType, clone);
             prevPupupType = popupType;
 
-            // Clears the current overlay marker whenever a new popup is created.
+            // Clears the current overlay marker whenever a new popup is created; the last popup's
+            // close gives back the overlay it covered.
+            if (popupDicts.Count == 1) overlayUnderPopup = MainUITransition.CURRENT_OVERLAY;
             MainUITransition.CURRENT_OVERLAY = -1;
 
             return clone.GetComponent<BasePopup>();
@@ -135,6 +139,8 @@ public class MainUIPopupManager : MonoBehaviour
             // enumeration order.
             popupDicts[popupDicts.Keys.Last()].SetActive(true);
         }
+        else
+            MainUITransition.CURRENT_OVERLAY = overlayUnderPopup;
     }
 
     // Update is called once per frame

@@ -93,6 +93,34 @@ public class PopupTests : GameTest
         Assert.True(Coin("CharacterUnluckPopup").interactable);
     }
 
+    // J43/J61: back on the menu at a board's unlock level (the selected level), then at a character's (the player
+    // level), each unlock popup shows once; its price buys and equips the item, saved (the board no longer
+    // "Locked"), and the menu takes taps again.
+    [Fact]
+    public void UnlockPopupsShowOnceWhenTheMenuOpens()
+    {
+        PlayerPrefs.SetString("flip_larget_coin", "10000");
+        PlayerPrefs.SetInt("flip_jewel", 150);
+        BootToMenu(u => { u["selectedLevelIndex"] = 1; u["optionalMaxLevel"] = 1; });
+        Click("MainUI/Canvas/BoardUnlockPopup/CoinBtn");
+        Assert.Equal("5k", GDM.GetLargeCoin());
+        Assert.Equal(2, GDM.userData.selectedBoardIndex);
+        Assert.Equal((int)BoardState.Used, (int)JArray.Parse(PlayerPrefs.GetString("flip_board_data"))[2]["boardState"]);
+        Assert.True(Engine.RunUntil(() => MainUITransition.CURRENT_OVERLAY == MainUITransition.MAIN, 1f));
+
+        GDM.userData.Level = 3;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("main_runtime");
+        Engine.RunFrames(2);
+        Assert.Null(GameObject.Find("MainUI/Canvas/BoardUnlockPopup"));
+        Click("MainUI/Canvas/CharacterUnluckPopup/CoinBtn");
+        Assert.Equal(50, GDM.totalJewel);
+        Assert.True(GDM.characterArray[2].isBuy);
+        Assert.Equal(2, GDM.userData.selectedCharacterIndex);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("main_runtime");
+        Engine.RunFrames(2);
+        Assert.Null(GameObject.Find("MainUI/Canvas/CharacterUnluckPopup"));
+    }
+
     // J66/J67: a jewel offer the wallet cannot pay shows one button, one it can pays shows a second
     // (confirm) button; either button closes the popup and the jewels stay.
     [Fact]
