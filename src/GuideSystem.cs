@@ -150,6 +150,7 @@ public class GuideSystem : MonoBehaviour
     public void CheckGuide()
     {
         CheckForceGuide();
+        CheckWeakGuide();
     }
 
     public void CheckWeakGuide()
@@ -162,23 +163,22 @@ public class GuideSystem : MonoBehaviour
             guide = weakGuides.guideLists[i];
             // The key includes the player level, so each weak hint can show again once per level.
             var ky = string.Format("guide-weak-ID-{0}-index-{1}", guide.ID, manager.userData.Level);
-            // The loop stops at the first hint already seen this level, so later hints are not
-            // checked.
+            // A hint already seen this level is passed over for the next one.
             if (PlayerPrefs.GetInt(ky, -1) == 1)
-                return;
+                continue;
             switch (guide.ID)
             {
                 case 1:
                     // The hint is skipped only when both board gaps are below 20; a gap of 20 or
                     // more in either one shows it.
-                    if (manager.DifferenceBoardHp() < 20 && manager.DifferenceBoardDef() < 20) return;
+                    if (manager.DifferenceBoardHp() < 20 && manager.DifferenceBoardDef() < 20) break;
                     currGuideIndex = i;
                     currGuideType = GuideType.WeakGuide;
                     ShowGuide(GetPosition(buttonLocations[guide.location].obj), guide.description);
                     PlayerPrefs.SetInt(ky, 1);
                     return;
                 case 2:
-                    if (!manager.LargerOrEqualsThan(DataManager.Instance.GetCurrOfflineTable().wait_gold_costid ) && !manager.LargerOrEqualsThan(DataManager.Instance.GetCurrLevelTable().wait_gold_costid)) return;
+                    if (!manager.LargerOrEqualsThan(DataManager.Instance.GetCurrOfflineTable().wait_gold_costid ) && !manager.LargerOrEqualsThan(DataManager.Instance.GetCurrLevelTable().level_clear_costid)) return;
                     currGuideIndex = i;
                     currGuideType = GuideType.WeakGuide;
                     ShowGuide(GetPosition(buttonLocations[guide.location].obj), guide.description);

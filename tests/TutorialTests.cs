@@ -404,6 +404,32 @@ public class TutorialTests : GameTest
         Assert.False(Guides.CheckRecommandAttr());
     }
 
+    // J224: at the level panel, with the board 20 or more short of the level the board hint shows, and with coins
+    // enough for a coin upgrade the coin hint; each tap opens its overlay, and each hint shows once at this level.
+    [Fact]
+    public void WeakHintsShowOnceAtTheLevelPanel()
+    {
+        for (int i = 1; i <= 5; i++) PlayerPrefs.SetInt("guide-force-" + i, 1);
+        Menu();
+        GDM.GetEquipedBoard().power.value -= 20;
+        TapChapter();
+        Assert.Equal("滑板属性不足，先去升级滑板吧", GameObject.Find(G + "/Text").GetComponent<Text>().text);
+        Click(G + "/Tap");
+        Assert.True(Shown("MainUI/Canvas/BoardsOverlay"));
+        Click("MainUI/Canvas/BoardsOverlay/CloseBtn");
+        Engine.RunSeconds(1.5f);
+
+        GDM.AddCoin(300);
+        TapChapter();
+        Assert.Equal("金币足够了，去提升金币收益吧", GameObject.Find(G + "/Text").GetComponent<Text>().text);
+        Click(G + "/Tap");
+        Assert.True(Shown("MainUI/Canvas/CoinOverlay"));
+        Click("MainUI/Canvas/CoinOverlay/Interface/Close");
+        Engine.RunSeconds(1.5f);
+        TapChapter();
+        Assert.False(Shown(G));
+    }
+
     // J225: the onboarding flags are kept as 0/1 under their keys (two under other names), false when unset.
     [Fact]
     public void OnboardingFlagsAreSaved()
