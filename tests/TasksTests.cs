@@ -179,6 +179,8 @@ public class TasksTests : GameTest
         Click("OrdinaryBtn");
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 6f));
         Engine.RunFrames(2);
+        Click("MainUI/Canvas/BoardUnlockPopup/CloseBtn");
+        Engine.RunSeconds(0.6f);
         TapChapter();
         Assert.Equal("ch1_combo", Slots[0].AchievementID);
         Assert.Null(Slots[1]);
