@@ -56,9 +56,9 @@ public class ItemComponent : ResetableGameObject
         collectorTransform = null;
         startTime = 0;
 
-        // Items of these types switch themselves off as soon as they are enabled. Start repeats
-        // the check, but without Rocket and Health.
-        if (Type == ItemType.Gold || Type == ItemType.AdBox5Min || Type == ItemType.AdBox30Min || Type == ItemType.AdBox120Min || Type == ItemType.AdBox360Min || (int)Type == 0 /*道具內容已隨機生成*/ || Type == ItemType.Rocket || Type == ItemType.Health)
+        // Gold and untyped items switch themselves off as soon as they are enabled; Start repeats
+        // the check. A rolled power-up or ad box stays on.
+        if (Type == ItemType.Gold || (int)Type == 0 /*道具內容已隨機生成*/)
         {
             gameObject.SetActive(false);
         }
@@ -108,7 +108,7 @@ public class ItemComponent : ResetableGameObject
 
     void Start()
     {
-        if (Type == ItemType.Gold || Type == ItemType.AdBox5Min || Type == ItemType.AdBox30Min || Type == ItemType.AdBox120Min || Type == ItemType.AdBox360Min || (int)Type == 0 /*道具內容已隨機生成*/)
+        if (Type == ItemType.Gold || (int)Type == 0 /*道具內容已隨機生成*/)
         {
             gameObject.SetActive(false);
         }
@@ -118,8 +118,8 @@ public class ItemComponent : ResetableGameObject
     private DataManagerBase dataManager;
 
     /// <summary>
-    /// Any earlier swap child is removed, then every transform is deactivated. The set includes
-    /// inactive children and this object's own transform.
+    /// Any earlier swap child is removed, then every child transform, inactive ones included, is
+    /// deactivated; the item itself stays on to show and be collected as what it rolled.
     /// </summary>
     void HideGoldItem() {
         Transform show = transform.Find("changedItem");
@@ -130,7 +130,7 @@ public class ItemComponent : ResetableGameObject
 
         foreach (var item in GetComponentsInChildren<Transform>(true))
         {
-            item.gameObject.SetActive(false);
+            if (item != _transform) item.gameObject.SetActive(false);
         }
     }
 

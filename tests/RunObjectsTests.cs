@@ -20,11 +20,12 @@ public class RunObjectsTests : GameTest
     private static GameDataManager GDM => GameDataManager.Instance;
     private static float Z => Rider.transform.position.z;
 
-    private void Run(int character = 0)
+    private void Run(int character = 0, System.Action atMenu = null)
     {
         PlayerPrefs.SetInt("PrivacyPolicy", 1);
         PlayerPrefs.SetInt("IsTutorialComplete0", 1);
         BootTo("main_runtime");
+        atMenu?.Invoke();
         GDM.userData.selectedCharacterIndex = character;
         var chapter = GDM.chapterData.GetChapterByID(0);
         LoadingSceneManager.LoadScene(chapter.MySceneName, null, chapter);
@@ -113,6 +114,44 @@ public class RunObjectsTests : GameTest
         Assert.Contains("Magnet", AudioSource.Played);
         RunUntil(() => !Piece("Coins", "Silver1").activeSelf, 8f);
         Assert.True(Rider.transform.position.x > 1.5f);
+    }
+
+    /// <summary>Odds of a changeable gold item's roll: only hearts, or only ad boxes.</summary>
+    private static void Roll(float heart, float adBox)
+    {
+        GlobalProperties.artifactPercent = GlobalProperties.magnetPercent = GlobalProperties.flyPercent = GlobalProperties.rocketPercent = 0;
+        GlobalProperties.heartPercent = heart;
+        GlobalProperties.adBoxPercent = adBox;
+    }
+
+    // J78/J165: a changeable gold item shows what it rolled and is collected as that: an ad box is
+    // saved and waits on the menu's box screen; a heart heals.
+    [Fact]
+    public void RolledItemsShowAndAreCollected()
+    {
+        Run(atMenu: () => Roll(0, 1));
+        RideTo(172);
+        var item = Piece("Coins", "Gold").GetComponent<ItemComponent>();
+        int box = item.Type - ItemType.AdBox5Min;
+        Assert.True(item.gameObject.activeInHierarchy && item.transform.Find("changedItem").gameObject.activeSelf);
+        SteerTo(2.5f);
+        RunUntil(() => item.IsCollected, 5f);
+        Assert.NotNull(GDM.GetAdBoxByType((AdBox.AdBoxType)box));
+        Click("UI/Canvas/InGame/Pause Btn");
+        Click("UI/Canvas/Pause/Menu/Home");
+        Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 8f));
+        Click("MainUI/Canvas/BoxOpenButton");
+        Assert.NotNull(GameObject.Find("MainUI/Canvas/BoxOpenOverlay/Boxes/Box" + box + "/Time bobble"));
+
+        Engine.Reset();
+        Run(atMenu: () => Roll(1, 0));
+        RideTo(172);
+        var health = Rider.healthComponent;
+        health.AddHealth(-105);
+        float hp = health.GetCurrentHealth();
+        SteerTo(2.5f);
+        RunUntil(() => Piece("Coins", "Gold").GetComponent<ItemComponent>().IsCollected, 5f);
+        Assert.Equal(hp + (int)Rider.characterData.GetAbility(CharacterData.AbilityType.AdditionalRecovery), health.GetCurrentHealth());
     }
 
     // J159/J172: the paint in the right lane gives the rider the paint's colour, shows COLOR! and
@@ -532,14 +571,14 @@ public class RunObjectsTests : GameTest
 
     // J169 (C5): a changeable gold rolls once in 0-100 over the bands (artifact and magnet, heart,
     // fly, rocket, ad box; fractions of the tuning file), the rest staying gold, and carries the
-    // power-up's model. Laid on the track, gold, hearts, rockets and ad boxes switch themselves off
-    // (the item's own rule); a magnet or a fly shows.
+    // power-up's model. Laid on the track, what it rolled shows; a gold that stayed gold switches
+    // itself off (the item's own rule).
     [Theory]
     [InlineData("magnet", ItemType.Magnet, true)]
-    [InlineData("heart", ItemType.Health, false)]
+    [InlineData("heart", ItemType.Health, true)]
     [InlineData("fly", ItemType.Fly, true)]
-    [InlineData("rocket", ItemType.Rocket, false)]
-    [InlineData("adBox", ItemType.AdBox5Min, false)]
+    [InlineData("rocket", ItemType.Rocket, true)]
+    [InlineData("adBox", ItemType.AdBox5Min, true)]
     [InlineData("none", ItemType.Gold, false)]
     public void GoldTurnsIntoAPowerUp(string band, ItemType type, bool shown)
     {
