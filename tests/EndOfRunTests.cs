@@ -172,8 +172,9 @@ public class EndOfRunTests : GameTest
         Assert.Equal(2, GlobalProperties.currentReviveJewel);
     }
 
-    // J199/J201/J203 (C6): the game-over panel shows the distance and counts the run's coins up; the double button
-    // comes after 1 s, Home and Gallery after 3 s and Retry after 5 s. Home goes to the menu at the highest level.
+    // J199/J201/J203 (C6): the game-over panel shows the distance and counts up the run's coins, which the wallet
+    // gets; the double button comes after 1 s, Home and Gallery after 3 s and Retry after 5 s. Home goes to the menu
+    // at the highest level.
     [Fact]
     public void GameOverShowsTheRunAndLeavesHome()
     {
@@ -185,7 +186,7 @@ public class EndOfRunTests : GameTest
         Assert.True(run > 0);
         Assert.Equal(distance + "m", Text(Over + "CurrentScoreText"));
         Assert.Equal(distance + "/1,500m", Text(Over + "Distance"));
-        Assert.Equal(coins, Coins);
+        Assert.Equal(coins + run, Coins);
         Assert.False(Shown(Over + "Double") || Shown(Over + "Buttons"));
         Assert.True(Engine.RunUntil(() => Shown(Over + "Double"), 1.5f));
         Assert.Equal(run.ToString("n0"), Text(Over + "ObtainCoins"));
@@ -223,8 +224,9 @@ public class EndOfRunTests : GameTest
     }
 
     // J202 and the rules of the game-over coins: with a combined multiplier m (board × lucky wheel) the panel shows
-    // the run's coins × m and pays the share above them, (m − 1) × coins; after a failed ad the double button comes
-    // back and nothing is paid; a watched one hides it, counts up to twice and pays the coins and that share again, once.
+    // the run's coins × m and pays them, the coins banked at the run's end and the share above them; after a failed
+    // ad the double button comes back and nothing is paid; a watched one hides it, counts up to twice and pays as
+    // much again, once.
     [Fact]
     public void DoubleCoinsWithAnAdPaysOnce()
     {
@@ -234,20 +236,20 @@ public class EndOfRunTests : GameTest
         long coins = Coins;
         GameOver();
         int run = GDM.ingameTotalCoin;
-        Assert.Equal(coins + 2 * run, Coins);
+        Assert.Equal(coins + 3 * run, Coins);
         Assert.True(Engine.RunUntil(() => Shown(Over + "Double"), 1.5f));
         Assert.Equal((3 * run).ToString("n0"), Text(Over + "ObtainCoins"));
         ExampleAd.NextResult = Martian.ADResult.Failed;
         Click(Over + "Double");
         Engine.RunSeconds(0.6f);
         Assert.True(Shown(Over + "Double"));
-        Assert.Equal(coins + 2 * run, Coins);
+        Assert.Equal(coins + 3 * run, Coins);
 
         Click(Over + "Double");
         Assert.False(Shown(Over + "Double"));
         Engine.RunSeconds(3f);
         Assert.Equal((6 * run).ToString("n0"), Text(Over + "ObtainCoins"));
-        Assert.Equal(coins + 5 * run, Coins);
+        Assert.Equal(coins + 6 * run, Coins);
         Assert.False(Shown(Over + "Double"));
         Assert.Equal(2, ExampleAd.VideoShows);
     }

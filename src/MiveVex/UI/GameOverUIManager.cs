@@ -163,9 +163,9 @@ namespace MiveVex.UI
             Debug.Log("ingameTotalCoin：" + dataManager.ingameTotalCoin + "missionCompleteCoinReward:" + dataManager.missionCompleteCoinReward +
                 "金币倍率为：" + coinMultiplier + "转盘奖励倍率为：" + turnTableReward + "未广告加倍前总金币为：" + Coin);
             ObtainCoins.text = string.Format("{0:n0}", UnitConversion(Coin));
-            // Credits only the bonus share, Coin × (m − 1) / m, where m is the combined
-            // multiplier. With Coin 360 and m 3 this adds 240, which is the amount above the base
-            // 120. When m is 1 nothing is added.
+            // Credits the bonus share, Coin × (m − 1) / m, where m is the combined multiplier;
+            // LevelManager.SetGameOver has banked the base. With Coin 360 and m 3 this adds 240
+            // above the base 120. When m is 1 nothing is added.
             Singleton<GameDataManager>.Instance.AddCoin((int)(Coin * ((coinMultiplier * turnTableReward - 1 )/ (coinMultiplier * turnTableReward))));
             Timing.RunCoroutine(TextAddAnimation(ObtainCoins, 0, Coin), Segment.RealtimeUpdate);
 

@@ -1174,6 +1174,12 @@ namespace MoreMountains.InfiniteRunnerEngine
 			Debug.Log("设置游戏死亡相关逻辑");
 			int distance = dataManager.GetDistance() + (maintainedData == null? 0 : maintainedData.distance);
 			Debug.Log("当前距离为：" + distance);
+			// The run ends here: its coins and mission coins go to the wallet; the game-over panel
+			// adds the multipliers' share and Double the same again.
+			if (GameDataManager.IsExist())
+			{
+				GameDataManager.Instance.AddIngameCollectedCurrencies(dataManager.ingameTotalCoin + dataManager.missionCompleteCoinReward, 0, "game_over", null);
+			}
 			// Reset so the artifact sequence starts from the first piece.
 			currentCollectedArtifactIndex = 0;
 			// Rewards come in order: obtained boards, then collected artifacts, then the game-over
