@@ -254,9 +254,10 @@ public class EndOfRunTests : GameTest
         Assert.Equal(2, ExampleAd.VideoShows);
     }
 
-    // J200 (C57): a board won in the win screen's draw waits for the next game over: the new-board screen flashes
-    // open with its name and spinning model, OK equips it, and the next board (or the game-over panel) follows;
-    // one tap moves one board on and the models do not pile up.
+    // J200 (C57)/J196/J199: a board won in the win screen's draw waits for the next game over, here a death in the
+    // next level with a life left but too few jewels to revive: the status is GameOver and the new-board screen
+    // flashes open with its name and spinning model, OK equips it, and the next board (or the game-over panel)
+    // follows; one tap moves one board on and the models do not pile up.
     [Fact]
     public void WonBoardsShowBeforeGameOver()
     {
@@ -270,8 +271,9 @@ public class EndOfRunTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "Seoul" && GM.Status == GameManager.GameStatus.GameInProgress, 15f));
         var other = GDM.boardArray.First(b => b != won && b.index != GDM.userData.selectedBoardIndex);
         LevelManager.obtainedBoards.Add(other);
-        GM.SetLives(1);
         Crash();
+        Assert.Equal(1, GM.CurrentLives);
+        Assert.Equal(GameManager.GameStatus.GameOver, GM.Status);
 
         const string screen = "UI/Canvas/Gallery/Board Reward/Screen/";
         Assert.Equal(GUIManager.GameGUIState.GALLERY, GUIManager.Instance.currentState);

@@ -1150,7 +1150,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 					}
 					else
 					{
-						GotoGameOverScreen();
+						SetGameOver();
 						Debug.Log("GotoGameOverScreen（转到游戏界面）  ");
 					}
 				}
