@@ -281,9 +281,10 @@ public class MainUIController : Singleton<MainUIController>
 
     /// <summary>
     /// Keeps the selected level if it belongs to the chapter, otherwise selects the chapter's
-    /// highest unlocked level. A chapter without an unlocked level keeps the selection.
+    /// highest unlocked level. A chapter without an unlocked level keeps the selection, or with
+    /// orFirst (a free play) selects its first level.
     /// </summary>
-    private void SelectChapterLevel(int chapterID)
+    private void SelectChapterLevel(int chapterID, bool orFirst = false)
     {
         GameDataManager data = GameDataManager.Instance;
         if (data.GetCurrChapterLevel().chapterID == chapterID)
@@ -291,7 +292,7 @@ public class MainUIController : Singleton<MainUIController>
         int idx = -1;
         for (int i = 0; i < data.chapterLevels.Count; i++)
         {
-            if (data.chapterLevels[i].chapterID == chapterID && data.GetCurrLevelIsUnlock(data.chapterLevels[i].LevleID))
+            if (data.chapterLevels[i].chapterID == chapterID && (orFirst && idx < 0 || data.GetCurrLevelIsUnlock(data.chapterLevels[i].LevleID)))
                 idx = i;
         }
         if (idx >= 0)
@@ -306,7 +307,7 @@ public class MainUIController : Singleton<MainUIController>
     {
         GameDataManager.Instance.userData.selectChapterID = chapter.chapterID;
         GameDataManager.Instance.userData.isPlayingPurchasedChapter = purchased;
-        SelectChapterLevel(chapter.chapterID);
+        SelectChapterLevel(chapter.chapterID, !purchased);
         DataManager.Instance.SaveUserData();
         MainUITransition.CURRENT_OVERLAY = -1;
         LoadingSceneManager.LoadScene(chapter.MySceneName, null, chapter);

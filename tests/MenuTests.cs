@@ -332,6 +332,18 @@ public class MenuTests : GameTest
         Assert.Equal(6, GDM.userData.selectChapterID);
     }
 
+    // J23: free play of a chapter not bought plays that chapter's level, not the one selected in another chapter.
+    [Fact]
+    public void FreePlayPlaysTheChaptersOwnLevel()
+    {
+        PlayerPrefs.SetString("Curr_Level_Is_Unlock_2", "0");
+        BootMenu();
+        GDM.SetCurrChapterLevel(1);
+        Click("MainUI/Canvas/StageTitle/FreePlay3");
+        AssertLoads("Japan");
+        Assert.Equal(2, GDM.GetCurrChapterLevel().chapterID);
+    }
+
     // J15/J66: Escape, the menu's back key, closes an open overlay, runs an open popup's back job (the shop
     // stays), and on the main screen asks before quitting (C47); it quits on "Yes" only.
     [Fact]
