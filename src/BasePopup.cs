@@ -23,6 +23,9 @@ public class BasePopup : MonoBehaviour
     public virtual void Start()
     {
         CloseBtn.GetComponent<Button>().onClick.AddListener(CloseHandler);
+        // The back key closes the popup as its close button does.
+        if (Singleton<MiveVex.UI.MainUIInputManager>.IsExist())
+            MiveVex.UI.MainUIInputManager.backBtnJobStack.Push(CloseHandler);
         Debug.Log(gameObject.name);
         if (adBtn != null)
         {
@@ -122,6 +125,10 @@ public class BasePopup : MonoBehaviour
         // Hidden so close cannot be pressed again during the 0.5 s shrink. The manager is told,
         // and the object destroyed, only when the tween completes.
         CloseBtn.SetActive(false);
+        // A close by button takes the back key's job off; the back key has popped it already.
+        var jobs = MiveVex.UI.MainUIInputManager.backBtnJobStack;
+        if (jobs.Count != 0 && jobs.Peek() == (System.Action)CloseHandler)
+            jobs.Pop();
         LeanTween.scale(gameObject, Vector3.zero, 0.5f).setOnComplete(() =>
           {
               MainUIPopupManager.instance.ClosePopup(popupType);

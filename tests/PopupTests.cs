@@ -95,7 +95,7 @@ public class PopupTests : GameTest
 
     // J43/J61: back on the menu at a board's unlock level (the selected level), then at a character's (the player
     // level), each unlock popup shows once; its price buys and equips the item, saved (the board no longer
-    // "Locked"), and the menu takes taps again.
+    // "Locked"), and the menu takes taps again with no back-key job left.
     [Fact]
     public void UnlockPopupsShowOnceWhenTheMenuOpens()
     {
@@ -107,6 +107,7 @@ public class PopupTests : GameTest
         Assert.Equal(2, GDM.userData.selectedBoardIndex);
         Assert.Equal((int)BoardState.Used, (int)JArray.Parse(PlayerPrefs.GetString("flip_board_data"))[2]["boardState"]);
         Assert.True(Engine.RunUntil(() => MainUITransition.CURRENT_OVERLAY == MainUITransition.MAIN, 1f));
+        Assert.Empty(MainUIInputManager.backBtnJobStack);
 
         GDM.userData.Level = 3;
         UnityEngine.SceneManagement.SceneManager.LoadScene("main_runtime");
@@ -119,6 +120,20 @@ public class PopupTests : GameTest
         UnityEngine.SceneManagement.SceneManager.LoadScene("main_runtime");
         Engine.RunFrames(2);
         Assert.Null(GameObject.Find("MainUI/Canvas/CharacterUnluckPopup"));
+    }
+
+    // J61/J15: the back key closes an unlock popup as its close button does, the menu takes taps again,
+    // and the next back key asks before quitting.
+    [Fact]
+    public void BackKeyClosesAnUnlockPopup()
+    {
+        BootToMenu(u => u["Level"] = 3);
+        Key(KeyCode.Escape);
+        Engine.RunSeconds(1f);
+        Assert.Null(GameObject.Find("MainUI/Canvas/CharacterUnluckPopup"));
+        Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
+        Key(KeyCode.Escape);
+        Assert.Equal("Quit", NPBinding.UI.LastTitle);
     }
 
     // J66/J67: a jewel offer the wallet cannot pay shows one button, one it can pays shows a second
