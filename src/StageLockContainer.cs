@@ -238,6 +238,7 @@ public class StageLockContainer : MonoBehaviour
         MainUIController currMain = MainUIController;
         UnlockObjs[uiOrder].SetActive(false);
         FreePlayObjs[uiOrder].SetActive(false);
+        currMain.dotIndicator.Unlock(uiOrder);
 
         SoundManager.Instance.PlaySoundOneTime(SoundManager.Instance.ChapterUnlock, transform.position);
         // A failure in the achievement reset is only logged, so the unlock sound and chapter
