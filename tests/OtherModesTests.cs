@@ -190,9 +190,10 @@ public class OtherModesTests : GameTest
     }
 
     // J259: the ball rides the first block, switches lanes onto the next one, and takes the colour of the block
-    // it rode one touch later (as the code does); staying in its lane, the next block's dead zone kills it.
+    // it rode one touch later (as the code does); staying in its lane, the next block's dead zone kills it once
+    // and the mode starts over: the ball back in its lane, the blocks from the top.
     [Fact]
-    public void BallTakesTheColourOfTheBlockItRodeAndTheDeadZoneKillsIt()
+    public void BallTakesTheColourOfTheBlockItRodeAndTheDeadZoneKillsItAndStartsOver()
     {
         Engine.Boot("SBall");
         Engine.RunFrames(2);
@@ -205,8 +206,10 @@ public class OtherModesTests : GameTest
         Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("玩家死亡") && l.Contains("SBall")), 6f));
         Assert.Equal(first.color, ball.color);
         Assert.Equal(-first.transform.position.x, ball.transform.position.x, 1);
-        Engine.RunSeconds(5f);
-        Assert.Equal("SBall", Scene);
+        Engine.RunSeconds(1f);
+        Assert.Single(Log, l => l.Contains("玩家死亡"));
+        Assert.Equal(2f, Ball.transform.position.x);
+        Assert.True(Blocks[0].transform.position.y > 5f);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -216,9 +219,10 @@ public class OtherModesTests : GameTest
 
     // J260: standing on the ground it has both jumps; a tap jumps; the second jump, held, grapples the bar
     // above and swings on a shortening rope until released; it lands back on the ground (and stays there) with
-    // its jumps back; with the ground gone, below the level's fall line (y -4) the level kills it.
+    // its jumps back; with the ground gone, below the level's fall line (y -4) the level kills it once and the
+    // mode starts over: the jumper stands on the ground again and jumps.
     [Fact]
-    public void JumperJumpsSwingsOnTheRopeLandsAndDiesBelowTheFallLine()
+    public void JumperJumpsSwingsOnTheRopeLandsAndDiesBelowTheFallLineAndStartsOver()
     {
         Engine.Boot("RocketJumper");
         Assert.True(Engine.RunUntil(() => Jumper._numberOfJumpsLeft == 2, 0.2f));
@@ -249,9 +253,12 @@ public class OtherModesTests : GameTest
         Assert.DoesNotContain(Log, l => l.Contains("玩家死亡"));
         GameObject.Find("Ground").SetActive(false);
         Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("玩家死亡") && l.Contains("RocketJumper")), 3f));
-        Assert.True(Jumper.transform.position.y < -4f);
-        Engine.RunSeconds(5f);
-        Assert.Equal("RocketJumper", Scene);
+        Engine.RunSeconds(1f);
+        Assert.Single(Log, l => l.Contains("玩家死亡"));
+        Assert.Equal(0.5f, Jumper.transform.position.y, 2);
+        Click("Canvas/Jump");
+        Engine.RunFrames(3);
+        Assert.Equal(1, Jumper._numberOfJumpsLeft);
         Assert.Empty(Engine.Exceptions);
     }
 

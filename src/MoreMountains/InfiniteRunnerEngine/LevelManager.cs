@@ -1114,9 +1114,11 @@ namespace MoreMountains.InfiniteRunnerEngine
 			{
 				// The tutorial costs no lives. It resets every ResetableGameObject in the scene
 				// and needs at least one character in the list; the other modes' scenes borrow its
-				// fall line but have no tutorial to respawn in.
+				// fall line but have no tutorial to respawn in, so their scene starts over.
 				if (TutorialManager.IsExist())
 					TutorialManager.Instance.OnPlayerCharacterDead(CurrentPlayableCharacters[0].transform.position);
+				else
+					SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 				
 				foreach (var item in FindObjectsOfType<ResetableGameObject>())
 				{
