@@ -119,7 +119,7 @@ public class TasksTests : GameTest
 
     // J111/J112: a run's events advance the missions of their type (added up, or the latest value for a
     // "Latest" mission) and show the notice with title, target, icon and sound; the first colour's break
-    // event counts (C28); past the target no notice shows, and tutorial runs count nothing.
+    // event counts (C28); once done no further notice shows, and tutorial runs count nothing.
     [Fact]
     public void RunEventsAdvanceTheMissionsAndShowTheNotice()
     {
@@ -148,9 +148,10 @@ public class TasksTests : GameTest
         Assert.Equal(4f, Slots[1].ProgressCurrent);
         Assert.Equal("Reach a 10 combo", notice.Title.text);
 
-        notice.Title.text = "";
         Send(AchievementGameEventType.CompleteCombo, 12);
         Assert.True(Slots[1].IsClear());
+        notice.Title.text = "";
+        Send(AchievementGameEventType.CompleteCombo, 13);
         Assert.Equal("", notice.Title.text);
 
         LevelManager.Instance.IsTutorial = true;
@@ -185,6 +186,36 @@ public class TasksTests : GameTest
         Assert.Equal("ch1_combo", Slots[0].AchievementID);
         Assert.Null(Slots[1]);
         Assert.True(GameObject.Find(Rows + "1/AddMission").activeSelf);
+    }
+
+    // J111/J114: a mission reaching its target unlocks and pays once: a jewel mission at once, a coin mission's
+    // coins with the run's end, here the win's coins that Collect pays.
+    [Fact]
+    public void FinishedMissionsPayTheirRewardOnce()
+    {
+        Menu();
+        TapChapter();
+        Slots[0] = Mission("ch1_coins");
+        Slots[0].ProgressCurrent = 290;
+        Slots[1] = Mission("ch1_fever");
+        Slots[1].ProgressCurrent = 2;
+        StartLevel();
+        int jewels = GDM.totalJewel;
+        Send(AchievementGameEventType.Fever, 1);
+        Send(AchievementGameEventType.Fever, 1);
+        Assert.Equal(jewels + 5, GDM.totalJewel);
+        Send(AchievementGameEventType.GetALotOfCoin, 10);
+        Send(AchievementGameEventType.GetALotOfCoin, 10);
+
+        long coins = Coins;
+        LevelManager.Instance.GameFinish();
+        Assert.True(Engine.RunUntil(() => GUIManager.Instance.UIWinCanvas.activeSelf, 12f));
+        float rate = (float)GDM.GetDistance() / GDM.GetCurrChapterLevel().goalDistance;
+        int cion = GUIManager.Instance.UIWinCanvas.GetComponent<UIWinCanvas>().Cion;
+        Assert.Equal(Mathf.CeilToInt(110 * 0.5f * rate) + 200, cion);   // the short run's coins and the mission's
+        Click("OrdinaryBtn");
+        Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 6f));
+        Assert.Equal(coins + cion, Coins);
     }
 
     // J113: between runs a finished mission leaves its slot, the rest move up (a per-run mission restarts,

@@ -690,6 +690,16 @@ namespace MiveVex {
 			InGameUICanvasComp.Instance.UpdateCoin(b, this.ingameTotalCoin, this.coinMultiplier);
 		}
 
+		// A finished mission's coins are kept for the run's end (banked with the run, doubled by Double); its jewels are
+		// paid at once.
+		public void ObtainMissionReward ( SnowRunAchievement mission )
+		{
+			if (mission.RewardType == RewardType.CoinOnly)
+				missionCompleteCoinReward += mission.GetCompleteRewardPoint();
+			else
+				AddJewel(mission.GetCompleteRewardPoint());
+		}
+
 		public void ObtainPenguinGold () {
 			int goldAmount = GlobalProperties.GetIntWithPlayerPrefs("PenguinCoinAmount", 500);
 			int last = this.ingameTotalCoin;

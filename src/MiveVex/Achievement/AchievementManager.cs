@@ -344,6 +344,12 @@ namespace MiveVex.Achievement
 					{
 						this.selectedAchievement[i].SetProgress(gameEvent.achievementAmount);
 					}
+					// Reaching the target unlocks the mission once (its notice, the complete UI and sound) and pays its reward.
+					if (this.selectedAchievement[i].IsClear() && !this.selectedAchievement[i].UnlockedStatus)
+					{
+						GameDataManager.Instance.ObtainMissionReward(this.selectedAchievement[i]);
+						this.selectedAchievement[i].UnlockAchievement();
+					}
 					// The notice fires while progress is at or below the target and the mission is
 					// still locked, so it stops once progress goes past the target.
 					if (this.selectedAchievement[i].ProgressCurrent <= this.selectedAchievement[i].ProgressTarget && !this.selectedAchievement[i].UnlockedStatus)

@@ -217,6 +217,8 @@ namespace MiveVex.UI
                 }
             }
 
+            // The run's finished missions pay their coins with the win's.
+            Cion += Singleton<GameDataManager>.Instance.missionCompleteCoinReward;
             Singleton<AdManager>.Instance.FinishLevel(Singleton<GameDataManager>.Instance.GetCurrLevel().ToString());
             Ciontext.text = Singleton<GameDataManager>.Instance.SetCoinString(Mathf.CeilToInt(Cion).ToString());
             // Shows the triple amount paid out by the ADBtn_3 path.
