@@ -13,7 +13,7 @@ using Xunit;
 // Bridge with its colour Gate at 240) the sections carry, besides issue 13's pieces, pickups,
 // hazards and a penguin in a right lane (x 2) and a left lane (x -2), which a rider steers into after
 // the rail, and track objects at the edges (x 4.7, out of the rider's reach) that any rider passing
-// sets off.
+// sets off (the triple shooter's balls come down the lanes, so a rider on the rail may be hit).
 public class RunObjectsTests : GameTest
 {
     private static SnowBoardPlayer Rider => LevelManager.Instance.CurrentPlayingCharacter;
@@ -64,6 +64,9 @@ public class RunObjectsTests : GameTest
         for (int i = 0; i < 120 && dir * (x - Rider.transform.position.x) > 0.05f; i++) Touch(at += new Vector2(dir * 8f, 0));
         Touch(null);
     }
+
+    /// <summary>Full health again: the triple shooter's ball may have hit the rider on the rail.</summary>
+    private static void Heal() => Rider.healthComponent.AddHealth(Rider.healthComponent.maxHealth);
 
     private static void Respawn(GameObject section)
     {
@@ -146,6 +149,7 @@ public class RunObjectsTests : GameTest
         Engine.Reset();
         Run(atMenu: () => Roll(1, 0));
         RideTo(172);
+        Heal();
         var health = Rider.healthComponent;
         health.AddHealth(-105);
         float hp = health.GetCurrentHealth();
@@ -174,6 +178,7 @@ public class RunObjectsTests : GameTest
     private void ReachTheGate(bool sameColour)
     {
         RideTo(235);
+        Heal();
         SteerTo(-0.6f);
         var block = Piece("Gate", "Block1").GetComponent<ColorObstacle>();
         var other = ThemeManager.Instance.runtimeColorSets.Select((c, i) => i).First(i => i != block.colorSet.id);
@@ -396,6 +401,7 @@ public class RunObjectsTests : GameTest
     {
         Run();
         RideTo(235);
+        Heal();
         SteerTo(2f);
         var obstacle = Piece("Gate", "New Obstacle");
         Rider.colorComponent.ChangeColorByPaintItem(obstacle.GetComponent<NewObstacle>().colorSet.id == 0 ? 1 : 0);
@@ -424,6 +430,7 @@ public class RunObjectsTests : GameTest
     {
         Run();
         RideTo(166);
+        Heal();
         SteerTo(-2f);
         var health = Rider.healthComponent;
         var body = Rider.rigidbodyInterface;
@@ -508,6 +515,25 @@ public class RunObjectsTests : GameTest
         shooter.OnAreaDetected(Rider.gameObject, null);
         Engine.RunSeconds(0.6f);
         Assert.Equal(4, balls().Length);
+    }
+
+    // J179: the triple shooter's balls are made ahead of the rider landing on the rail, two of the
+    // three lanes (x -2, 0, 2) at one height, and come down them; a rider in a ball's lane is hit.
+    [Fact]
+    public void TripleShooterFiresDownTwoLanes()
+    {
+        Run();
+        var health = Rider.healthComponent;
+        System.Func<GameObject[]> balls = () => Engine.RootObjects().Where(g => g.name == "IceBall(Clone)").ToArray();
+        RunUntil(() => balls().Length > 0);
+        var x = balls().Select(b => b.transform.position.x).OrderBy(v => v).ToArray();
+        Assert.Equal(2, x.Length);
+        Assert.All(x, v => Assert.Contains(new[] { -2f, 0f, 2f }, lane => Mathf.Abs(lane - v) < 0.01f));
+        Assert.True(x[1] - x[0] > 1f);
+        Assert.All(balls(), b => Assert.True(b.transform.position.z > Z + 4 && Mathf.Abs(b.transform.position.y - balls()[0].transform.position.y) < 0.01f));
+        bool inLane = x.Any(v => Mathf.Abs(v - Rider.transform.position.x) < 0.5f);
+        RunUntil(() => Z > 137, 2f);
+        Assert.Equal(inLane, health.GetCurrentHealth() < health.maxHealth);
     }
 
     // J186/J183/J185/J182/J188 (C33): beside the coins, the eagle flies its path with a jewel
