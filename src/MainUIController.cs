@@ -86,6 +86,11 @@ public class MainUIController : Singleton<MainUIController>
         SWIPE = new AutoSwipeState(this);
         // Sorted by display order at boot, so list index == page == uiOrder.
         chapters = GameDataManager.Instance.chapterData.chapterList;
+        // A free play selects a level that is not open; back in the menu (before the popup manager
+        // looks at the selection) the highest open level is selected again.
+        GameDataManager data = GameDataManager.Instance;
+        if (!data.GetCurrLevelIsUnlock())
+            data.SetCurrChapterLevel(data.chapterLevels.FindIndex(l => l.LevleID == data.GetNoUnlockLevel()));
         // The strip builds its per-chapter objects in its own Awake, so it gets the lists first.
         stageTitle.SetChapterInfo(chapters);
         stageTitle.SetChapterLevelInfo(GameDataManager.Instance.chapterLevels);
@@ -308,6 +313,8 @@ public class MainUIController : Singleton<MainUIController>
         GameDataManager.Instance.userData.selectChapterID = chapter.chapterID;
         GameDataManager.Instance.userData.isPlayingPurchasedChapter = purchased;
         SelectChapterLevel(chapter.chapterID, !purchased);
+        // The chapter's missions, as a tap on the chapter and its play button load them.
+        MiveVex.Achievement.AchievementManager.Instance.LoadSelectedAchievementList();
         DataManager.Instance.SaveUserData();
         MainUITransition.CURRENT_OVERLAY = -1;
         LoadingSceneManager.LoadScene(chapter.MySceneName, null, chapter);

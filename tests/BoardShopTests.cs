@@ -32,6 +32,7 @@ public class BoardShopTests : GameTest
         PlayerPrefs.SetString("flip_board_data", rows.ToString());
         var u = JObject.Parse(Resources.Load<TextAsset>("flip_player_data").text);
         user?.Invoke(u);
+        PlayerPrefs.SetString("Curr_Level_Is_Unlock_" + ((int)u["selectedLevelIndex"] + 1), "0");   // the selected level is open
         PlayerPrefs.SetString("flip_player_data", u.ToString());
         BootTo("LoadingScreen");
         // More boards than the data has join after the boot, whose odds table has a column per board.

@@ -198,6 +198,7 @@ public class EndOfRunTests : GameTest
         Assert.True(Shown(Over + "Buttons/Retry"));
 
         GDM.userData.optionalMaxLevel = 3;
+        PlayerPrefs.SetString("Curr_Level_Is_Unlock_4", "0");
         Click(Over + "Buttons/Home");
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 5f));
         Assert.Equal(3, GDM.userData.selectedLevelIndex);

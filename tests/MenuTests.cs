@@ -1,6 +1,7 @@
 using System.Linq;
 using MiveVex;
 using MiveVex.UI;
+using MoreMountains.InfiniteRunnerEngine;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -342,6 +343,26 @@ public class MenuTests : GameTest
         Click("MainUI/Canvas/StageTitle/FreePlay3");
         AssertLoads("Japan");
         Assert.Equal(2, GDM.GetCurrChapterLevel().chapterID);
+    }
+
+    // J18/J23: back in the menu after a free play, the highest open level is selected again: no board popup
+    // for the free-played level, and Start plays an open level.
+    [Fact]
+    public void MenuAfterAFreePlaySelectsAnOpenLevel()
+    {
+        PlayerPrefs.SetString("Curr_Level_Is_Unlock_2", "0");
+        PlayerPrefs.SetInt("CharacterUnluckPopup_Index_", 2);
+        BootMenu();
+        Click("MainUI/Canvas/StageTitle/FreePlay3");
+        Assert.True(Engine.RunUntil(() => Scene == "Japan" && GameManager.Instance.Status == GameManager.GameStatus.GameInProgress, 15f));
+        Click("UI/Canvas/InGame/Pause Btn");
+        Click("UI/Canvas/Pause/Menu/Home");
+        Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 10f));
+        Assert.Equal(2, GDM.GetCurrLevel());
+        Assert.Null(GameObject.Find("MainUI/Canvas/BoardUnlockPopup"));
+        TapChapter();
+        Click("MainUI/Canvas/StageOverlay/LevelPanel/Start");
+        AssertLoads("Arctic");
     }
 
     // J15/J66: Escape, the menu's back key, closes an open overlay, runs an open popup's back job (the shop

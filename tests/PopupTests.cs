@@ -101,6 +101,7 @@ public class PopupTests : GameTest
     {
         PlayerPrefs.SetString("flip_larget_coin", "10000");
         PlayerPrefs.SetInt("flip_jewel", 150);
+        PlayerPrefs.SetString("Curr_Level_Is_Unlock_2", "0");
         BootToMenu(u => { u["selectedLevelIndex"] = 1; u["optionalMaxLevel"] = 1; });
         Click("MainUI/Canvas/BoardUnlockPopup/CoinBtn");
         Assert.Equal("5k", GDM.GetLargeCoin());
