@@ -35,7 +35,7 @@ public class BasePopup : MonoBehaviour
         {
             CoinBtn.GetComponent<Button>().onClick.AddListener(CoinClickHandler);
         }
-        if (adBtn.activeSelf)
+        if (adBtn != null && adBtn.activeSelf)
         {
             SetAnimation();
         }
