@@ -205,9 +205,9 @@ public class BoardData  {
     }
     public float PerEarningByNext()
     {
-        // Next level's coefficient times 20000*10*1.2/24/3600 ≈ 2.778. This has no /5, unlike
+        // Next level's coefficient times 20000*10*1.2/24/3600/5 ≈ 0.5556, matching
         // CalculationPerEarning.
-        return (a + level * b) * 20000f * 10f * 1.2f / 24f / 3600f;
+        return (a + level * b) * 20000f * 10f * 1.2f / 24f / 3600f / 5f;
     }
     public void CalculationPrice()
     {

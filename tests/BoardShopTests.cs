@@ -431,7 +431,7 @@ public class BoardShopTests : GameTest
         Assert.Equal(2f, b.CoinAdition);
         Assert.Equal(2f * 20000f * 10f * 1.2f / 24f / 3600f / 5f, b.perEarning, 4);
         Assert.Equal(2, b.CalculationCoinAditionByNext());
-        Assert.Equal(2.5f * 20000f * 10f * 1.2f / 24f / 3600f, b.PerEarningByNext(), 4);
+        Assert.Equal(2.5f * 20000f * 10f * 1.2f / 24f / 3600f / 5f, b.PerEarningByNext(), 4);
         Assert.Equal(6000, b.GetNeededMoney());
         b.AddLevel();
         Assert.Equal((4, 2.5f), (b.level, b.CoinAdition));
