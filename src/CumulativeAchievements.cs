@@ -135,6 +135,14 @@ public class CumulativeAchievements
         {
             x = clsUserAchievement.PlayerSkillUpNum();
         }
+        if (statisticalClassification == 18)
+        {
+            x = clsUserAchievement.ReleaseSkillsNum();
+        }
+        if (taskType == 2)
+        {
+            x = Progress();
+        }
 
         // Done once the counter reaches the target; a target of 0 is met at once.
         if (x >= value)
@@ -177,8 +185,7 @@ public class CumulativeAchievements
             {
                 x = MissionQuest.Instance.GetDailyTaskClass().boardSkillUp;
             }
-            // Code 18 has a progress branch but no branch in Isaccomplish, so there it always
-            // counts as 0.
+            // Code 18 reads the daily release skills counter.
             if (statisticalClassification == 18)
             {
                 x = MissionQuest.Instance.GetDailyTaskClass().releaseSkills;
