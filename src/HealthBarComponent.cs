@@ -58,10 +58,14 @@ public class HealthBarComponent : MonoBehaviour {
         currentHealth = maxHealth;
 
         // The child renderers are looked up by name only when HPComp was not assigned in the
-        // inspector. HP is assigned only in this branch.
+        // inspector. With an assigned HPComp, HP is found under it when the bar is used.
         if(HPComp == null)
         {
             HPComp = transform.Find("HP Comp").GetComponent<SpriteRenderer>();
+            HP = HPComp.transform.Find("HP").GetComponent<SpriteRenderer>();
+        }
+        else if (hasOwnHealthBar && HP == null)
+        {
             HP = HPComp.transform.Find("HP").GetComponent<SpriteRenderer>();
         }
 
