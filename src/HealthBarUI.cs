@@ -217,9 +217,9 @@ public class HealthBarUI : Singleton<HealthBarUI>
                 if (isIncrease)
                 {
                     MovementEffects.Timing.KillCoroutines("Decrease");
-                    // Flashes the top lit segment: 100 HP gives index 7. currentHP must be at
-                    // least 12.5 here, or the index becomes -1.
-                    healthBarCoHandler = MovementEffects.Timing.RunCoroutine(IncreaseHealthEffect(_healthBarMaterials[(int)(currentHP / 12.5f) - 1], 1f, 0f), "Increase");
+                    // Flashes the top lit segment: 100 HP gives index 7. currentHP must be
+                    // above 0 here, or the index becomes -1.
+                    healthBarCoHandler = MovementEffects.Timing.RunCoroutine(IncreaseHealthEffect(_healthBarMaterials[Mathf.CeilToInt(currentHP / 12.5f) - 1], 1f, 0f), "Increase");
                 }
                 else
                 {
@@ -227,7 +227,7 @@ public class HealthBarUI : Singleton<HealthBarUI>
                     MovementEffects.Timing.KillCoroutines("Increase");
 
                     // 전구간 효과 중첩.
-                    int i = (int)(currentHP / 12.5f);
+                    int i = Mathf.CeilToInt(currentHP / 12.5f);
 
                     MovementEffects.Timing.RunCoroutine(DecreaseHealthEffect(_healthBarMaterials[i], 1f, 0.06f), "Decrease");
                     // Near the top of the bar, only segments that exist are flashed.
