@@ -15,6 +15,7 @@ public class IceShooter : MonoBehaviour, IEventPlay
 
     private bool onPlayer;
     private Vector3 shootPoint;
+    private Coroutine shootRoutine;
 
     // Start is called before the first frame update
     void Start()
@@ -33,11 +34,15 @@ public class IceShooter : MonoBehaviour, IEventPlay
 
     public void OnAreaDetected(GameObject gameObject, GameObject myObject)
     {
-        // The flag keeps a second shooting loop from starting while one is already running.
+        // The flag ignores repeat detections while the player stays; any older loop is stopped before a new one starts.
         if (gameObject.CompareTag("Player") && !onPlayer)
         {
             onPlayer = true;
-            StartCoroutine(Shoot());
+            if (shootRoutine != null)
+            {
+                StopCoroutine(shootRoutine);
+            }
+            shootRoutine = StartCoroutine(Shoot());
         }
     }
 
