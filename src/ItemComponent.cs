@@ -326,7 +326,9 @@ public class ItemComponent : ResetableGameObject
             if (collectorTransform == null)
             {
                 // 航行目標已不存在
-                break;
+                gameObject.SetActive(false);
+
+                yield break;
             }
 
             targetPos = collectorTransform.position;
