@@ -141,8 +141,9 @@ public class LanguageManager : Singleton<LanguageManager>
             GetLanguageDicFromServer();
         }
         
-        // Runs on every start, so any earlier SetLanguage choice is replaced by "CN".
-        PlayerPrefs.SetString(deviceSavedCountryCodeKey, "CN");
+        // Defaults to "CN" only when no language choice has been saved yet.
+        if (!PlayerPrefs.HasKey(deviceSavedCountryCodeKey))
+            PlayerPrefs.SetString(deviceSavedCountryCodeKey, "CN");
 
     }
 

@@ -287,9 +287,9 @@ public class SettingsTests : GameTest
         Assert.Equal("教程", LanguageManager.GetLocalizedDic("FR")["t000"]);   // built-in tutorial texts
     }
 
-    // The table is cached in PlayerPrefs and read from there at the next start; the language is CN at each start.
+    // The table is cached in PlayerPrefs and read from there at the next start; the chosen language is kept.
     [Fact]
-    public void LanguageTableIsCachedAndCountryResetAtStart()
+    public void LanguageTableIsCachedAndCountryKeptAtStart()
     {
         OpenSettings();
         Assert.Contains("\"t024\"", PlayerPrefs.GetString("LanguageDictionaly"));
@@ -297,8 +297,8 @@ public class SettingsTests : GameTest
         PlayerPrefs.SetString("CountryKey", "EN");
         Engine.Reset();
         OpenSettings();
-        Assert.Equal("CN", LanguageManager.GetCountryCode());
-        Assert.Equal("cached", Label("SettingPanel/Title"));
+        Assert.Equal("EN", LanguageManager.GetCountryCode());
+        Assert.Equal("e", Label("SettingPanel/Title"));
     }
 
     // C23: an element with an empty key no longer stops the later elements' font and text.
