@@ -87,9 +87,9 @@ public class LargeNum
 
     public LargeNum Set(ulong value)
     {
-        // Parsing splits only on ',', so this relies on N0 grouping with commas in the current
-        // culture.
-        return Set(string.Format("{0:N0}", value));
+        // Parsing splits only on ',', so this formats N0 with the invariant culture, which groups
+        // with commas.
+        return Set(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0}", value));
     }
 
     private string[] splitString(string str)
