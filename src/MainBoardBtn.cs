@@ -72,6 +72,8 @@ public class MainBoardBtn : MonoBehaviour
 
             if (lastSelectedIndex != selectedBoardIndex)
             {
+                if (BoardsOverlay.GetBoardItems() == null)
+                    return;
                 ChangeBoardData(Singleton<GameDataManager>.Instance.boardArray[selectedBoardIndex]);
             }
             // Set only after the checks above pass, so a failed check retries next frame.
@@ -131,9 +133,9 @@ public class MainBoardBtn : MonoBehaviour
         ItemEffector.SetBoardRenderer(renderers[0]);
 
         ItemEffector.SetLock(false);
-        // Scales using every renderer in the container, including those queued for Destroy this
+        // Scales using only the renderers of the new board, not those queued for Destroy this
         // frame.
-        ModelViewer.rendererToScale = ModelContainer.GetComponentsInChildren<MeshRenderer>();
+        ModelViewer.rendererToScale = renderers;
         ModelViewer.ScaleRenderer();
     }
     public void OpenBoard()
