@@ -190,6 +190,10 @@ public class MainUIManager : MonoBehaviour
     {
         if (MissionQuest.Instance.GetDailyTaskClass().Ticket > 0)
         {
+            if (GuideSystem.instance.CheckRecommandAttr())
+            {
+                return;
+            }
             MissionQuest.Instance.GetDailyTaskClass().Ticket--;
             MissionQuest.Instance.GetDailyTaskClass().save();
             PlayClick();

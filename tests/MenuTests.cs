@@ -234,7 +234,12 @@ public class MenuTests : GameTest
         Assert.NotNull(GameObject.Find(Panel + "Ticket/Panel"));
         Assert.Equal("main_runtime", Scene);
 
+        // With the board a little short the hint before play shows first and the ticket is kept.
         Tickets = 2;
+        PlayerPrefs.DeleteKey("guide-weak-ID-1");
+        GDM.GetEquipedBoard().defense.value = TableManager.Instance.LevelConfiguration(GDM.GetCurrChapterLevel().LevleID).def - 5;
+        Click(Panel + "TicketPlay");
+        Assert.Equal((2, "main_runtime"), (Tickets, Scene));
         Click(Panel + "TicketPlay");
         AssertLoads("Neo City");
         Assert.Equal(1, Tickets);
