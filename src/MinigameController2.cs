@@ -60,7 +60,7 @@ public class MinigameController2 : Singleton<MinigameController2>, INodeDetector
     /// <summary>
     /// Each row is one pattern, with one column per node. A value times 0.2 seconds is the wait
     /// before that node starts moving, so row { 0, 2, 2, 1, 1 } releases node 0 at once and node 1
-    /// after 0.4 s. NodeDelay indexes nodes by column, so the column count must not exceed Count.
+    /// after 0.4 s. NodeDelay walks all nodes and repeats the row's columns when Count exceeds them.
     /// </summary>
     public int[,] Patterns = new[,]
     {
@@ -428,11 +428,11 @@ public class MinigameController2 : Singleton<MinigameController2>, INodeDetector
     IEnumerator NodeDelay()
     {
         int random = Random.Range(0, Patterns.GetLength(0));
-        for (int i = 0; i < Patterns.GetLength(1); i++)
+        for (int i = 0; i < nodes.Length; i++)
         {
             // The wait is measured in scaled time. MoveTo, by contrast, moves nodes in unscaled
             // time.
-            yield return new WaitForSeconds(Patterns[random, i] * 0.2f);
+            yield return new WaitForSeconds(Patterns[random, i % Patterns.GetLength(1)] * 0.2f);
             nodes[i].isMoving = true;
         }
     }
