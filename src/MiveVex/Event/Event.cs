@@ -112,9 +112,9 @@ namespace MiveVex.Event
             if (!_subscribersList.TryGetValue(typeof(Event), out list)) return;
 
 
-            // A listener that adds or removes listeners for the same type during OnEvent changes
-            // this list while it is being enumerated, and that throws.
-            foreach (EventListener<Event> listener in list)
+            // A copy of the list is enumerated, so a listener may add or remove listeners for the
+            // same type during OnEvent without changing the collection being enumerated.
+            foreach (EventListener<Event> listener in list.ToArray())
             {
                 listener.OnEvent(newEvent);
             }
