@@ -49,8 +49,12 @@ namespace MiveVex
             List<Transform> children = new List<Transform>();
             foreach (Transform child in go.transform)
             {
-                child.parent = null;
                 children.Add(child);
+            }
+
+            foreach (Transform child in children)
+            {
+                child.parent = null;
             }
 
             go.transform.localScale = vector3;
