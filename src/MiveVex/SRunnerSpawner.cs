@@ -136,7 +136,7 @@ namespace MiveVex
 
         protected virtual void CheckDifficulty()
         {
-            if (LastSpawnedTransform == null || LevelManager.Instance.CurrentPlayableCharacters == null)
+            if (LastSpawnedTransform == null || _SRunPooler == null || LevelManager.Instance.CurrentPlayableCharacters == null)
                 return;
             
             // The finish goes in once the last section is within 100 of the goal, so with
