@@ -90,6 +90,7 @@ namespace MiveVex.State
             }
             // Captured on every entry so ExitState can undo the spin that RotateRocket adds.
             rocketDefaultRot = rocketBody.rotation;
+            xEuler = 90f;
 
             CameraBehavior.Instance.ChangeState(CameraBehavior.CameraState.ROCKET);
         }
