@@ -144,8 +144,11 @@ namespace MiveVex.UI
             if (Singleton<GameDataManager>.Instance.GetCurrChapterLevel().isInfinityMode)
             {
                 // Chapter level -1 holds the endless-mode record. It is overwritten with this
-                // run's distance whatever its earlier value was.
-                Singleton<GameDataManager>.Instance.GetChapterLevel(-1).highDistance = dataManager.GetDistance();
+                // run's distance only when that distance is greater.
+                if (dataManager.GetDistance() > Singleton<GameDataManager>.Instance.GetChapterLevel(-1).highDistance)
+                {
+                    Singleton<GameDataManager>.Instance.GetChapterLevel(-1).highDistance = dataManager.GetDistance();
+                }
                 Singleton<GameDataManager>.Instance.SaveInfinity();
                 int dis = dataManager.GetDistance();
                 Singleton<AdManager>.Instance.UploadRankInfo(
