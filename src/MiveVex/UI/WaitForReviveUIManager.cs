@@ -93,6 +93,7 @@ namespace MiveVex.UI
                         switch (result)
                         {
                             case ShowResult.Failed:
+                            default:
                                 Singleton<LevelManager>.Instance.SetGameOver();
                                 break;
                             case ShowResult.Finished:
