@@ -318,6 +318,7 @@ namespace MoreMountains.InfiniteRunnerEngine
 			}
 			else if(state == STATE.Hang)
 			{
+				state = STATE.HangEnd;
 				HangEndMotion();
 			}
 		}
