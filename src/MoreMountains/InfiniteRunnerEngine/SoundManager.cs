@@ -39,6 +39,8 @@ public class SoundManager : Singleton<SoundManager>{
         // A missing PlayerPrefs key defaults to 1, so music and SFX start on for a new player.
         MusicOn = IsMusicOn();
 		SfxOn = IsSFXOn();
+		MusicVolume = GetMusicVolumn();
+		SfxVolume = GetSFXVolumn();
 		// Created here, so the SFX coroutines and pause/unpause depend on Awake having run.
 		runningASDic = new Dictionary<int, AudioSource>();
 	}
