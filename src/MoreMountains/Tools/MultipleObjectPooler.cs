@@ -297,6 +297,9 @@ namespace MoreMountains.Tools
             // added later are parented there whatever the difficulty.
             _waitingPool = new GameObject("[SRunnerMapPooler] " + difficulty );
             _pooledGameObjects = new List<GameObject>();
+            // Scenery is picked for the difficulty being built, then the previous one is restored.
+            var previousDifficulty = currentDifficulty;
+            currentDifficulty = difficulty;
 
             switch (PoolingMethod)
             {
@@ -362,6 +365,8 @@ namespace MoreMountains.Tools
                     _pooledGameObjectsOriginalOrder.Add(item);
                 }
             }
+
+            currentDifficulty = previousDifficulty;
 
             // Dictionary.Add throws on a duplicate key, so each difficulty can be built only once.
             _levelMapList.Add(difficulty, _pooledGameObjects);
@@ -719,8 +724,8 @@ namespace MoreMountains.Tools
         }
 
         /// <summary>
-        /// Returns an inactive copy by name, otherwise a clone of one in use. The clone copies the
-        /// found object's current state, and Unity names it with a "(Clone)" suffix.
+        /// Returns an inactive copy by name, otherwise a clone of one in use. The clone keeps the
+        /// searched name and is returned inactive.
         /// </summary>
         public virtual GameObject GetPooledGameObjectOfType(string searchedName)
         {
@@ -737,6 +742,8 @@ namespace MoreMountains.Tools
             }
 
             GameObject obj2 = (GameObject)Instantiate(obj);
+            obj2.name = obj.name;
+            obj2.SetActive(false);
             _pooledGameObjects.Add(obj2);
             return obj2;
         }
