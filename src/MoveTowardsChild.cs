@@ -47,8 +47,8 @@ public class MoveTowardsChild : ResetableGameObject
     public void OnTriggerEnter(Collider coll)
 	{
 		// Hides itself when it touches a sibling under the same parent. A collider without a
-		// parent throws here.
-		if (coll.transform.parent.gameObject == parent)
+		// parent is ignored.
+		if (coll.transform.parent != null && coll.transform.parent.gameObject == parent)
 		{
 			gameObject.SetActive(false);
 		}
