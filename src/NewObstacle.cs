@@ -67,14 +67,16 @@ public class NewObstacle : ResetableGameObject
 			for(int i = 0; i < sharedMaterials.Length; i++)
 			{
 				Material originalMaterial = sharedMaterials[i];
-				string sharedMaterialName = originalMaterial.name;
+				string sharedMaterialName = originalMaterial.name.Replace(" (Instance)", "");
 
-				// Only materials named after the four base colours are swapped for the theme's
-				// obstacle material; a renamed material keeps its original look.
+				// Materials named after the four base colours, and the theme's obstacle material or a
+				// hit-flashed copy of it, are swapped for the theme's obstacle material; a renamed
+				// material keeps its original look.
 				if (sharedMaterialName.Equals("blue")
 					|| sharedMaterialName.Equals("red")
 					|| sharedMaterialName.Equals("violet")
-					|| sharedMaterialName.Equals("yellow"))
+					|| sharedMaterialName.Equals("yellow")
+					|| sharedMaterialName.Equals(ThemeManager.Instance.runtimeColorSets[colorSet.id].ObsMaterial.name))
 				{
 					// Uses the unshuffled colorSet.id to index runtimeColorSets.
 					Material obsMaterial = ThemeManager.Instance.runtimeColorSets[colorSet.id].ObsMaterial;
