@@ -80,6 +80,11 @@ public class PaintItemComp : ItemComponent
 
     private void ChangePaintSlopeColorByMyColor(RuntimeColorset currentPlayerColorSet)
     {
+        if (PotentialColorSet == null || PotentialColorSet.Length == 0)
+        {
+            return;
+        }
+
         int colorInt = GetNotSameRandomPaintKey(currentPlayerColorSet);
         ApplyTheme(colorInt);
     }
