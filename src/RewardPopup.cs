@@ -2,8 +2,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// Standalone reward display; each call adds another model to ModelContainer without removing the
-/// earlier ones.
+/// Standalone reward display; each call replaces the model in ModelContainer with a new one.
 /// </summary>
 public class RewardPopup : MonoBehaviour {
 
@@ -20,6 +19,9 @@ public class RewardPopup : MonoBehaviour {
 
     public void ShowPopup(AdBoxReward rInfo)
     {
+        foreach (Transform child in ModelContainer)
+            Destroy(child.gameObject);
+        ModelContainer.DetachChildren();
         // An index of -1 means no board or character; the first kind that matches decides what is
         // shown.
         if (rInfo.boardIndex != -1)
@@ -48,7 +50,7 @@ public class RewardPopup : MonoBehaviour {
         // Activated before measuring so the renderers under the container are found and included.
         ownObject.SetActive(true);
 
-        // Includes leftover models from earlier calls.
+        // Includes only the model added by this call.
         cve.rendererToScale = ModelContainer.GetComponentsInChildren<MeshRenderer>();
     }
 

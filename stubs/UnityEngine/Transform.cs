@@ -41,6 +41,7 @@ namespace UnityEngine
             _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void DetachChildren() { foreach (var c in Children()) c.SetParent(null); }
 
         internal void SetParentRaw(Transform p) { _parent?._children.Remove(this); _parent = p; p?._children.Add(this); }
         public void SetParent(Transform p) => SetParent(p, true);
