@@ -547,18 +547,27 @@ public class SnowBoardPlayer : PlayableCharacter
 
         base.Update();
 
-        if (debugVelocity)
-        {
-            GUIStyle velocityTextStyle = new GUIStyle();
-            velocityTextStyle.normal.textColor = Color.white;
-            velocityTextStyle.fontSize = 20;
-            GUI.Label(new Rect(10, Screen.height - 30, 300, 50),
-                "Current Velocity : " + _rigidbodyInterface.Velocity.magnitude.ToString(), velocityTextStyle);
-        }
-
         if (InGameUICanvasComp.Instance.distanceText != null)
         {
             InGameUICanvasComp.Instance.distanceText.text = transform.position.z.ToString();
+        }
+    }
+
+    private GUIStyle velocityTextStyle;
+
+    private void OnGUI()
+    {
+        if (debugVelocity && !isDead)
+        {
+            if (velocityTextStyle == null)
+            {
+                velocityTextStyle = new GUIStyle();
+                velocityTextStyle.normal.textColor = Color.white;
+                velocityTextStyle.fontSize = 20;
+            }
+
+            GUI.Label(new Rect(10, Screen.height - 30, 300, 50),
+                "Current Velocity : " + _rigidbodyInterface.Velocity.magnitude.ToString(), velocityTextStyle);
         }
     }
 
@@ -674,8 +683,9 @@ public class SnowBoardPlayer : PlayableCharacter
                             Debug.Log(hitInfos[i].point + " => Passing by Trigger : Y velocity detected");
                         }
 
-                        hitInfos[i].collider.SendMessage("OnTriggerEnter", GetComponent<Collider>(),
-                            SendMessageOptions.DontRequireReceiver);
+                        if (Mathf.Abs(rigidbodyInterface.Velocity.z) < 10)
+                            hitInfos[i].collider.SendMessage("OnTriggerEnter", GetComponent<Collider>(),
+                                SendMessageOptions.DontRequireReceiver);
                     }
                     else
                     {
