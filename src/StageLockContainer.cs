@@ -313,8 +313,9 @@ public class StageLockContainer : MonoBehaviour
             target.anchoredPosition = new Vector2(originX + unitX, originY);
         }
 
-        // currIdx changes only after the move ends; currTargetIdx keeps the last target.
+        // currIdx changes only after the move ends; currTargetIdx returns to -1 once the snap is done.
         currIdx = targetIdx;
+        currTargetIdx = -1;
         isMoving = false;
     }
 }
