@@ -36,6 +36,7 @@ public class TubeComponent : MonoBehaviour, IEventPlay
 
             if (obstacle == null)
             {
+                this.Invoke(nameof(Clean), dirtyDelay);
                 return;
             }
             
