@@ -169,9 +169,10 @@ public UIPopup() {}
 	{
 		OffWithAnimation();
 
-		// Only the top and bottom buttons are cleared here; video button listeners stay.
+		// The top, bottom and video buttons are all cleared here.
 		TopButton.onClick.RemoveAllListeners();
 		BottomButton.onClick.RemoveAllListeners();
+		videoBtn.onClick.RemoveAllListeners();
 
 		TopText.text = null;
 		BottomText.text = null;
