@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §3: the board shop, its grid and popups, and the menu's board button.
+// The board shop, its grid and popups, and the menu's board button.
 public class BoardShopTests : GameTest
 {
     private const string O = "MainUI/Canvas/BoardsOverlay/";
@@ -74,7 +74,7 @@ public class BoardShopTests : GameTest
         Click("MainUI/Canvas/StageOverlay/Back");
     }
 
-    // J31/J49: the menu button opens the shop on the equipped board; Close slides it away, Back hides it at once.
+    // The menu button opens the shop on the equipped board; Close slides it away, Back hides it at once.
     [Fact]
     public void MenuButtonOpensTheShopOnTheEquippedBoardAndItLeaves()
     {
@@ -94,7 +94,7 @@ public class BoardShopTests : GameTest
         Assert.False(Shop.gameObject.activeSelf);
     }
 
-    // J32: the menu button holds a model of the equipped board and a badge while an upgrade is affordable and needed.
+    // The menu button holds a model of the equipped board and a badge while an upgrade is affordable and needed.
     [Fact]
     public void MenuButtonShowsTheEquippedBoardAndTheLevelUpBadge()
     {
@@ -111,7 +111,7 @@ public class BoardShopTests : GameTest
         Assert.False(Shown("MainUI/Canvas/MainBoardBtn/LevelUp"));
     }
 
-    // J33: one carousel item per board, each holding its board model, dimmed while not owned; the content fits the items.
+    // One carousel item per board, each holding its board model, dimmed while not owned; the content fits the items.
     [Fact]
     public void CarouselHoldsEveryBoard()
     {
@@ -125,7 +125,7 @@ public class BoardShopTests : GameTest
         Assert.Equal(0.4f, Shop.GetBoardObject(1).BoardRenderer.material.GetFloat(GlobalShaderProps.Brightness));
     }
 
-    // J34: one grid page of ten items labelled by state; a board open to buy is remembered in unLockBoards.
+    // One grid page of ten items labelled by state; a board open to buy is remembered in unLockBoards.
     [Fact]
     public void GridLabelsEveryBoardByItsState()
     {
@@ -138,7 +138,7 @@ public class BoardShopTests : GameTest
         Assert.DoesNotContain(3, GDM.userData.unLockBoards);
     }
 
-    // J35: a locked board ignores the tap; an open one is focused; an owned one is also equipped.
+    // A locked board ignores the tap; an open one is focused; an owned one is also equipped.
     [Fact]
     public void PickingABoardFocusesItAndEquipsAnOwnedOne()
     {
@@ -152,7 +152,7 @@ public class BoardShopTests : GameTest
         Assert.Equal(new[] { "", "当前使用" }, new[] { Label(0), Label(1) });
     }
 
-    // J36: the focused panel: stats in red and free buttons when the level needs more and coins are short;
+    // The focused panel: stats in red and free buttons when the level needs more and coins are short;
     // the purchase panel for a board not bought; nothing for a locked one.
     [Fact]
     public void FocusedPanelFollowsTheBoardsState()
@@ -175,7 +175,7 @@ public class BoardShopTests : GameTest
         Assert.False(Shown(O + "Upgrade") || Shown(O + "Purchase"));
     }
 
-    // J37: buying spends the price and saves the board; short of coins the message shows for 2 s and nothing changes.
+    // Buying spends the price and saves the board; short of coins the message shows for 2 s and nothing changes.
     [Fact]
     public void BuyingABoardSpendsItsPriceOrSaysCoinsAreShort()
     {
@@ -199,7 +199,7 @@ public class BoardShopTests : GameTest
         Assert.False(Shop.PopupObject.isOn);
     }
 
-    // J39: the equip button saves the focused board and the menu button shows it.
+    // The equip button saves the focused board and the menu button shows it.
     [Fact]
     public void EquipButtonSavesTheFocusedBoard()
     {
@@ -212,7 +212,7 @@ public class BoardShopTests : GameTest
         Assert.Equal(1, GameObject.Find("MainUI/Canvas/MainBoardBtn/Model/Container").GetComponentInChildren<Board>().index);
     }
 
-    // J40: coins buy a level of life or defense at the cost-table price; short of coins nothing changes.
+    // Coins buy a level of life or defense at the cost-table price; short of coins nothing changes.
     [Fact]
     public void UpgradeButtonsSpendCoinsForALevel()
     {
@@ -234,7 +234,7 @@ public class BoardShopTests : GameTest
         Assert.Equal((1, "100"), (Board(0).defense.level, Coins));
     }
 
-    // J41: a finished ad gives a free level and starts the cooldown that hides the free buttons; a failed one gives nothing.
+    // A finished ad gives a free level and starts the cooldown that hides the free buttons; a failed one gives nothing.
     [Fact]
     public void FreeUpgradeButtonsGiveALevelAfterAnAd()
     {
@@ -253,7 +253,7 @@ public class BoardShopTests : GameTest
         Assert.Equal("50", Coins);
     }
 
-    // J42: the third quick upgrade opens the continue popup: coins pay one level at the stat's price (C9), an ad gives three.
+    // The third quick upgrade opens the continue popup: coins pay one level at the stat's price, an ad gives three.
     [Fact]
     public void ContinueUpgradePopupSellsOneLevelForCoinsOrThreeForAnAd()
     {
@@ -275,7 +275,7 @@ public class BoardShopTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // C9: short of the stat's price the popup's coin button does nothing.
+    // Short of the stat's price the popup's coin button does nothing.
     [Fact]
     public void ContinueUpgradePopupNeedsTheStatsPrice()
     {
@@ -288,7 +288,7 @@ public class BoardShopTests : GameTest
         Assert.Equal((1, "120"), (Board(0).defense.level, Coins));
     }
 
-    // J43: the unlock popup for the board of the next level buys it with coins (when affordable) or an ad, and equips it.
+    // The unlock popup for the board of the next level buys it with coins (when affordable) or an ad, and equips it.
     [Fact]
     public void UnlockPopupBuysAndEquipsTheBoard()
     {
@@ -316,8 +316,8 @@ public class BoardShopTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // J44: the level-up button spends the board's price for a level and plays the rocker; once coins fall short
-    // the free button takes its place (C14); short of coins the message shows.
+    // The level-up button spends the board's price for a level and plays the rocker; once coins fall short
+    // the free button takes its place; short of coins the message shows.
     [Fact]
     public void LevelUpButtonSpendsTheBoardPrice()
     {
@@ -339,7 +339,7 @@ public class BoardShopTests : GameTest
         Assert.Equal(1, Board(1).level);
     }
 
-    // J45: the free level-up button shows an ad, gives a level, starts its 3-minute cooldown and brings the coin button back (C14).
+    // The free level-up button shows an ad, gives a level, starts its 3-minute cooldown and brings the coin button back.
     [Fact]
     public void FreeLevelUpButtonGivesALevelAfterAnAd()
     {
@@ -355,7 +355,7 @@ public class BoardShopTests : GameTest
         Assert.False(Shown(O + "FreeLevelUpBtn"));
     }
 
-    // J46: the first equip opens the level-up guide, whose tap levels the board up (C40); later equips do not.
+    // The first equip opens the level-up guide, whose tap levels the board up; later equips do not.
     [Fact]
     public void FirstEquipOpensTheLevelUpGuide()
     {
@@ -372,7 +372,7 @@ public class BoardShopTests : GameTest
         Assert.False(Shown("MainUI/boardLevelGuide"));
     }
 
-    // J47: the trial badge starts the full-level trial after an ad; clearing the trial restores the real board (C8).
+    // The trial badge starts the full-level trial after an ad; clearing the trial restores the real board.
     [Fact]
     public void FullLevelTrialMaxesTheBoardForOneRunOnly()
     {
@@ -390,7 +390,7 @@ public class BoardShopTests : GameTest
         Assert.Equal(-1, GDM.userData.fullLevelBoardIndex);
     }
 
-    // J48: opening marks the newest board open to buy once; a tap on it clears the mark.
+    // Opening marks the newest board open to buy once; a tap on it clears the mark.
     [Fact]
     public void UnlockHighlightMarksTheNewestPurchasableBoardOnce()
     {
@@ -406,7 +406,7 @@ public class BoardShopTests : GameTest
         Assert.False(Item(3).unlockImg_2.activeSelf);
     }
 
-    // J50: the focused owned board spins and changes tint; upgrade buttons turn grey when coins are short.
+    // The focused owned board spins and changes tint; upgrade buttons turn grey when coins are short.
     [Fact]
     public void FocusedBoardSpinsAndShortButtonsTurnGrey()
     {
@@ -466,7 +466,7 @@ public class BoardShopTests : GameTest
         Assert.False(poor.IsPopupWin());
     }
 
-    // PageView (C37): pages of ten, the last partly filled, with a toggle each; a drag snaps to the nearest page.
+    // PageView: pages of ten, the last partly filled, with a toggle each; a drag snaps to the nearest page.
     [Fact]
     public void GridHasOnePagePerTenBoardsAndSnapsDrags()
     {

@@ -6,12 +6,12 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §1: boot, loading screen, wallet, saves, level unlocks and the tuning file.
+// Boot, loading screen, wallet, saves, level unlocks and the tuning file.
 public class BootTests : GameTest
 {
     private static GameDataManager GDM => GameDataManager.Instance;
 
-    // J1/J2: a first run seeds the tables, names the player, waits for the privacy panel and the
+    // A first run seeds the tables, names the player, waits for the privacy panel and the
     // intro, then the loading screen brings the opening (tutorial not done).
     [Fact]
     public void FirstRunSeedsTheSaveAndGoesToTheOpening()
@@ -28,7 +28,7 @@ public class BootTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("PrivacyPolicy"));
     }
 
-    // J2: with the tutorial done, the next start reads the saved copy and goes to the menu with
+    // With the tutorial done, the next start reads the saved copy and goes to the menu with
     // the menu music.
     [Fact]
     public void LaterStartReadsTheSavedCopyAndGoesToTheMenu()
@@ -44,7 +44,7 @@ public class BootTests : GameTest
         Assert.Equal("MainMusic", AudioSource.Played.LastOrDefault());
     }
 
-    // J3/J4: a chapter load shows the chapter card (title, one star sprite per difficulty point)
+    // A chapter load shows the chapter card (title, one star sprite per difficulty point)
     // and the level title, then the target scene.
     [Fact]
     public void ChapterLoadShowsTheChapterCardThenTheScene()
@@ -62,7 +62,7 @@ public class BootTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 10f));
     }
 
-    // J3: a plain load fills the progress bar before the scene changes.
+    // A plain load fills the progress bar before the scene changes.
     [Fact]
     public void PlainLoadFillsTheProgressBar()
     {
@@ -80,7 +80,7 @@ public class BootTests : GameTest
         Assert.Equal(1f, fill);
     }
 
-    // J7: the wallet adds, reduces, compares (an exactly equal balance is enough: C3) and saves.
+    // The wallet adds, reduces, compares (an exactly equal balance is enough) and saves.
     [Fact]
     public void WalletComparesAndSaves()
     {
@@ -97,13 +97,13 @@ public class BootTests : GameTest
 
         int jewels = GDM.totalJewel;
         GDM.SaveJewelToRepositiory(7);
-        GDM.SaveJewelToRepositiory(-3);   // C63: a negative amount is a cost
+        GDM.SaveJewelToRepositiory(-3);   // a negative amount is a cost
         Assert.Equal(jewels + 4, PlayerPrefs.GetInt("flip_jewel"));
         GDM.SaveCoinToRepositiory(-400);
         Assert.Equal("600", GDM.GetLargeCoin());
     }
 
-    // J8: progress saved by DataManager survives a restart.
+    // Progress saved by DataManager survives a restart.
     [Fact]
     public void SavedBoardsSurviveARestart()
     {
@@ -118,7 +118,7 @@ public class BootTests : GameTest
         Assert.True(GDM.boardArray[3].isBuy);
     }
 
-    // J9: levels 0 and 1 are always open; others once unlocked.
+    // Levels 0 and 1 are always open; others once unlocked.
     [Fact]
     public void LevelUnlockState()
     {
@@ -133,7 +133,7 @@ public class BootTests : GameTest
         Assert.Equal(GDM.chapterLevels[2], GDM.GetCurrChapterLevel());
     }
 
-    // J10: the tuning file is applied at boot (C5), with item odds as fractions.
+    // The tuning file is applied at boot, with item odds as fractions.
     [Fact]
     public void TuningFileIsApplied()
     {

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// JOBS.md §6: the ad service, timed gift boxes, the ad balloon, idle coins and the test coins.
+// The ad service, timed gift boxes, the ad balloon, idle coins and the test coins.
 public class BoxesTests : GameTest
 {
     private const string Overlay = "MainUI/Canvas/BoxOpenOverlay/";
@@ -35,7 +35,7 @@ public class BoxesTests : GameTest
         Engine.Step();
     }
 
-    // J75: a rewarded video reports Finished after it has played and stamps its key; a failed or
+    // A rewarded video reports Finished after it has played and stamps its key; a failed or
     // not-ready video reports Failed.
     [Fact]
     public void RewardedAdReportsAfterTheVideo()
@@ -59,7 +59,7 @@ public class BoxesTests : GameTest
         Assert.Equal(ShowResult.Failed, result);
     }
 
-    // J76: interstitials show on Android only; the Linux player shows none.
+    // Interstitials show on Android only; the Linux player shows none.
     [Fact]
     public void InterstitialShowsOnAndroidOnly()
     {
@@ -69,7 +69,7 @@ public class BoxesTests : GameTest
         Assert.Equal(0, ExampleAd.InterstitialShows);
     }
 
-    // J78/J79/J80: a box found in a run is saved; back on the menu the small button counts down
+    // A box found in a run is saved; back on the menu the small button counts down
     // with its model waiting, and turns complete when the time is up. No box hides the button.
     [Fact]
     public void BoxFoundInARunCountsDownOnTheMenuButton()
@@ -95,7 +95,7 @@ public class BoxesTests : GameTest
         Assert.Equal("Complete", model.CurrentState);
     }
 
-    // J82: the box screen shows each type's state, selects a type by its button, and has an info panel.
+    // The box screen shows each type's state, selects a type by its button, and has an info panel.
     [Fact]
     public void BoxScreenShowsEveryTypeAndSwitchesBetweenThem()
     {
@@ -123,7 +123,7 @@ public class BoxesTests : GameTest
         Assert.Null(GameObject.Find("MainUI/Canvas/BoxOpenOverlay"));
     }
 
-    // J83/J86: a finished box plays its opening animation, then pays BoxProbability's roll, shows
+    // A finished box plays its opening animation, then pays BoxProbability's roll, shows
     // the reward with the light effect, and OK moves on; a running box does not open.
     [Fact]
     public void OpeningAFinishedBoxPaysTheRollAfterTheAnimation()
@@ -155,7 +155,7 @@ public class BoxesTests : GameTest
         Assert.Equal("传说", Text(Overlay + "TitleText"));
     }
 
-    // J81/J87: the complete badge on the menu button opens the box there and the reward popup shows it.
+    // The complete badge on the menu button opens the box there and the reward popup shows it.
     [Fact]
     public void MenuBadgeOpensTheBoxIntoTheRewardPopup()
     {
@@ -173,7 +173,7 @@ public class BoxesTests : GameTest
         Assert.Null(GameObject.Find("MainUI/Canvas/BoxOpenButton"));
     }
 
-    // J84: an ad finishes a running box; a failed ad leaves it running and the button still works.
+    // An ad finishes a running box; a failed ad leaves it running and the button still works.
     [Fact]
     public void AdFinishesARunningBox()
     {
@@ -196,7 +196,7 @@ public class BoxesTests : GameTest
         Assert.True(Coins > before);
     }
 
-    // J85 (C35): delete removes the current box (the screen keeps its button hidden).
+    // Delete removes the current box (the screen keeps its button hidden).
     [Fact]
     public void DeleteRemovesTheCurrentBox()
     {
@@ -212,7 +212,7 @@ public class BoxesTests : GameTest
         Assert.Equal("Empty", Text(Overlay + "TitleText"));
     }
 
-    // J88: the balloon hides within the interval after an ad and comes back at the next
+    // The balloon hides within the interval after an ad and comes back at the next
     // once-a-minute check after it.
     [Fact]
     public void BalloonComesBackAfterTheInterval()
@@ -227,7 +227,7 @@ public class BoxesTests : GameTest
         Assert.NotNull(GameObject.Find("AdBalloonManager/AdBalloonBtn"));
     }
 
-    // J89: tapping the balloon opens the ad popup; after its ad the player gets 5 jewels, the
+    // Tapping the balloon opens the ad popup; after its ad the player gets 5 jewels, the
     // balloon counters are written and the popup closes.
     [Fact]
     public void BalloonAdPaysJewels()
@@ -253,7 +253,7 @@ public class BoxesTests : GameTest
         Assert.True(popup == null);
     }
 
-    // J90: idle coins build up from the saved time at wait_gold per 10 s, and stop at the 4-hour cap.
+    // Idle coins build up from the saved time at wait_gold per 10 s, and stop at the 4-hour cap.
     [Fact]
     public void IdleCoinsBuildUpToTheCap()
     {
@@ -273,7 +273,7 @@ public class BoxesTests : GameTest
         Assert.Equal(1f, button.groove.fillAmount);
     }
 
-    // J91: a small amount is paid at once; a large one opens the panel, which pays x1, or x3 after an ad.
+    // A small amount is paid at once; a large one opens the panel, which pays x1, or x3 after an ad.
     [Fact]
     public void IdleCoinsAreClaimedAtOnceOrThroughThePanel()
     {
@@ -304,7 +304,7 @@ public class BoxesTests : GameTest
         Assert.Equal(before + 40 + 3000 + 1000, Coins);
     }
 
-    // J92: the test-coin button counts down, then pays 10 000 coins and starts again.
+    // The test-coin button counts down, then pays 10 000 coins and starts again.
     [Fact]
     public void TestCoinsAfterTheCountdown()
     {
@@ -363,7 +363,7 @@ public class BoxesTests : GameTest
         Assert.Equal(0, BoxProbability.Instance.CalculateBoxProbablity(4));
     }
 
-    // C25: the balloon waits its interval after an ad, allows three a day, and the count starts
+    // The balloon waits its interval after an ad, allows three a day, and the count starts
     // again once the last one is a day old.
     [Fact]
     public void BalloonIntervalAndDailyCount()

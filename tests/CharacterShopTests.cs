@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §4: the character shop of the menu, its carousel, skills, level-ups and purchases.
+// The character shop of the menu, its carousel, skills, level-ups and purchases.
 public class CharacterShopTests : GameTest
 {
     private const string ShopPath = "MainUI/Canvas/CharacterShop";
@@ -49,7 +49,7 @@ public class CharacterShopTests : GameTest
     private void NoCharacterFaults() =>
         Assert.DoesNotContain(Engine.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Character"));
 
-    // J51/J52/J60: the menu button counts the day's log-in, opens the shop on the equipped
+    // The menu button counts the day's log-in, opens the shop on the equipped
     // character, the info button shows name and detail, and both exits leave.
     [Fact]
     public void OpenShowInfoAndLeave()
@@ -79,7 +79,7 @@ public class CharacterShopTests : GameTest
         NoCharacterFaults();
     }
 
-    // J53/J54/J62/J63: one preview per character, the "MaxLv" mark only on one at the top level; a swipe
+    // One preview per character, the "MaxLv" mark only on one at the top level; a swipe
     // focuses the next one, which dances and shows its name, detail, select-button state and, not owned,
     // locked skills.
     [Fact]
@@ -115,7 +115,7 @@ public class CharacterShopTests : GameTest
         NoCharacterFaults();
     }
 
-    // J55/J56: the skill panel fills in the numbers; an upgrade spends gems and saves, an
+    // The skill panel fills in the numbers; an upgrade spends gems and saves, an
     // unaffordable one is greyed and refused.
     [Fact]
     public void SkillUpgradeSpendsGems()
@@ -141,7 +141,7 @@ public class CharacterShopTests : GameTest
         Assert.Equal(50, GDM.totalJewel);
     }
 
-    // J57: a coin level-up raises the level and stats, explains once, and swaps in the ad button
+    // A coin level-up raises the level and stats, explains once, and swaps in the ad button
     // when the next level is unaffordable; with too few coins the message shows and goes.
     [Fact]
     public void LevelUpWithCoins()
@@ -166,8 +166,8 @@ public class CharacterShopTests : GameTest
         Assert.True(Engine.RunUntil(() => !Shop.PopupObject.isOn, 2.5f));
     }
 
-    // J58: a finished ad levels up, is saved (C16), restarts the cooldown and brings the coin
-    // button back (C15); a failed ad changes nothing.
+    // A finished ad levels up, is saved, restarts the cooldown and brings the coin
+    // button back; a failed ad changes nothing.
     [Fact]
     public void LevelUpWithAnAd()
     {
@@ -188,7 +188,7 @@ public class CharacterShopTests : GameTest
         Assert.True(Shop.levelupBtn.gameObject.activeSelf);
     }
 
-    // J59/J60: buying with gems owns and saves the character, which can then be equipped; with
+    // Buying with gems owns and saves the character, which can then be equipped; with
     // too few gems the message shows and nothing changes.
     [Fact]
     public void BuyAndEquipWithGems()
@@ -213,7 +213,7 @@ public class CharacterShopTests : GameTest
         Assert.True(Engine.RunUntil(() => !Shop.PopupObject.isOn, 2.5f));
     }
 
-    // J61: reaching a character's unlock level offers it with its model and skills; with too few
+    // Reaching a character's unlock level offers it with its model and skills; with too few
     // gems the button is grey and nothing is bought or equipped, with enough it is bought and equipped.
     [Fact]
     public void UnlockPopupBuysAndEquips()

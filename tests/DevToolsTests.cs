@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §17: the developer tools (scene DevTools) and the scene-test data manager (scene SceneTest).
+// The developer tools (scene DevTools) and the scene-test data manager (scene SceneTest).
 public class DevToolsTests : GameTest
 {
     private static SceneTestGameDataManager Data => SceneTestGameDataManager.Instance;
@@ -27,8 +27,8 @@ public class DevToolsTests : GameTest
     private static int CollectedPieces() =>
         JObject.Parse(PlayerPrefs.GetString("chapterData")).SelectTokens("chapterList[0].galleryImageList[*].pieceList[*].isCollected").Count(t => (bool)t);
 
-    // J268: started without boot, a scene runs on the scene-test manager with its own data: the saved
-    // user data (C64), artifacts, coins, the doubling revive price, the high distance (C65), mission slots.
+    // Started without boot, a scene runs on the scene-test manager with its own data: the saved
+    // user data, artifacts, coins, the doubling revive price, the high distance, mission slots.
     [Fact]
     public void SceneTestManagerRunsWithoutBoot()
     {
@@ -78,7 +78,7 @@ public class DevToolsTests : GameTest
         Assert.True(Data.isPossibleToGetArtifact());
     }
 
-    // J262: the test grid holds levels 1-100; a level's button saves it as the selected level, with its
+    // The test grid holds levels 1-100; a level's button saves it as the selected level, with its
     // map name, and opens the menu.
     [Fact]
     public void LevelGridSelectsTheLevelAndOpensTheMenu()
@@ -96,7 +96,7 @@ public class DevToolsTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 1));
     }
 
-    // J265 (and J261/J266 as the scene starts): each tap spawns five copies 3 apart and counts all of
+    // Each tap spawns five copies 3 apart and counts all of
     // them; Clear removes them.
     [Fact]
     public void SpawnerCreatesCopiesAndCountsThem()
@@ -113,7 +113,7 @@ public class DevToolsTests : GameTest
         Assert.DoesNotContain(Engine.RootObjects(), g => g.name == "Cube(Clone)");
     }
 
-    // J264: digits typed into the field put the target at that depth and the camera 7 in front;
+    // Digits typed into the field put the target at that depth and the camera 7 in front;
     // text that is not a number leaves them.
     [Fact]
     public void ZFightingMovesTargetToTypedDepth()

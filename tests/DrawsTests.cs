@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §7: the win-screen multiplier reel, the lucky wheel and the skateboard draw.
+// The win-screen multiplier reel, the lucky wheel and the skateboard draw.
 public class DrawsTests : GameTest
 {
     private const string Wheel = "MainUI/Canvas/LuckyWheel";
@@ -46,7 +46,7 @@ public class DrawsTests : GameTest
 
     private static int OwnedBoards => GDM.boardArray.Count(b => b.isBuy);
 
-    // J93/J94/J95: the full gauge opens the reel; the ad starts it, it spins, stops with the rolled
+    // The full gauge opens the reel; the ad starts it, it spins, stops with the rolled
     // multiplier centred, and the level coins are paid times that multiplier before the menu comes back.
     [Fact]
     public void WinReelPaysTheLevelCoinsTimesTheMultiplier()
@@ -75,7 +75,7 @@ public class DrawsTests : GameTest
         Assert.Equal(coins + 120 * draw.multiple, Coins);
     }
 
-    // J96: the reel opens only on a full gauge; it closes before a spin, a failed ad starts nothing,
+    // The reel opens only on a full gauge; it closes before a spin, a failed ad starts nothing,
     // and once spinning neither a second tap nor Close does anything. Its multiplier table: 4 to 10,
     // weighted 9/10/15/30/15/10/10 in 99.
     [Fact]
@@ -114,7 +114,7 @@ public class DrawsTests : GameTest
         for (int m = 4; m <= 10; m++) Assert.InRange(counts[m], weights[m - 4] / 99f - 0.03f, weights[m - 4] / 99f + 0.03f);
     }
 
-    // C53: a draw time left from an earlier draw runs the payout fallback once, without a spin and
+    // A draw time left from an earlier draw runs the payout fallback once, without a spin and
     // without an error, and is cleared.
     [Fact]
     public void StaleDrawTimeRunsTheFallbackOnce()
@@ -128,7 +128,7 @@ public class DrawsTests : GameTest
         Assert.Equal(0, WinCanvas.Double);
     }
 
-    // J97: a free spin watches an ad, takes one of three spins and stamps the refill time; the wheel
+    // A free spin watches an ad, takes one of three spins and stamps the refill time; the wheel
     // cannot be closed while it turns; the prize pays when its window is closed.
     [Fact]
     public void FreeSpinTakesASpinAndPaysThePrize()
@@ -159,7 +159,7 @@ public class DrawsTests : GameTest
         Assert.Null(GameObject.Find(Wheel));
     }
 
-    // J97: with no free spin left the grey button shows and refuses; the three spins come back
+    // With no free spin left the grey button shows and refuses; the three spins come back
     // together eight hours after the first was used. A gem spin needs 5 gems and takes them.
     [Fact]
     public void SpinsRunOutRefillTogetherAndGemsPayForSpins()
@@ -225,7 +225,7 @@ public class DrawsTests : GameTest
         }
     }
 
-    // J98: the stored multiplier scales the next run's coins once, and the ten-minute window shows
+    // The stored multiplier scales the next run's coins once, and the ten-minute window shows
     // as a countdown until it runs out.
     [Fact]
     public void WheelMultiplierAppliesOnceWithinItsWindow()
@@ -251,7 +251,7 @@ public class DrawsTests : GameTest
         Assert.Equal("幸运转盘", GDM.LuckyTurntableCountDown);
     }
 
-    // J99/J100: the win screen's bonus opens the board draw; the lever pulls, the reel lands on the
+    // The win screen's bonus opens the board draw; the lever pulls, the reel lands on the
     // rolled board's icon and the board is given once (its price in coins if it is already owned).
     [Fact]
     public void BoardDrawLandsOnTheBoardAndPaysItOnce()
@@ -276,7 +276,7 @@ public class DrawsTests : GameTest
         Assert.Equal("New State", draw.rockerAnimation.GetComponent<Animator>().CurrentState);
     }
 
-    // J99: the menu's draw (a task reward opens it through MainUIController) pays at once when it
+    // The menu's draw (a task reward opens it through MainUIController) pays at once when it
     // is closed mid-spin, and resets its lever.
     [Fact]
     public void MenuBoardDrawClosedMidSpinPaysAtOnce()

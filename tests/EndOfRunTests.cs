@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §12: the end of a run in a level scene: revive, game over, the board reward, the win screen and pause.
+// The end of a run in a level scene: revive, game over, the board reward, the win screen and pause.
 public class EndOfRunTests : GameTest
 {
     private const string Revive = "UI/Canvas/LifeLost/Revive/";
@@ -69,7 +69,7 @@ public class EndOfRunTests : GameTest
         Assert.True(Engine.RunUntil(() => GUIManager.Instance.UIWinCanvas.activeSelf, 12f));
     }
 
-    // J196/J197: a crash costs a life and opens the revive screen; its 5 s countdown ticks, a tap takes a second
+    // A crash costs a life and opens the revive screen; its 5 s countdown ticks, a tap takes a second
     // off, and when it runs out the game is over.
     [Fact]
     public void CrashCountsDownToGameOver()
@@ -96,7 +96,7 @@ public class EndOfRunTests : GameTest
         Assert.False(GUIManager.Instance.LifeLostScreen.activeSelf);
     }
 
-    // J198: a watched ad puts the rider back flying above the map it last entered; the run goes on, the countdown
+    // A watched ad puts the rider back flying above the map it last entered; the run goes on, the countdown
     // no longer ends it, and the next revive costs twice as much.
     [Fact]
     public void AdRevivePutsTheRiderBackFlying()
@@ -120,7 +120,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(GameManager.GameStatus.GameInProgress, GM.Status);
     }
 
-    // C51: with no ad ready the ad button leaves the countdown running to game over; a failed ad ends the game at once.
+    // With no ad ready the ad button leaves the countdown running to game over; a failed ad ends the game at once.
     [Fact]
     public void NoAdOrAFailedAdEndsTheGame()
     {
@@ -143,7 +143,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(GameManager.GameStatus.GameOver, GM.Status);
     }
 
-    // Rules of the revive price (C61): each revive doubles the jewel price; a later crash offers the revive only to
+    // Rules of the revive price: each revive doubles the jewel price; a later crash offers the revive only to
     // a player who holds that many jewels; a revive pack replaces the ad and one tap revives once; a new run
     // starts again at the base price.
     [Fact]
@@ -172,7 +172,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(2, GlobalProperties.currentReviveJewel);
     }
 
-    // J199/J201/J203 (C6): the game-over panel shows the distance and counts up the run's coins, which the wallet
+    // The game-over panel shows the distance and counts up the run's coins, which the wallet
     // gets; the double button comes after 1 s, Home and Gallery after 3 s and Retry after 5 s. Home goes to the menu
     // at the highest level.
     [Fact]
@@ -204,7 +204,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(3, GDM.userData.selectedLevelIndex);
     }
 
-    // J203: Gallery leaves for the menu and opens the chapter's gallery there; Retry also goes to the menu.
+    // Gallery leaves for the menu and opens the chapter's gallery there; Retry also goes to the menu.
     [Fact]
     public void GameOverGalleryAndRetryGoToTheMenu()
     {
@@ -224,7 +224,7 @@ public class EndOfRunTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "main_runtime", 5f));
     }
 
-    // J202 and the rules of the game-over coins: with a combined multiplier m (board × lucky wheel) the panel shows
+    // The rules of the game-over coins: with a combined multiplier m (board × lucky wheel) the panel shows
     // the run's coins × m and pays them, the coins banked at the run's end and the share above them; after a failed
     // ad the double button comes back and nothing is paid; a watched one hides it, counts up to twice and pays as
     // much again, once.
@@ -255,7 +255,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(2, ExampleAd.VideoShows);
     }
 
-    // J200 (C57)/J196/J199: a board won in the win screen's draw waits for the next game over, here a death in the
+    // A board won in the win screen's draw waits for the next game over, here a death in the
     // next level with a life left but too few jewels to revive: the status is GameOver and the new-board screen
     // flashes open with its name and spinning model, OK equips it, and the next board (or the game-over panel)
     // follows; one tap moves one board on and the models do not pile up.
@@ -301,7 +301,7 @@ public class EndOfRunTests : GameTest
         Assert.True(GUIManager.Instance.TouchController.activeSelf);
     }
 
-    // J204/J205: at the finish the win screen slides in over the blurred run with the level, the coins (×3 on the
+    // At the finish the win screen slides in over the blurred run with the level, the coins (×3 on the
     // ad button), a tenth more of the lottery gauge, the short run's sound and the exp; the next level is unlocked.
     [Fact]
     public void FinishShowsTheResults()
@@ -327,7 +327,7 @@ public class EndOfRunTests : GameTest
         Assert.True(GDM.userData.Exp > 0);
     }
 
-    // J206/J207: Collect hides the reward buttons, pays the level's jewels and coins once and goes home.
+    // Collect hides the reward buttons, pays the level's jewels and coins once and goes home.
     [Fact]
     public void CollectPaysTheRewardsOnceAndGoesHome()
     {
@@ -343,7 +343,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(jewels + 2, GDM.totalJewel);
     }
 
-    // J206 (C50): a failed ×3 ad pays nothing and leaves the button; a watched one pays three times the coins.
+    // A failed ×3 ad pays nothing and leaves the button; a watched one pays three times the coins.
     [Fact]
     public void TripleCoinsOnlyAfterAWatchedAd()
     {
@@ -361,7 +361,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(coins + 3 * cion, Coins);
     }
 
-    // J209: next level loads the next chapter in play order with the run's distance carried.
+    // Next level loads the next chapter in play order with the run's distance carried.
     [Fact]
     public void NextLevelLoadsTheNextChapter()
     {
@@ -405,7 +405,7 @@ public class EndOfRunTests : GameTest
         Assert.Equal(50, GDM.userData.Exp);
     }
 
-    // J211/J210: the pause button freezes the run under the pause menu with the totals; Resume counts 3-2-1 in real
+    // The pause button freezes the run under the pause menu with the totals; Resume counts 3-2-1 in real
     // time and the run goes on; the music, sound and vibration switches flip; Restart reloads the level and Home
     // leaves for the menu.
     [Fact]

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-// JOBS.md §10: artifacts and the post-run piece popup, the chapter gallery, its badge, claims and the artwork popup.
+// Artifacts and the post-run piece popup, the chapter gallery, its badge, claims and the artwork popup.
 public class GalleryTests : GameTest
 {
     private const string Overlay = "MainUI/Canvas/GalleryOverlay/";
@@ -42,7 +42,7 @@ public class GalleryTests : GameTest
         Rewired.ReInput.SetButton("Pause", true); Engine.RunFrames(2); Rewired.ReInput.SetButton("Pause", false); Engine.Step();
     }
 
-    // J125: an artifact picked up in a run marks a piece of the chapter played (C11: China sits at position 2) and
+    // An artifact picked up in a run marks a piece of the chapter played (China sits at position 2) and
     // no other, saved; it flags the chapter as new and queues the piece; back in the menu, that chapter's gallery shows it and drops the flag.
     [Fact]
     public void ArtifactShowsInItsChaptersGallery()
@@ -64,7 +64,7 @@ public class GalleryTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt(GDM.NEW_ARTIFACT(1)));
     }
 
-    // J126: at the end of a run the level shows the piece on its artwork, reveals it with a sound; Back moves on to the
+    // At the end of a run the level shows the piece on its artwork, reveals it with a sound; Back moves on to the
     // next piece, then to the game-over screen. The level scene's GUIManager hosts the popup in its GalleryScreen.
     [Fact]
     public void PostRunPopupRevealsTheNewPiece()
@@ -111,7 +111,7 @@ public class GalleryTests : GameTest
         gui.GameOverScreen.SetActive(false);
     }
 
-    // J127: a tap on a chapter's 3D gallery button opens that chapter's gallery and clears its "new" flag; Back closes it.
+    // A tap on a chapter's 3D gallery button opens that chapter's gallery and clears its "new" flag; Back closes it.
     [Fact]
     public void ChapterGalleryButtonOpensItsGallery()
     {
@@ -129,7 +129,7 @@ public class GalleryTests : GameTest
         Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
     }
 
-    // J128: the badge counts complete pictures not yet claimed, over all chapters, and hides at 0.
+    // The badge counts complete pictures not yet claimed, over all chapters, and hides at 0.
     [Fact]
     public void BadgeCountsUnclaimedPictures()
     {
@@ -148,7 +148,7 @@ public class GalleryTests : GameTest
         Assert.False(noti.activeSelf);
     }
 
-    // J129: each page uncovers the collected pieces and shows the reward with its currency icon (C21: 5 coin, 6 jewel),
+    // Each page uncovers the collected pieces and shows the reward with its currency icon (5 coin, 6 jewel),
     // and whether it can be claimed or is done.
     [Fact]
     public void ArtworkPageShowsPiecesRewardAndState()
@@ -172,7 +172,7 @@ public class GalleryTests : GameTest
         Assert.Equal("<sprite=6>10", Page(0).RewardText.text);
     }
 
-    // J130: claiming a complete picture pays its jewels once (C10) and flags that picture (C11: China at position 2),
+    // Claiming a complete picture pays its jewels once and flags that picture (China at position 2),
     // then shows the artwork; the chapter's new-picture marker stays while another picture waits. An incomplete one pays
     // nothing.
     [Fact]
@@ -206,7 +206,7 @@ public class GalleryTests : GameTest
         Assert.Equal(jewels + 10, GDM.totalJewel);
     }
 
-    // J131: Info opens the full artwork once per tap however often the page was filled (C22); Back closes it and
+    // Info opens the full artwork once per tap however often the page was filled; Back closes it and
     // leaves the gallery open, the close button does the same.
     [Fact]
     public void InfoOpensOnePopupPerTap()
@@ -242,7 +242,7 @@ public class GalleryTests : GameTest
         Assert.Equal("Studio\n(BC 500)", Popup.ImageAuthor.text);
     }
 
-    // C10: a coin picture's reward is paid once however often it is claimed.
+    // A coin picture's reward is paid once however often it is claimed.
     [Fact]
     public void CoinRewardIsPaidOnce()
     {

@@ -1,6 +1,6 @@
 using Xunit;
 
-// J7: the wallet rests on LargeNum's parse, compare, add, subtract and short form.
+// The wallet rests on LargeNum's parse, compare, add, subtract and short form.
 public class LargeNumTests
 {
     [Theory]

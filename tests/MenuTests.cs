@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §2: the main menu's chapter carousel, level panel, endless tickets, chapter unlock and counters.
+// The main menu's chapter carousel, level panel, endless tickets, chapter unlock and counters.
 public class MenuTests : GameTest
 {
     private const string Panel = "MainUI/Canvas/StageOverlay/LevelPanel/";
@@ -60,7 +60,7 @@ public class MenuTests : GameTest
         Assert.Contains("加载关卡，关卡名称为:" + scene, Log);
     }
 
-    // J16/J29: a swipe moves the carousel, the title strip and the dots one chapter on, and back.
+    // A swipe moves the carousel, the title strip and the dots one chapter on, and back.
     [Fact]
     public void SwipeMovesToTheNextChapterAndBack()
     {
@@ -79,7 +79,7 @@ public class MenuTests : GameTest
         Assert.Equal(MainUITransition.MAIN, MainUITransition.CURRENT_OVERLAY);
     }
 
-    // J29: one dot per chapter page, the lock on a chapter not bought; the current page's dot is lit and a
+    // One dot per chapter page, the lock on a chapter not bought; the current page's dot is lit and a
     // swipe fades it down and the next one up.
     [Fact]
     public void DotsFollowTheSwipe()
@@ -117,7 +117,7 @@ public class MenuTests : GameTest
         Assert.Equal(0f, Stage(0).localPosition.x, 3);
     }
 
-    // J14/J17: a tap on the chapter in view opens the stage overlay with its level: number, health and defense,
+    // A tap on the chapter in view opens the stage overlay with its level: number, health and defense,
     // red when the equipped board falls short.
     [Fact]
     public void TapOnAChapterShowsItsLevel()
@@ -142,7 +142,7 @@ public class MenuTests : GameTest
         Assert.Equal("第" + GDM.GetCurrChapterLevel().LevleID + "关", Text(Panel + "levelTxt"));
     }
 
-    // J14: the menu opens on the last chapter played; a tap on chapter 7 opens the weekly endless rank instead.
+    // The menu opens on the last chapter played; a tap on chapter 7 opens the weekly endless rank instead.
     [Fact]
     public void TapOnTheEndlessChapterOpensTheRank()
     {
@@ -154,7 +154,7 @@ public class MenuTests : GameTest
         Assert.Null(GameObject.Find("MainUI/Canvas/StageOverlay"));
     }
 
-    // J18: Start saves the chapter, clears the level's mission counters and loads the scene of the level's chapter
+    // Start saves the chapter, clears the level's mission counters and loads the scene of the level's chapter
     // through the loading screen. A chapter with no open level (Seoul, level 10) keeps the selected level; one with
     // an open level plays it in its own scene (China, chapter 1, level 11).
     [Fact]
@@ -181,7 +181,7 @@ public class MenuTests : GameTest
         Assert.Equal(0, MissionQuest.Instance.GetMissData(11).HowManyMeters);
     }
 
-    // J22: the play button of a chapter object loads its scene.
+    // The play button of a chapter object loads its scene.
     [Fact]
     public void ChapterObjectPlayButtonLoadsItsScene()
     {
@@ -191,9 +191,9 @@ public class MenuTests : GameTest
         Assert.Equal(3, GDM.userData.selectChapterID);
     }
 
-    // J19: the endless toggle is refused below player level 7, and from level 7 switches the panel between
+    // The endless toggle is refused below player level 7, and from level 7 switches the panel between
     // the normal level and endless mode with today's tickets and the best distance; reopening the panel
-    // does not double its buttons (M37).
+    // does not double its buttons.
     [Fact]
     public void EndlessToggleNeedsPlayerLevelSeven()
     {
@@ -221,7 +221,7 @@ public class MenuTests : GameTest
         Assert.Equal("第1关", Text(Panel + "levelTxt"));
     }
 
-    // J20: in endless mode the play button spends a ticket and loads Neo City; with none left the ticket
+    // In endless mode the play button spends a ticket and loads Neo City; with none left the ticket
     // popup opens.
     [Fact]
     public void EndlessPlaySpendsADailyTicket()
@@ -246,8 +246,8 @@ public class MenuTests : GameTest
         Assert.Equal(7, GDM.userData.selectChapterID);
     }
 
-    // J21: a ticket costs 10 jewels or one finished ad; too few jewels buy nothing and show a tip, and a
-    // failed ad gives nothing (C50).
+    // A ticket costs 10 jewels or one finished ad; too few jewels buy nothing and show a tip, and a
+    // failed ad gives nothing.
     [Fact]
     public void TicketsAreBoughtWithJewelsOrAnAd()
     {
@@ -279,8 +279,8 @@ public class MenuTests : GameTest
         Assert.Equal(1, Tickets);
     }
 
-    // J28: a chapter is unlocked with coins after a confirmation: coins paid, the chapter bought and selected,
-    // its unlock and free-play buttons gone; the popup's close takes only its own back-key job (C54).
+    // A chapter is unlocked with coins after a confirmation: coins paid, the chapter bought and selected,
+    // its unlock and free-play buttons gone; the popup's close takes only its own back-key job.
     [Fact]
     public void ChapterUnlocksWithCoins()
     {
@@ -300,7 +300,7 @@ public class MenuTests : GameTest
         Assert.True((bool)Newtonsoft.Json.Linq.JArray.Parse(PlayerPrefs.GetString("flip_chapter_data")).First(c => (int)c["chapterID"] == 1)["isPurchased"]);
     }
 
-    // J28/C55: a jewel chapter checks, shows and charges its price; short of it, only a notice shows.
+    // A jewel chapter checks, shows and charges its price; short of it, only a notice shows.
     [Fact]
     public void ChapterUnlockPrices()
     {
@@ -323,7 +323,7 @@ public class MenuTests : GameTest
         Assert.Equal(40, GDM.totalJewel);
     }
 
-    // J23: free play of a chapter not bought starts it after a finished ad, as not bought; a failed ad starts nothing.
+    // Free play of a chapter not bought starts it after a finished ad, as not bought; a failed ad starts nothing.
     [Fact]
     public void FreePlayAfterAnAd()
     {
@@ -338,7 +338,7 @@ public class MenuTests : GameTest
         Assert.Equal(6, GDM.userData.selectChapterID);
     }
 
-    // J23: free play of a chapter not bought plays that chapter's level, not the one selected in another chapter.
+    // Free play of a chapter not bought plays that chapter's level, not the one selected in another chapter.
     [Fact]
     public void FreePlayPlaysTheChaptersOwnLevel()
     {
@@ -350,7 +350,7 @@ public class MenuTests : GameTest
         Assert.Equal(2, GDM.GetCurrChapterLevel().chapterID);
     }
 
-    // J18/J23: back in the menu after a free play, the highest open level is selected again: no board popup
+    // Back in the menu after a free play, the highest open level is selected again: no board popup
     // for the free-played level, and Start plays an open level.
     [Fact]
     public void MenuAfterAFreePlaySelectsAnOpenLevel()
@@ -370,8 +370,8 @@ public class MenuTests : GameTest
         AssertLoads("Arctic");
     }
 
-    // J15/J66: Escape, the menu's back key, closes an open overlay, runs an open popup's back job (the shop
-    // stays), and on the main screen asks before quitting (C47); it quits on "Yes" only.
+    // Escape, the menu's back key, closes an open overlay, runs an open popup's back job (the shop
+    // stays), and on the main screen asks before quitting; it quits on "Yes" only.
     [Fact]
     public void EscapeClosesThenAsksBeforeQuitting()
     {
@@ -401,7 +401,7 @@ public class MenuTests : GameTest
         Assert.True(Engine.QuitRequested);
     }
 
-    // J24: the side panel slides open and closed.
+    // The side panel slides open and closed.
     [Fact]
     public void SidePanelSlides()
     {
@@ -417,8 +417,8 @@ public class MenuTests : GameTest
         Assert.Equal(268f, panel.transform.localPosition.x, 3);
     }
 
-    // J25/J26/J27: the counters and the top bar follow the wallet; a change counts from the old total (C42,
-    // C43) to the new one.
+    // The counters and the top bar follow the wallet; a change counts from the old total to the new
+    // one.
     [Fact]
     public void CountersFollowTheWallet()
     {
@@ -453,8 +453,8 @@ public class MenuTests : GameTest
         Assert.Equal("75", Tmp("MainUI/Canvas/Wallet/Jewel"));
     }
 
-    // J30: a chapter object shows its pieces, the new-picture badge and the completion particle; the next
-    // chapter's reward shows once this one is cleared (C56).
+    // A chapter object shows its pieces, the new-picture badge and the completion particle; the next
+    // chapter's reward shows once this one is cleared.
     [Fact]
     public void StageObjectsShowChapterProgress()
     {

@@ -5,7 +5,7 @@ using Xunit;
 // The time and colour helpers that the timers, boxes and mission rows rest on.
 public class MiveVexUtilTests
 {
-    // SLIPS C26: the time-span helpers read milliseconds (they were 10 000x too short).
+    // The time-span helpers read milliseconds (they were 10 000x too short).
     [Fact]
     public void TimeSpansAreMeasuredInMilliseconds()
     {
@@ -22,7 +22,7 @@ public class MiveVexUtilTests
         Assert.Equal("00:00:00", MiveVexUtil.GetRemainTimeString(0));
     }
 
-    // SLIPS C44: the dim mission colour keeps its alpha.
+    // The dim mission colour keeps its alpha.
     [Fact]
     public void AlphaColourTextKeepsTheAlpha()
     {

@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// JOBS.md §16: the rhythm minigame, the SBall two-lane ball and the rocket jumper, each in a scene of its own.
+// The rhythm minigame, the SBall two-lane ball and the rocket jumper, each in a scene of its own.
 public class OtherModesTests : GameTest
 {
-    // ---- rhythm minigame (J257, J258) ----
+    // ---- rhythm minigame ----
     private static Node2[] Notes => GameObject.Find("Container/Nodes").GetComponentsInChildren<Node2>();
     private static string Round => GameObject.Find("Minigame").GetComponent<Animator>().CurrentState;
     private static string Perfect => GameObject.Find("InputCanvas/Perfect").GetComponent<Animator>().CurrentState;
@@ -23,7 +23,7 @@ public class OtherModesTests : GameTest
     /// <summary>Runs until the note is well inside the ring (the ring spans x -0.5..0.5).</summary>
     private static void UntilInRing(Node2 note) => Assert.True(Engine.RunUntil(() => note.transform.position.x <= 0.3f, 5f));
 
-    // J257/J258: Play sends the notes from the start point after the opening animation; a tap of the note's
+    // Play sends the notes from the start point after the opening animation; a tap of the note's
     // colour while it is in the ring hits it and shows the coin; the notes left pass on to the dead zone and
     // stop there, and the last one ends the round (no "perfect"). Play again restarts the notes.
     [Fact]
@@ -52,7 +52,7 @@ public class OtherModesTests : GameTest
         Assert.True(MinigameController2.Instance.isRunning());
     }
 
-    // J257: hitting every note on time shows "Show Perfect" and ends the round at once.
+    // Hitting every note on time shows "Show Perfect" and ends the round at once.
     [Fact]
     public void HittingEveryNoteShowsPerfect()
     {
@@ -89,7 +89,7 @@ public class OtherModesTests : GameTest
         Assert.Equal(x, note.transform.position.x);
     }
 
-    // J258: notes move in unscaled time (slow motion does not slow them) and stand still at time scale 0.
+    // Notes move in unscaled time (slow motion does not slow them) and stand still at time scale 0.
     [Fact]
     public void NotesMoveInUnscaledTime()
     {
@@ -110,7 +110,7 @@ public class OtherModesTests : GameTest
         Assert.Equal(0f, Travel());
     }
 
-    // J257 in a run: the chapter level's minigame button starts a round over the run and hides the touch
+    // In a run the chapter level's minigame button starts a round over the run and hides the touch
     // pad; a hit pays the minigame coins (60) to the run's coin counter, and the round's
     // end gives the touch pad back.
     [Fact]
@@ -134,7 +134,7 @@ public class OtherModesTests : GameTest
         Assert.NotNull(GameObject.Find("UI/Canvas/Touch Controller"));
     }
 
-    // ---- SBall (J259) ----
+    // ---- SBall ----
     private static GameObject Ball => GameObject.Find("SBall");
 
     private static void Tap()
@@ -147,7 +147,7 @@ public class OtherModesTests : GameTest
 
     private static PoolableObject[] Blocks => Object.FindObjectsOfType<PoolableObject>().OrderBy(b => b.transform.position.y).ToArray();
 
-    // J259: the spawner lays each block edge to edge after the last one, in the other lane, drawn over it
+    // The spawner lays each block edge to edge after the last one, in the other lane, drawn over it
     // and coloured (opaque) from a palette, its children too.
     [Fact]
     public void SpawnerLaysBlocksEdgeToEdgeInAlternatingLanes()
@@ -189,7 +189,7 @@ public class OtherModesTests : GameTest
         Assert.Equal(-2f, Ball.transform.position.x, 1);
     }
 
-    // J259: the ball rides the first block, switches lanes onto the next one, and takes the colour of the block
+    // The ball rides the first block, switches lanes onto the next one, and takes the colour of the block
     // it rode one touch later (as the code does); staying in its lane, the next block's dead zone kills it once
     // and the mode starts over: the ball back in its lane, the blocks from the top.
     [Fact]
@@ -213,11 +213,11 @@ public class OtherModesTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // ---- rocket jumper (J260) ----
+    // ---- rocket jumper ----
     private static RocatJumper Jumper => Object.FindObjectOfType<RocatJumper>();
     private static EventTrigger JumpButton => GameObject.Find("Canvas/Jump").GetComponent<EventTrigger>();
 
-    // J260: standing on the ground it has both jumps; a tap jumps; the second jump, held, grapples the bar
+    // Standing on the ground it has both jumps; a tap jumps; the second jump, held, grapples the bar
     // above and swings on a shortening rope until released; it lands back on the ground (and stays there) with
     // its jumps back; with the ground gone, below the level's fall line (y -4) the level kills it once and the
     // mode starts over: the jumper stands on the ground again and jumps.

@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §5: the purchase-popup framework, the message popup, the shop and its store purchases,
+// The purchase-popup framework, the message popup, the shop and its store purchases,
 // the timed and pack offers.
 public class PopupTests : GameTest
 {
@@ -41,9 +41,9 @@ public class PopupTests : GameTest
     private static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
     private static float Alpha(string path) => GameObject.Find(path).GetComponent<Image>().color.a;
 
-    // J64/J65: a popup is made once per type under the canvas at 0.75 scale, hides the cached one on
+    // A popup is made once per type under the canvas at 0.75 scale, hides the cached one on
     // a second call, and close shrinks it for 0.5 s before it is destroyed and uncached; its ad
-    // button wobble stops with it (C49).
+    // button wobble stops with it.
     [Fact]
     public void PopupIsCachedByTypeAndClosesAfterItsShrink()
     {
@@ -65,7 +65,7 @@ public class PopupTests : GameTest
         Assert.DoesNotContain(Engine.Exceptions, e => e.StackTrace?.Contains("BasePopup") == true);
     }
 
-    // J64: the price shows, and the coin button greys (and blocks its click) while the wallet is short, for
+    // The price shows, and the coin button greys (and blocks its click) while the wallet is short, for
     // coins and for jewels; a balloon popup skips the check.
     [Fact]
     public void PriceButtonGreysWhileTheWalletIsShort()
@@ -93,7 +93,7 @@ public class PopupTests : GameTest
         Assert.True(Coin("CharacterUnluckPopup").interactable);
     }
 
-    // J43/J61: back on the menu at a board's unlock level (the selected level), then at a character's (the player
+    // Back on the menu at a board's unlock level (the selected level), then at a character's (the player
     // level), each unlock popup shows once; its price buys and equips the item, saved (the board no longer
     // "Locked"), and the menu takes taps again with no back-key job left.
     [Fact]
@@ -123,7 +123,7 @@ public class PopupTests : GameTest
         Assert.Null(GameObject.Find("MainUI/Canvas/CharacterUnluckPopup"));
     }
 
-    // J61/J15: the back key closes an unlock popup as its close button does, the menu takes taps again,
+    // The back key closes an unlock popup as its close button does, the menu takes taps again,
     // and the next back key asks before quitting.
     [Fact]
     public void BackKeyClosesAnUnlockPopup()
@@ -137,7 +137,7 @@ public class PopupTests : GameTest
         Assert.Equal("Quit", NPBinding.UI.LastTitle);
     }
 
-    // J66/J67: a jewel offer the wallet cannot pay shows one button, one it can pays shows a second
+    // A jewel offer the wallet cannot pay shows one button, one it can pays shows a second
     // (confirm) button; either button closes the popup and the jewels stay.
     [Fact]
     public void JewelOfferShowsOneOrTwoButtonsAndEitherCloses()
@@ -157,7 +157,7 @@ public class PopupTests : GameTest
         Assert.Equal(10, GDM.totalJewel);
     }
 
-    // J66: the back key acts as the first button, then closes the message.
+    // The back key acts as the first button, then closes the message.
     [Fact]
     public void BackKeyActsAsTheFirstButton()
     {
@@ -174,7 +174,7 @@ public class PopupTests : GameTest
         Assert.Empty(MainUIInputManager.backBtnJobStack);
     }
 
-    // J67: the store's unpaid answer to a gem or a pack leaves the wallet and the save as they were,
+    // The store's unpaid answer to a gem or a pack leaves the wallet and the save as they were,
     // and the player is told.
     [Fact]
     public void UnpaidPurchaseGrantsNothingAndSaysSo()
@@ -195,7 +195,7 @@ public class PopupTests : GameTest
         Assert.StartsWith("Failed", Message.PopupText.text);
     }
 
-    // J67/J70/J74: a test's paid answer grants exactly that pack, saved; the shop marks it
+    // A test's paid answer grants exactly that pack, saved; the shop marks it
     // purchased and the pack panel lights its icon. A paid gem product adds its jewels only.
     [Fact]
     public void PaidAnswerGrantsExactlyThePack()
@@ -221,7 +221,7 @@ public class PopupTests : GameTest
         Assert.False(u.mission_pack || u.double_coin_pack || u.total_pack);
     }
 
-    // J67/J70/J74: an owned pack (the total pack covers all) shows purchased, lit, and is not sold
+    // An owned pack (the total pack covers all) shows purchased, lit, and is not sold
     // again.
     [Fact]
     public void OwnedPacksShowPurchasedAndAreNotSoldAgain()
@@ -236,7 +236,7 @@ public class PopupTests : GameTest
         Assert.Empty(Store.Requests);
     }
 
-    // J68: restore brings back the packs the store says are owned (not gems); with an unpaid store
+    // Restore brings back the packs the store says are owned (not gems); with an unpaid store
     // there is nothing to restore.
     [Fact]
     public void RestoreBringsBackOwnedPacksOnly()
@@ -261,7 +261,7 @@ public class PopupTests : GameTest
         Assert.Equal(jewels + 10, GDM.totalJewel);
     }
 
-    // J69: a shop button switched off is back on the next frame.
+    // A shop button switched off is back on the next frame.
     [Fact]
     public void ShopButtonIsSwitchedBackOn()
     {
@@ -273,7 +273,7 @@ public class PopupTests : GameTest
         Assert.True(go.GetComponent<Button>().enabled && go.GetComponent<Image>().enabled);
     }
 
-    // J71/J72 (C60): a saved promotion counts down on its special item, which opens the offer
+    // A saved promotion counts down on its special item, which opens the offer
     // popup with the same end date and product; Buy asks the store, Close hides it.
     [Fact]
     public void TimedOfferCountsDownAndSendsItsProduct()
@@ -295,7 +295,7 @@ public class PopupTests : GameTest
         Assert.False(Offers.StagePopup.gameObject.activeSelf);
     }
 
-    // J73: every Nth rewarded ad of a pack's key opens that pack's offer, which buys it; not when the
+    // Every Nth rewarded ad of a pack's key opens that pack's offer, which buys it; not when the
     // pack is owned.
     [Fact]
     public void PackOfferShowsAfterNAdsUnlessOwned()

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §8: daily check-in, offline rental, player level awards and the coin-upgrade overlay.
+// Daily check-in, offline rental, player level awards and the coin-upgrade overlay.
 public class RewardsTests : GameTest
 {
     private static GameDataManager GDM => GameDataManager.Instance;
@@ -45,7 +45,7 @@ public class RewardsTests : GameTest
         return rate;
     }
 
-    // J101: the menu opens an unclaimed day, which pays once; reopened the same day it offers no
+    // The menu opens an unclaimed day, which pays once; reopened the same day it offers no
     // claim; with the stored date moved back a day it pays day 2.
     [Fact]
     public void CheckInPaysDayOneOnceAndDayTwoTheNextDay()
@@ -76,7 +76,7 @@ public class RewardsTests : GameTest
         Assert.Equal(2, PlayerPrefs.GetInt("Q_PunchTheClockTotalNumber"));
     }
 
-    // J101: the ad pays double and claims the day; a failed ad pays nothing and leaves it open.
+    // The ad pays double and claims the day; a failed ad pays nothing and leaves it open.
     [Fact]
     public void CheckInAdPaysDoubleOnlyWhenWatched()
     {
@@ -113,7 +113,7 @@ public class RewardsTests : GameTest
         Assert.Equal("10", TextOf("PunchTheClock/Claim/Receive"));
     }
 
-    // J102: two hours away pay the boards' per-second rate for that time; the claim is recorded,
+    // Two hours away pay the boards' per-second rate for that time; the claim is recorded,
     // so the panel opened again pays next to nothing.
     [Fact]
     public void OfflineRentalPaysTheTimeAwayOnce()
@@ -134,7 +134,7 @@ public class RewardsTests : GameTest
         Assert.InRange(long.Parse(TextOf("OfflineRevenue/Coin"), NumberStyles.AllowThousands), 0, (long)(Rate() * 60));
     }
 
-    // J102: the x2 ad pays double and offers the x5 ad, which pays five times more and closes.
+    // The x2 ad pays double and offers the x5 ad, which pays five times more and closes.
     [Fact]
     public void OfflineRentalAdsPayTwiceThenFiveTimes()
     {
@@ -178,7 +178,7 @@ public class RewardsTests : GameTest
         Assert.False(UI.offlineRevenue.activeSelf);
     }
 
-    // J103: a level above the last rewarded one opens its gem reward, paid once.
+    // A level above the last rewarded one opens its gem reward, paid once.
     [Fact]
     public void LevelRewardIsPaidOnce()
     {
@@ -197,7 +197,7 @@ public class RewardsTests : GameTest
         Assert.False(UI.playerLevelAward.activeSelf);
     }
 
-    // J103: the ad pays three times; a failed ad closes the panel unpaid and the reward stays due.
+    // The ad pays three times; a failed ad closes the panel unpaid and the reward stays due.
     [Fact]
     public void LevelRewardAdPaysTripleOnlyWhenWatched()
     {
@@ -217,7 +217,7 @@ public class RewardsTests : GameTest
         Assert.Equal(3, DataManager.Instance.GetLastAwardLevel());
     }
 
-    // J104: the badge shows the level; at the top level the bar is full.
+    // The badge shows the level; at the top level the bar is full.
     [Fact]
     public void BadgeShowsTheLevel()
     {
@@ -227,7 +227,7 @@ public class RewardsTests : GameTest
         Assert.Equal(1f, GameObject.Find("PlayerGrade/Exp").GetComponent<Image>().fillAmount);
     }
 
-    // J105/J106/J108: the overlay slides in with both grades; an upgrade spends its cost and
+    // The overlay slides in with both grades; an upgrade spends its cost and
     // raises the grade; one the coins do not cover is grey and refused; the overlay slides out.
     [Fact]
     public void CoinOverlayUpgradesWithCoinsAndCloses()
@@ -256,7 +256,7 @@ public class RewardsTests : GameTest
         Assert.False(UI.coinOverlay.activeSelf);
     }
 
-    // J107: the first opening shows the guide once the overlay is up; its tap moves it to the
+    // The first opening shows the guide once the overlay is up; its tap moves it to the
     // level bonus, and it hides after 3 s; later openings show none.
     [Fact]
     public void CoinGuideShowsOnce()

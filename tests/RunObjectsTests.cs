@@ -8,9 +8,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §11, part 2: colours, fever, health, skills, pickups, penguins, obstacles and track objects.
+// Colours, fever, health, skills, pickups, penguins, obstacles and track objects.
 // On the chapter track (sections 60 long from z 0: Panels at 60, Grind at 120, Coins at 180, the
-// Bridge with its colour Gate at 240) the sections carry, besides issue 13's pieces, pickups,
+// Bridge with its colour Gate at 240) the sections carry, besides the riding pieces, pickups,
 // hazards and a penguin in a right lane (x 2) and a left lane (x -2), which a rider steers into after
 // the rail, and track objects at the edges (x 4.7, out of the rider's reach) that any rider passing
 // sets off (the triple shooter's balls come down the lanes, so a rider on the rail may be hit).
@@ -73,7 +73,7 @@ public class RunObjectsTests : GameTest
         foreach (var r in section.GetComponentsInChildren<IResetable>(true)) r.OnRespawn();
     }
 
-    // J168/J175: riding through the coin row pays bronze 1 and silver 5 a coin; the snow coin
+    // Riding through the coin row pays bronze 1 and silver 5 a coin; the snow coin
     // vanishes without paying.
     [Fact]
     public void CoinsPayTheirPrices()
@@ -90,7 +90,7 @@ public class RunObjectsTests : GameTest
         Assert.Contains("Bronze", AudioSource.Played);
     }
 
-    // J170/J143 (C27): each flip pays the FlipCoin ability at once, and its coin icons (silver and
+    // Each flip pays the FlipCoin ability at once, and its coin icons (silver and
     // bronze worth as much again) fly to the counter and pay as they land.
     [Fact]
     public void FlipPaysFlipCoins()
@@ -106,7 +106,7 @@ public class RunObjectsTests : GameTest
         Assert.True(GDM.ingameTotalCoin >= coins + 2 * ability);
     }
 
-    // J168: the magnet in the right lane pulls the coins of the centre lane.
+    // The magnet in the right lane pulls the coins of the centre lane.
     [Fact]
     public void MagnetPullsTheNextLanesCoins()
     {
@@ -127,7 +127,7 @@ public class RunObjectsTests : GameTest
         GlobalProperties.adBoxPercent = adBox;
     }
 
-    // J78/J165: a changeable gold item shows what it rolled and is collected as that: an ad box is
+    // A changeable gold item shows what it rolled and is collected as that: an ad box is
     // saved and waits on the menu's box screen; a heart heals.
     [Fact]
     public void RolledItemsShowAndAreCollected()
@@ -158,7 +158,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(hp + (int)Rider.characterData.GetAbility(CharacterData.AbilityType.AdditionalRecovery), health.GetCurrentHealth());
     }
 
-    // J159/J172: the paint in the right lane gives the rider the paint's colour, shows COLOR! and
+    // The paint in the right lane gives the rider the paint's colour, shows COLOR! and
     // repaints the slope in another colour.
     [Fact]
     public void PaintPickupRecoloursTheRider()
@@ -185,7 +185,7 @@ public class RunObjectsTests : GameTest
         Rider.colorComponent.ChangeColorByPaintItem(sameColour ? block.colorSet.id : other);
     }
 
-    // J157/J160/J155/J165 (C4, C31): a gate block of the rider's colour breaks the gate: every block
+    // A gate block of the rider's colour breaks the gate: every block
     // flashes and goes, and the hit adds combo, score, skill and fever gauge, heals by the level's
     // powerIncrease and counts a right colour for the level's missions. Laid again, the gate is whole.
     [Fact]
@@ -212,7 +212,7 @@ public class RunObjectsTests : GameTest
         Assert.All(Piece("Gate", "").GetComponentsInChildren<ColorObstacle>(true), b => Assert.True(b.gameObject.activeSelf));
     }
 
-    // J157/J164/J166/J156: a block of another colour costs health (the level's damage less the
+    // A block of another colour costs health (the level's damage less the
     // defence, at least a seventh of the maximum), shows "-N", shortens the health bar and resets
     // the combo.
     [Fact]
@@ -233,7 +233,7 @@ public class RunObjectsTests : GameTest
         Assert.Contains("FailBlock", AudioSource.Played);
     }
 
-    // J155/J154: a same-colour hit that fills the skill gauge brings up the skill button; pressing
+    // A same-colour hit that fills the skill gauge brings up the skill button; pressing
     // it releases the character's skill (Rin's magnet) and empties the gauge.
     [Fact]
     public void FullSkillGaugeReleasesTheSkill()
@@ -253,7 +253,7 @@ public class RunObjectsTests : GameTest
         Assert.True(Rider.playerEffectComp.MagneticWorking.isPlaying);
     }
 
-    // J161/J163 (C1): the fever gauge, full, shows the fever button; pressing it starts a normal
+    // The fever gauge, full, shows the fever button; pressing it starts a normal
     // fever that lasts its 5 s (then a 1 s blink), drains the HUD bar and empties the gauge.
     [Fact]
     public void FeverLastsItsFullTime()
@@ -276,7 +276,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(0f, FeverComponent.Instance.currentFeverGaugeAmount, 0);
     }
 
-    // J162 (C1): fly fever lasts its time plus the 1 s blink, right-on fever its time plus 0.3 s.
+    // Fly fever lasts its time plus the 1 s blink, right-on fever its time plus 0.3 s.
     [Theory]
     [InlineData(true, 2f, 3f)]
     [InlineData(false, 0f, 0.8f)]
@@ -314,7 +314,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(FeverComponent.FeverType.NORMAL_FEVER, FeverComponent.CurrentFeverStatus);
     }
 
-    // J165/J166 (C4): a heart (the player's H key hands one over) heals by the character's
+    // A heart (the player's H key hands one over) heals by the character's
     // AdditionalRecovery ability, never past the maximum.
     [Fact]
     public void HeartHeals()
@@ -348,7 +348,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal("-" + expected, GUIManager.Instance.HarmText.text);
     }
 
-    // J174/J176 (C13): the penguin of the right lane jumps and runs ahead when the rider comes
+    // The penguin of the right lane jumps and runs ahead when the rider comes
     // near; the accelerator before it lets the rider catch it, and a coin penguin pays its coins, a
     // point and a mission penguin.
     [Fact]
@@ -376,7 +376,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(caught + 1, MissionQuest.Instance.GetMissData(GDM.GetCurrLevel()).penguin);
     }
 
-    // J177/J178/J188: the jump pad of the right lane throws the rider up and forward; the bounce
+    // The jump pad of the right lane throws the rider up and forward; the bounce
     // pad it comes down on bounces it up again.
     [Fact]
     public void JumpPadAndBouncePad()
@@ -393,7 +393,7 @@ public class RunObjectsTests : GameTest
         Assert.InRange(Z, 212f, 215f);
     }
 
-    // J183/J157/J156/J164 (C31): on the bridge's right lane a shuttling hazard costs health, a colour
+    // On the bridge's right lane a shuttling hazard costs health, a colour
     // obstacle of another colour flashes and goes, and the deadly obstacle kills the rider. Laid
     // again, the colour obstacle is back.
     [Fact]
@@ -422,7 +422,7 @@ public class RunObjectsTests : GameTest
         Assert.True(obstacle.activeSelf);
     }
 
-    // J187/J185/J156: the bridge's left-lane slow zone holds the rider at 5 for a second and then
+    // The bridge's left-lane slow zone holds the rider at 5 for a second and then
     // gives its speed back; after the rail, the left-lane tube (a "NeonObstacles" body) costs health
     // and pushes the rider back.
     [Fact]
@@ -451,7 +451,7 @@ public class RunObjectsTests : GameTest
 
     private static float Angle(float degrees) => Mathf.DeltaAngle(0f, degrees);
 
-    // J181/J183/J188 (C32): beside the panels, a rider passing the guillotine's area makes its blade
+    // Beside the panels, a rider passing the guillotine's area makes its blade
     // swing down once; the pendulum swings, the spinner turns and the swinger turns back and forth.
     // Laid again, the guillotine's blade is back up and swings again on the next pass.
     [Fact]
@@ -480,7 +480,7 @@ public class RunObjectsTests : GameTest
         Assert.InRange(Angle(blade.eulerAngles.z), -92f, -90f);
     }
 
-    // J179/J180/J184/J188 (C32): beside the rail, the rider passing raises the bollards, and the
+    // Beside the rail, the rider passing raises the bollards, and the
     // triple shooter rises and fires two balls back down the track; the ice shooter lobs a ball every
     // 0.5 s while the rider is in its sphere; the sliders slide in one after the other. Laid again,
     // the shooter fires again on the next pass.
@@ -517,7 +517,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(4, balls().Length);
     }
 
-    // J179: the triple shooter's balls are made ahead of the rider landing on the rail, two of the
+    // The triple shooter's balls are made ahead of the rider landing on the rail, two of the
     // three lanes (x -2, 0, 2) at one height, and come down them; a rider in a ball's lane is hit.
     [Fact]
     public void TripleShooterFiresDownTwoLanes()
@@ -536,7 +536,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(inLane, health.GetCurrentHealth() < health.maxHealth);
     }
 
-    // J186/J183/J185/J182/J188 (C33): beside the coins, the eagle flies its path with a jewel
+    // Beside the coins, the eagle flies its path with a jewel
     // pickup and is gone after 5 s; the rider passing sets the movers sliding back, the snowballs
     // rolling and the breakable's pieces flying apart and vanishing. Laid again, the movers stand
     // still until the next pass.
@@ -572,7 +572,7 @@ public class RunObjectsTests : GameTest
         Assert.True(piece.activeSelf);
     }
 
-    // J182/J185/J188: beside the bridge, the crates burst apart and the plank bridge falls as the
+    // Beside the bridge, the crates burst apart and the plank bridge falls as the
     // rider passes, and the slip tubes turn a quarter, one after the other.
     [Fact]
     public void CratesPlanksAndSlipTubes()
@@ -595,7 +595,7 @@ public class RunObjectsTests : GameTest
         Assert.True(plank.position.y < y - 1f);
     }
 
-    // J169 (C5): a changeable gold rolls once in 0-100 over the bands (artifact and magnet, heart,
+    // A changeable gold rolls once in 0-100 over the bands (artifact and magnet, heart,
     // fly, rocket, ad box; fractions of the tuning file), the rest staying gold, and carries the
     // power-up's model. Laid on the track, what it rolled shows; a gold that stayed gold switches
     // itself off (the item's own rule).
@@ -625,7 +625,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(shown, gold.activeSelf);
     }
 
-    // J168: what each kind of pickup does when the collector takes it: an ad box is kept with its
+    // What each kind of pickup does when the collector takes it: an ad box is kept with its
     // notice, a heart heals, the camera pauses for a photo, a rocket launches, a direct paint gives
     // its colour, an artifact counts.
     [Fact]
@@ -660,7 +660,7 @@ public class RunObjectsTests : GameTest
         Assert.Equal(GUIManager.GameGUIState.CAMERA, GUIManager.Instance.currentState);
     }
 
-    // J168 (C17): a second magnet while one runs lasts its own full time.
+    // A second magnet while one runs lasts its own full time.
     [Fact]
     public void SecondMagnetLastsItsFullTime()
     {
@@ -676,7 +676,7 @@ public class RunObjectsTests : GameTest
         Assert.False(magnet.isPlaying);
     }
 
-    // J154: what each character's skill does: a rocket launch, a defence buff shown as armour, a
+    // What each character's skill does: a rocket launch, a defence buff shown as armour, a
     // heal, a right-on fever.
     [Theory]
     [InlineData(1)]
@@ -699,7 +699,7 @@ public class RunObjectsTests : GameTest
         if (character == 4) Assert.Equal(FeverComponent.FeverType.RIGHT_ON_FEVER, FeverComponent.CurrentFeverStatus);
     }
 
-    // A body that is not the rider passing through a colour obstacle leaves it alone (SLIPS E).
+    // A body that is not the rider passing through a colour obstacle leaves it alone.
     [Fact]
     public void OtherBodiesPassColourObstacles()
     {
@@ -715,7 +715,7 @@ public class RunObjectsTests : GameTest
         Assert.DoesNotContain(Log, l => l.Contains("Exception"));
     }
 
-    // J176: a penguin leaving a launch area is thrown with the area's velocity and jumps.
+    // A penguin leaving a launch area is thrown with the area's velocity and jumps.
     [Fact]
     public void LaunchAreaThrowsAPenguin()
     {

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §11, part 1: the level scene, the rider, input, riding states, track spawning and the HUD.
+// The level scene, the rider, input, riding states, track spawning and the HUD.
 // The track (Level_NN maps): sections 60 long dropping 3; after the first map come Panels (accel,
 // kick and trick panels), Grind, Coins, a Gate on a Bridge, Panels, then a coin map and the
 // hardcore sections from z 300.
@@ -63,7 +63,7 @@ public class RunTests : GameTest
     private static string Text(string path) => GameObject.Find(path).GetComponent<Graphic>() is Text t ? t.text : GameObject.Find(path).GetComponent<TMP_Text>().text;
     private static GameObject[] Sections() => Object.FindObjectsOfType<OutOfCameraRecycle>().Select(s => s.gameObject).OrderBy(s => s.transform.position.z).ToArray();
 
-    // J132/J133: the rider flies in on the equipped board with a colour while the camera turns;
+    // The rider flies in on the equipped board with a colour while the camera turns;
     // 3.5 s later the run is on and the camera follows. The chapter music plays and the touch pad shows.
     [Fact]
     public void RunSetsUpAfterTheCameraWork()
@@ -84,7 +84,7 @@ public class RunTests : GameTest
         Assert.Equal(CameraBehavior.CameraState.SMOOTH_FOLLOW, CameraBehavior.Instance.currentState);
     }
 
-    // J134: a best distance of the chapter gets a marker on the track; a short one (100 or less) none.
+    // A best distance of the chapter gets a marker on the track; a short one (100 or less) none.
     [Fact]
     public void NewRecordMarkerStandsAtTheBestDistance()
     {
@@ -103,7 +103,7 @@ public class RunTests : GameTest
         Assert.Null(GameObject.Find("NewRecord(Clone)"));
     }
 
-    // J138/J140/J142/J173: on the ground the rider carves downhill at its top speed while the level
+    // On the ground the rider carves downhill at its top speed while the level
     // speed rises; the HUD shows the distance against the goal and the level bar.
     [Fact]
     public void RiderCarvesDownhillAndTheHudShowsTheDistance()
@@ -128,7 +128,7 @@ public class RunTests : GameTest
         Assert.Same(Sections().Last(s => s.transform.position.z <= b.z), LevelManager.Instance.LastEnterMap);
     }
 
-    // J135/J136/J140: a finger on the touch pad sets OnTouch; moving it steers, and the rider stays
+    // A finger on the touch pad sets OnTouch; moving it steers, and the rider stays
     // within the track bounds however far it is swiped.
     [Fact]
     public void TouchSteersWithinTheTrackBounds()
@@ -146,7 +146,7 @@ public class RunTests : GameTest
         Assert.Equal(Rider.MaxXPosition, Rider.transform.position.x, 2);
     }
 
-    // J143/J144: the kick panel throws the rider into a spinning jump; a full turn is a "FLIP 360!"
+    // The kick panel throws the rider into a spinning jump; a full turn is a "FLIP 360!"
     // and landing upright is PERFECT, with coins and a point.
     [Fact]
     public void JumpWithAFlipLandsPerfectly()
@@ -166,8 +166,8 @@ public class RunTests : GameTest
         Assert.True(GDM.ingameTotalCoin > coins);
     }
 
-    // J145: the rider grinds along the rail's nodes, then is launched at 45 degrees into a jump
-    // (and never dragged to the world origin, C18).
+    // The rider grinds along the rail's nodes, then is launched at 45 degrees into a jump
+    // (and never dragged to the world origin).
     [Fact]
     public void RailGrindFollowsTheNodesAndLaunches()
     {
@@ -182,7 +182,7 @@ public class RunTests : GameTest
         Assert.Contains("Line MoveComplete", Log);
     }
 
-    // J146/J193: the Fly item (left of the coin row) makes the rider glide on the albatross, and a sky
+    // The Fly item (left of the coin row) makes the rider glide on the albatross, and a sky
     // coin map is laid at its z above the map it entered.
     [Fact]
     public void FlyItemGlidesOverASkyCoinMap()
@@ -201,7 +201,7 @@ public class RunTests : GameTest
         Assert.True(Rider.BoardParentGO.activeSelf);
     }
 
-    // J147: the rocket launches with the rocket camera, lands back on the run and gives fever.
+    // The rocket launches with the rocket camera, lands back on the run and gives fever.
     [Fact]
     public void RocketLaunchesAndLandsWithFever()
     {
@@ -219,7 +219,7 @@ public class RunTests : GameTest
         Assert.Equal(GameManager.GameStatus.GameInProgress, GameManager.Instance.Status);
     }
 
-    // J148/J153: the accel panel pushes the rider past its top speed; the trick panel throws it into
+    // The accel panel pushes the rider past its top speed; the trick panel throws it into
     // a slow-motion acrobatic jump with the side camera, and time speeds up again after 2.2 s.
     [Fact]
     public void AccelPanelPushesAndTrickPanelSlowsTime()
@@ -236,7 +236,7 @@ public class RunTests : GameTest
         Assert.Equal(CameraBehavior.CameraState.FOLLOW, CameraBehavior.Instance.currentState);
     }
 
-    // J192/J151: near the goal the finish section is laid; crossing its line finishes the run, the
+    // Near the goal the finish section is laid; crossing its line finishes the run, the
     // rider follows the finish path and dances, and 5.1 s later the win screen replaces the HUD.
     [Fact]
     public void GoalDistanceFinishesWithThePathAndDance()
@@ -254,7 +254,7 @@ public class RunTests : GameTest
         Assert.True(Rider.isDead);
     }
 
-    // J139: a rider steered off the narrow bridge falls and dies 4 below the last section laid.
+    // A rider steered off the narrow bridge falls and dies 4 below the last section laid.
     [Fact]
     public void FallingOffTheBridgeKillsTheRider()
     {
@@ -267,7 +267,7 @@ public class RunTests : GameTest
         Assert.Contains("玩家死亡：  Player_0(Clone) (SnowBoardPlayer)   True", Log);
     }
 
-    // J198: after an ad revive the rider flies back in at the track's middle, and a drag steers it as before the death.
+    // After an ad revive the rider flies back in at the track's middle, and a drag steers it as before the death.
     [Fact]
     public void DragSteersTheRiderAfterARevive()
     {
@@ -283,7 +283,7 @@ public class RunTests : GameTest
         Assert.True(Rider.transform.position.x > 0.5f, "x " + Rider.transform.position.x);
     }
 
-    // J190/J191/J192/J194/J195: the pools hold the map's pieces; sections are laid end to end ahead
+    // The pools hold the map's pieces; sections are laid end to end ahead
     // of the camera, bridged by a coin map into the hardcore list at z 300, and hidden behind it.
     [Fact]
     public void TrackIsLaidAheadAndRecycledBehind()
@@ -306,7 +306,7 @@ public class RunTests : GameTest
         Assert.False(GameObject.Find("First Map"));
     }
 
-    // J189 (SLIPS E): a pooled section laid again comes back in its start state, its collected
+    // A pooled section laid again comes back in its start state, its collected
     // coins shown again.
     [Fact]
     public void ReusedSectionComesBackReset()
@@ -321,7 +321,7 @@ public class RunTests : GameTest
         Assert.True(coin.activeSelf);
     }
 
-    // J171/J172 (C30, C62): the goal header shows the level's target and reward; the first coin shows
+    // The goal header shows the level's target and reward; the first coin shows
     // on the counter and the mission gold keeps the total shown; passing the target fills the goal
     // bar and shows the smiley with its sound.
     [Fact]

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §14: settings, sound, language, notifications, privacy and screenshot share.
+// Settings, sound, language, notifications, privacy and screenshot share.
 public class SettingsTests : GameTest
 {
     private static SoundManager SM => SoundManager.Instance;
@@ -27,7 +27,7 @@ public class SettingsTests : GameTest
         Engine.Step();
     }
 
-    // J226: music off stops it, on restarts the menu music; the choice is saved.
+    // Music off stops it, on restarts the menu music; the choice is saved.
     [Fact]
     public void MusicSwitchStopsAndRestartsTheMenuMusic()
     {
@@ -44,7 +44,7 @@ public class SettingsTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("musicISON"));
     }
 
-    // J227 (C46): SFX off pauses running effects, on resumes them without starting level ambience.
+    // SFX off pauses running effects, on resumes them without starting level ambience.
     [Fact]
     public void SfxSwitchPausesEffectsAndKeepsAmbienceOutOfTheMenu()
     {
@@ -63,7 +63,7 @@ public class SettingsTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("sfxISON"));
     }
 
-    // J228: vibration flips its label and button alpha and is saved.
+    // Vibration flips its label and button alpha and is saved.
     [Fact]
     public void VibrationSwitchIsSaved()
     {
@@ -78,7 +78,7 @@ public class SettingsTests : GameTest
         Assert.Equal(1f, GameObject.Find("SettingPanel/Shake/Image").GetComponent<Image>().color.a);
     }
 
-    // J229: rate us opens the platform's store page (none on the desktop player), the page link always opens.
+    // Rate us opens the platform's store page (none on the desktop player), the page link always opens.
     [Fact]
     public void RateUsAndPageLinkOpenTheirUrls()
     {
@@ -95,7 +95,7 @@ public class SettingsTests : GameTest
         Assert.Contains("Application.OpenURL https://www.facebook.com/examplegame/", Log);
     }
 
-    // J230: the tutorial button loads the opening.
+    // The tutorial button loads the opening.
     [Fact]
     public void TutorialButtonLoadsTheOpening()
     {
@@ -104,7 +104,7 @@ public class SettingsTests : GameTest
         Assert.True(Engine.RunUntil(() => Scene == "Opening", 10f));
     }
 
-    // J231: log out marks the reset and goes back to the intro, which then brings the menu again,
+    // Log out marks the reset and goes back to the intro, which then brings the menu again,
     // with one table and sound manager and the tables' skill prices.
     [Fact]
     public void LogOutGoesBackToTheIntro()
@@ -121,7 +121,7 @@ public class SettingsTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // J232: user id and version are shown; the copy button puts the id on the clipboard.
+    // User id and version are shown; the copy button puts the id on the clipboard.
     [Fact]
     public void UserIdAndVersionAreShownAndTheIdCopied()
     {
@@ -134,7 +134,7 @@ public class SettingsTests : GameTest
         Assert.Equal(id, UniPasteBoard.GetClipBoardString());
     }
 
-    // J233/J234: another language relabels every localized label and font, and holds across scene loads.
+    // Another language relabels every localized label and font, and holds across scene loads.
     [Fact]
     public void ChoosingALanguageRelabelsAndIsKept()
     {
@@ -161,7 +161,7 @@ public class SettingsTests : GameTest
         Assert.True(GameObject.Find("SettingPanel/Languages/KR").GetComponent<Toggle>().isOn);
     }
 
-    // J235: the chosen language's checkbox turns on-coloured with "ON", the others off.
+    // The chosen language's checkbox turns on-coloured with "ON", the others off.
     [Fact]
     public void CheckboxShowsOnAndOff()
     {
@@ -174,7 +174,7 @@ public class SettingsTests : GameTest
         Assert.Equal(("OFF", cn.OffColor), (cn.TextOnOff.text, cn.ToggleTarget.color));
     }
 
-    // J236: chapter, tutorial and menu music with their ambience; one-shots return to the pool;
+    // Chapter, tutorial and menu music with their ambience; one-shots return to the pool;
     // looping emitters are reused by name and fade out.
     [Fact]
     public void MusicAndSoundPlayback()
@@ -203,7 +203,7 @@ public class SettingsTests : GameTest
         Assert.False(draft.isPlaying);
     }
 
-    // J237: a gift box schedules its local notification; delivering it clears the stored id.
+    // A gift box schedules its local notification; delivering it clears the stored id.
     [Fact]
     public void GiftBoxSchedulesItsNotification()
     {
@@ -217,7 +217,7 @@ public class SettingsTests : GameTest
         Assert.Equal("", PlayerPrefs.GetString("noti_1"));
     }
 
-    // J238: the first start shows the policy paragraphs until accepted; later starts skip it.
+    // The first start shows the policy paragraphs until accepted; later starts skip it.
     [Fact]
     public void PrivacyConsentIsAskedOnceAndRemembered()
     {
@@ -235,7 +235,7 @@ public class SettingsTests : GameTest
         Assert.Null(GameObject.Find("Canvas/PrivacyPolicyPanel_Portrait"));
     }
 
-    // J239: a screenshot is previewed, shared through the platform's sheet and saved with a notice.
+    // A screenshot is previewed, shared through the platform's sheet and saved with a notice.
     [Fact]
     public void ScreenshotIsSharedAndSaved()
     {
@@ -301,7 +301,7 @@ public class SettingsTests : GameTest
         Assert.Equal("e", Label("SettingPanel/Title"));
     }
 
-    // C23: an element with an empty key no longer stops the later elements' font and text.
+    // An element with an empty key no longer stops the later elements' font and text.
     [Fact]
     public void EmptyKeyDoesNotStopLaterLabels()
     {

@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §9: missions, level and endless tasks, daily and lifetime counters, the task panel and the leaderboards.
+// Missions, level and endless tasks, daily and lifetime counters, the task panel and the leaderboards.
 public class TasksTests : GameTest
 {
     private const string Rows = "MainUI/Canvas/StageOverlay/Missions/Mission";
@@ -65,7 +65,7 @@ public class TasksTests : GameTest
         new LogEventRequest().SetEventKey("postRankInfo").SetEventAttribute("leaderboard", board).SetEventAttribute("userId", userId)
             .SetEventAttribute("userName", name).SetEventAttribute("score", score).Send(null);
 
-    // J109/J110: a chapter tap fills the free slot from the chapter's list and the row shows it; an ad adds a
+    // A chapter tap fills the free slot from the chapter's list and the row shows it; an ad adds a
     // mission to an empty slot (a failed one adds nothing) and skips the one in a slot; slots are saved.
     [Fact]
     public void ChapterTapFillsTheFreeSlotAndAdsAddOrSkipMissions()
@@ -97,7 +97,7 @@ public class TasksTests : GameTest
         Assert.NotEqual(Slots[1].AchievementID, Slots[0].AchievementID);
     }
 
-    // J109 (C2): each chapter keeps its own slots; chapter 6 draws from the last list; a chapter unlock
+    // Each chapter keeps its own slots; chapter 6 draws from the last list; a chapter unlock
     // resets the slots to the new chapter's and fills all three.
     [Fact]
     public void EachChapterKeepsItsSlotsAndChapterSixUsesTheLastList()
@@ -117,9 +117,9 @@ public class TasksTests : GameTest
         Assert.Equal(kept, PlayerPrefs.GetString("selectedMission1_6"));
     }
 
-    // J111/J112: a run's events advance the missions of their type (added up, or the latest value for a
+    // A run's events advance the missions of their type (added up, or the latest value for a
     // "Latest" mission) and show the notice with title, target, icon and sound; the first colour's break
-    // event counts (C28); once done no further notice shows, and tutorial runs count nothing.
+    // event counts; once done no further notice shows, and tutorial runs count nothing.
     [Fact]
     public void RunEventsAdvanceTheMissionsAndShowTheNotice()
     {
@@ -159,7 +159,7 @@ public class TasksTests : GameTest
         Assert.Equal(2f, Slots[0].ProgressCurrent);
     }
 
-    // J111/J112/J113: the coins picked up in a run count for the level's coin mission and show its notice; done, it
+    // The coins picked up in a run count for the level's coin mission and show its notice; done, it
     // leaves its slot as the win screen goes home, and the menu shows the slots as the run left them.
     [Fact]
     public void CoinMissionCountsThePickupsAndLeavesItsSlotAfterTheWin()
@@ -188,7 +188,7 @@ public class TasksTests : GameTest
         Assert.True(GameObject.Find(Rows + "1/AddMission").activeSelf);
     }
 
-    // J111/J114: a mission reaching its target unlocks and pays once: a jewel mission at once, a coin mission's
+    // A mission reaching its target unlocks and pays once: a jewel mission at once, a coin mission's
     // coins with the run's end, here the win's coins that Collect pays.
     [Fact]
     public void FinishedMissionsPayTheirRewardOnce()
@@ -218,7 +218,7 @@ public class TasksTests : GameTest
         Assert.Equal(coins + cion, Coins);
     }
 
-    // J113: between runs a finished mission leaves its slot, the rest move up (a per-run mission restarts,
+    // Between runs a finished mission leaves its slot, the rest move up (a per-run mission restarts,
     // a cumulative one keeps its progress) and the free slot is refilled; a mission pack refills all three.
     [Fact]
     public void BetweenRunsFinishedMissionsDropAndTheSlotsCompactAndRefill()
@@ -247,7 +247,7 @@ public class TasksTests : GameTest
         Assert.Equal(3, Slots.Select(s => s.AchievementID).Distinct().Count());
     }
 
-    // J115/J116 (C41): a level's run counters are saved with the distance and falls; its stars are the tasks
+    // A level's run counters are saved with the distance and falls; its stars are the tasks
     // of its table row that are met, kept once met, except the "at most" fall task, which is judged anew;
     // the star total adds up the levels.
     [Fact]
@@ -280,7 +280,7 @@ public class TasksTests : GameTest
         Assert.Equal(5, clsUserAchievement.LevelStar());
     }
 
-    // J117: an endless task counts from its start value and stays done once done; only finished tasks pay,
+    // An endless task counts from its start value and stays done once done; only finished tasks pay,
     // in coins or gems by their reward type; outside endless mode a collect changes nothing.
     [Fact]
     public void EndlessTasksCountFromTheirStartAndOnlyFinishedOnesPay()
@@ -304,7 +304,7 @@ public class TasksTests : GameTest
         Assert.Equal(0, open.NewValue);
     }
 
-    // J118/J119: daily counters and tickets live under today's date (another day's are not read; tickets
+    // Daily counters and tickets live under today's date (another day's are not read; tickets
     // start at 3); the day's three tasks, picked as the menu started, stay, and so do the day's counters;
     // lifetime counters add up (flips), keep the best (combo) or count once a day (log-in), feeding today's
     // counters too.
@@ -339,7 +339,7 @@ public class TasksTests : GameTest
         Assert.Equal(clsUserAchievement.LogIn(), clsUserAchievement.LogIn(1));
     }
 
-    // J118: the day's tasks are picked as the menu starts, so the perfect landings of a run played before the task
+    // The day's tasks are picked as the menu starts, so the perfect landings of a run played before the task
     // panel's first opening of the day still count when the panel shows the day's tasks.
     [Fact]
     public void ARunBeforeTheDaysFirstTaskPanelKeepsItsDailyCounts()
@@ -356,7 +356,7 @@ public class TasksTests : GameTest
         Assert.Equal(landings, new DailyTaskClass().perfectFlip);
     }
 
-    // J120/J121: the task button opens the panel on the novice tab; a done task pays once and shows as
+    // The task button opens the panel on the novice tab; a done task pays once and shows as
     // claimed, an unfinished one offers no claim; ×2 with an ad pays double; with every novice reward
     // claimed the panel opens on the day's tasks.
     [Fact]
@@ -401,7 +401,7 @@ public class TasksTests : GameTest
         Assert.All(Enumerable.Range(0, content.childCount), i => Assert.Equal(2, Row(i).taskData.taskType));
     }
 
-    // J122 (C58): chapter 7 shows this week's endless board: without a score of yours, the top three and the
+    // Chapter 7 shows this week's endless board: without a score of yours, the top three and the
     // first of ranks 4+, 101+ and 1001+; with one (your endless best is posted), the top three and the rows
     // down to yours, marked.
     [Fact]
@@ -426,7 +426,7 @@ public class TasksTests : GameTest
         Assert.Equal(MiveVexUtil.NumericFormatCommaString(29991), Tmp("MainUI/Canvas/InfiniteRankOverlay/MyScoreText"));
     }
 
-    // J123/J124 (C59): the ranking button sends your level (and endless best, if any) and lists both boards
+    // The ranking button sends your level (and endless best, if any) and lists both boards
     // from the server with medals and your own row, which a board without you does not keep; a tab tapped
     // before the boards come shows the network message; closing drops the boards.
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §15: the level theme's colour sets, the coin and jewel icons that fly to the counters, the flash
+// The level theme's colour sets, the coin and jewel icons that fly to the counters, the flash
 // transition. The other jobs of the area only change how things look.
 public class ThemesTests : GameTest
 {
@@ -20,7 +20,7 @@ public class ThemesTests : GameTest
         BootTo("main_runtime");
     }
 
-    // J240/J241: the level's theme gives the run its four colour sets, shuffled, each with its own copy of the
+    // The level's theme gives the run its four colour sets, shuffled, each with its own copy of the
     // obstacle material; the rider takes one, and an obstacle matches it through the shuffled slot of its
     // colour set, whose material it shows.
     [Fact]
@@ -54,7 +54,7 @@ public class ThemesTests : GameTest
             Assert.Same(Theme.runtimeColorSets[block.colorSet.id].ObsMaterial, block.GetComponent<MeshRenderer>().sharedMaterial);
     }
 
-    // J252 (C45): the win screen's coin burst flies all 20 icons from a pool of one, growing the pool as it
+    // The win screen's coin burst flies all 20 icons from a pool of one, growing the pool as it
     // goes; they land on the counter with "Hit" and a sound each, and the next burst reuses them.
     [Fact]
     public void CoinBurstFliesEveryIcon()
@@ -72,7 +72,7 @@ public class ThemesTests : GameTest
         Assert.Equal(20, coins.Count);
     }
 
-    // J252: in the menu a jewel gain flies one icon per jewel to the counter; the side panel's jewel label
+    // In the menu a jewel gain flies one icon per jewel to the counter; the side panel's jewel label
     // takes the new total from the icons' callback, once they land.
     [Fact]
     public void MenuJewelLabelWaitsForTheIcons()
@@ -90,7 +90,7 @@ public class ThemesTests : GameTest
         Assert.Equal("Hit", GameObject.Find("MainUI/Canvas/Wallet/Jewel").GetComponent<Animator>().CurrentState);
     }
 
-    // J254: the flash runs its callback when the light covers the screen (the animation event), not when it
+    // The flash runs its callback when the light covers the screen (the animation event), not when it
     // starts, and hides two seconds later; played again, it runs the new callback.
     [Fact]
     public void FlashRunsItsCallbackWhenCovered()

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// JOBS.md §13: the opening, the tutorial level (Tutorial-Arctic: levels/level with levels/tutorial) and the
+// The opening, the tutorial level (Tutorial-Arctic: levels/level with levels/tutorial) and the
 // menu's guides (main_runtime/guides). Tutorial zones along the flat track: 0 welcome, 1 steering (over a
 // narrow bridge), 2 other colour, 3 same colour, 11 skill, 4 paint, 5 jump (after a kick panel), 6 fever, 7 end.
 public class TutorialTests : GameTest
@@ -52,7 +52,7 @@ public class TutorialTests : GameTest
     private static void GuideAt(string path) =>
         Assert.Equal(Guides.GetPosition(GameObject.Find(path)), (Vector2)((RectTransform)GameObject.Find(G).transform).anchoredPosition);
 
-    // J212: a new player's first start plays the opening; when its clip ends the tutorial loads.
+    // A new player's first start plays the opening; when its clip ends the tutorial loads.
     [Fact]
     public void FirstStartPlaysTheOpeningThenTheTutorial()
     {
@@ -65,7 +65,7 @@ public class TutorialTests : GameTest
         Assert.Equal(1, Log.Count(l => l == "加载关卡，关卡名称为:Tutorial-Arctic"));
     }
 
-    // J213: the tutorial level is the one tutorialIndex names; tutorial mode is on with the tutorial music.
+    // The tutorial level is the one tutorialIndex names; tutorial mode is on with the tutorial music.
     [Fact]
     public void TutorialLevelSetsUp()
     {
@@ -78,7 +78,7 @@ public class TutorialTests : GameTest
         Assert.False(Tutorial.IsAllComplete());
     }
 
-    // J214/J215: each zone brings its prompt, whose animation event freezes or stops the rider until the
+    // Each zone brings its prompt, whose animation event freezes or stops the rider until the
     // input it asks for: OK, the skill button, the fever key; the steering hint closes itself.
     [Fact]
     public void GuidedStepsWaitForTheInputEachAsksFor()
@@ -171,7 +171,7 @@ public class TutorialTests : GameTest
         Assert.Equal(3, Log.Count(l => l.StartsWith("paramNextTrigger:")));
     }
 
-    // J216: the tutorial's pause freezes the ride and the blur; the music button turns the music off and
+    // The tutorial's pause freezes the ride and the blur; the music button turns the music off and
     // says so; resume goes on.
     [Fact]
     public void PauseFreezesAndSwitchesTheSound()
@@ -191,7 +191,7 @@ public class TutorialTests : GameTest
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // J217/J220: the end prompt's button marks the tutorial done, clears the practice coins and loads the
+    // The end prompt's button marks the tutorial done, clears the practice coins and loads the
     // menu with its music; the next start goes straight to the menu.
     [Fact]
     public void FinishingMarksTheTutorialDoneAndGoesToTheMenu()
@@ -214,7 +214,7 @@ public class TutorialTests : GameTest
         Assert.DoesNotContain("加载关卡，关卡名称为:Opening", Log);
     }
 
-    // J217 (C19): home from the pause panel (opened by the HUD's pause button too) skips the tutorial: it
+    // Home from the pause panel (opened by the HUD's pause button too) skips the tutorial: it
     // is marked done and tutorial mode is off, and the coins stay.
     [Fact]
     public void HomeFromPauseSkipsTheTutorial()
@@ -231,7 +231,7 @@ public class TutorialTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // J218: steered off the bridge the rider falls, and instead of losing a life it is put back on the
+    // Steered off the bridge the rider falls, and instead of losing a life it is put back on the
     // track at the same distance.
     [Fact]
     public void FallingOffTheBridgeRespawnsOnTheTrack()
@@ -254,7 +254,7 @@ public class TutorialTests : GameTest
         Assert.Equal(FeverComponent.FeverType.RIGHT_ON_FEVER, FeverComponent.CurrentFeverStatus);
     }
 
-    // J219: the tutorial camera keeps its offset from the main camera, which follows the rider.
+    // The tutorial camera keeps its offset from the main camera, which follows the rider.
     [Fact]
     public void TutorialCameraFollows()
     {
@@ -263,7 +263,7 @@ public class TutorialTests : GameTest
         Assert.Equal(Camera.main.transform.position + new Vector3(0, 1, -10), GameObject.Find("Tutorial Camera").transform.position);
     }
 
-    // J221: a menu hint panel opens after its delay, its animation writes the hint and moves the finger; a
+    // A menu hint panel opens after its delay, its animation writes the hint and moves the finger; a
     // tap closes it and runs the action once.
     [Fact]
     public void HintPanelOpensAndATapRunsItsAction()
@@ -288,7 +288,7 @@ public class TutorialTests : GameTest
         Assert.Equal(11, runs);
     }
 
-    // J222: a new player's first level panel brings chain 1: the hand over Start, whose tap starts the level
+    // A new player's first level panel brings chain 1: the hand over Start, whose tap starts the level
     // and saves the chain as shown.
     [Fact]
     public void FirstChainWalksToTheFirstLevel()
@@ -306,7 +306,7 @@ public class TutorialTests : GameTest
         Assert.True((bool)JArray.Parse(PlayerPrefs.GetString("GUIDE_SYSTEM_FORCE_DATA"))[0]["hadShow"]);
     }
 
-    // J222 (C39): once the first level is done, a board short of the level's defense with the defense price
+    // Once the first level is done, a board short of the level's defense with the defense price
     // in hand brings chain 2: the board button, then the board shop opens and the hand moves to the defense
     // upgrade, whose tap upgrades it.
     [Fact]
@@ -333,7 +333,7 @@ public class TutorialTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("guide-force-2"));
     }
 
-    // Rules of the guide data: every XML step is its own object (C20), the chains keep their order and
+    // Rules of the guide data: every XML step is its own object, the chains keep their order and
     // lengths, and a later menu reads them back from the saved copy with what was shown.
     [Fact]
     public void GuideStepsAreLoadedOnceEachAndSaved()
@@ -358,7 +358,7 @@ public class TutorialTests : GameTest
         Assert.DoesNotContain(Log, l => l.Contains("node1 NAME"));
     }
 
-    // J222 (C38): the character chain opens the shop on character 1 without renumbering the equipped one;
+    // The character chain opens the shop on character 1 without renumbering the equipped one;
     // it runs only when nothing earlier is due.
     [Fact]
     public void CharacterChainOpensTheShopOnTheNextCharacter()
@@ -378,7 +378,7 @@ public class TutorialTests : GameTest
         GuideAt("MainUI/Canvas/CharacterShop/SelectButton/Purchase");
     }
 
-    // J223: with the board a little short (1-19) of the level, Start shows the weak hint instead of playing;
+    // With the board a little short (1-19) of the level, Start shows the weak hint instead of playing;
     // its tap opens the board shop and the hint is seen; the next Start plays. "Don't show again" turns it off.
     [Fact]
     public void WeakHintBeforePlayOpensTheBoardShop()
@@ -407,7 +407,7 @@ public class TutorialTests : GameTest
         Assert.False(Guides.CheckRecommandAttr());
     }
 
-    // J224: at the level panel, with the board 20 or more short of the level the board hint shows, and with coins
+    // At the level panel, with the board 20 or more short of the level the board hint shows, and with coins
     // enough for a coin upgrade the coin hint; each tap opens its overlay, and each hint shows once at this level.
     [Fact]
     public void WeakHintsShowOnceAtTheLevelPanel()
@@ -433,7 +433,7 @@ public class TutorialTests : GameTest
         Assert.False(Shown(G));
     }
 
-    // J225: the onboarding flags are kept as 0/1 under their keys (two under other names), false when unset.
+    // The onboarding flags are kept as 0/1 under their keys (two under other names), false when unset.
     [Fact]
     public void OnboardingFlagsAreSaved()
     {
