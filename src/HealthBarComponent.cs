@@ -64,7 +64,7 @@ public class HealthBarComponent : MonoBehaviour {
             HPComp = transform.Find("HP Comp").GetComponent<SpriteRenderer>();
             HP = HPComp.transform.Find("HP").GetComponent<SpriteRenderer>();
         }
-        else if (hasOwnHealthBar && HP == null)
+        else if (hasOwnHealthBar)
         {
             HP = HPComp.transform.Find("HP").GetComponent<SpriteRenderer>();
         }
