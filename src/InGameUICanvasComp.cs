@@ -381,7 +381,7 @@ public class InGameUICanvasComp : Singleton<InGameUICanvasComp>
         }
         if (!Tutorial.IsAllComplete())
         {
-            if (ColorText.transform.Find("Image") != null)
+            if (color != null && ColorText.transform.Find("Image") != null)
             {
                     tutorialChangeColorCount += 1;
 

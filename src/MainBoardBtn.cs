@@ -81,8 +81,8 @@ public class MainBoardBtn : MonoBehaviour
         }
 
         // This branch runs even when GameDataManager does not exist, so Instance is reached
-        // without that check.
-        if (Singleton<GameDataManager>.Instance.fullLevelBoard != null)
+        // without that check. The marker is hidden only while no full-level board is held.
+        if (Singleton<GameDataManager>.Instance.fullLevelBoard == null)
         {
             fullLevelImg.SetActive(false);
         }

@@ -79,15 +79,14 @@ public class SBall : PlayableCharacter
         if(collidingObject.CompareTag("DeadZone")){
             LevelManager.Instance.KillCharacter(this, true);
         }
-        // The colour applied was sampled on the previous trigger, so the ball shows each colour
-        // one trigger late.
-        this.ChangeColor(prevColor);
-
+        // The colour is sampled from the sprite under the ball at this trigger; with none, the last
+        // one stays.
         var upperSprite = GetUpperSpriteRenderer();
         if (upperSprite != null)
         {
             prevColor = upperSprite.color;
         }
+        this.ChangeColor(prevColor);
     }
 
     private SpriteRenderer GetUpperSpriteRenderer()

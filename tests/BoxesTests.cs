@@ -173,11 +173,13 @@ public class BoxesTests : GameTest
         Assert.Null(GameObject.Find("MainUI/Canvas/BoxOpenButton"));
     }
 
-    // An ad finishes a running box; a failed ad leaves it running and the button still works.
+    // An ad takes 400 minutes off a running box, so it finishes; a failed ad leaves it running and the
+    // button still works.
     [Fact]
     public void AdFinishesARunningBox()
     {
         SaveBox(AdBox.AdBoxType.Min120, 3600000);
+        long end = JsonConvert.DeserializeObject<AdBox>(PlayerPrefs.GetString("flip_adbox_data2")).endDate;
         Menu();
         OpenBoxScreen();
         ExampleAd.NextResult = Martian.ADResult.Failed;
@@ -190,6 +192,7 @@ public class BoxesTests : GameTest
         Assert.Null(GameObject.Find(Overlay + "TimeText"));
         Assert.Null(GameObject.Find(Overlay + "AdBtn"));
         Assert.True(JsonConvert.DeserializeObject<AdBox>(PlayerPrefs.GetString("flip_adbox_data2")).endDate <= Now);
+        Assert.Equal(end - 400 * 60000, JsonConvert.DeserializeObject<AdBox>(PlayerPrefs.GetString("flip_adbox_data2")).endDate);
         long before = Coins;
         Click(Overlay + "OpenBtn");
         Engine.RunSeconds(1.1f);

@@ -189,9 +189,10 @@ public class OtherModesTests : GameTest
         Assert.Equal(-2f, Ball.transform.position.x, 1);
     }
 
-    // The ball rides the first block, switches lanes onto the next one, and takes the colour of the block
-    // it rode one touch later (as the code does); staying in its lane, the next block's dead zone kills it once
-    // and the mode starts over: the ball back in its lane, the blocks from the top.
+    // The ball stays visible on the first block, switches lanes and, touching the next block, takes the
+    // colour of the block under it, the one it rode, before it dies; staying in its lane, the next
+    // block's dead zone kills it once and the mode starts over: the ball back in its lane, the blocks
+    // from the top.
     [Fact]
     public void BallTakesTheColourOfTheBlockItRodeAndTheDeadZoneKillsItAndStartsOver()
     {
@@ -202,7 +203,10 @@ public class OtherModesTests : GameTest
         if (first.transform.position.x != ball.transform.position.x) Tap();
         Assert.True(Engine.RunUntil(() => first.transform.position.y <= -1.4f, 6f));
         Assert.DoesNotContain(Log, l => l.Contains("玩家死亡"));
+        Assert.Equal(1f, ball.color.a);
         Tap();
+        Assert.True(Engine.RunUntil(() => ball.color == first.color, 6f));
+        Assert.DoesNotContain(Log, l => l.Contains("玩家死亡"));
         Assert.True(Engine.RunUntil(() => Log.Any(l => l.Contains("玩家死亡") && l.Contains("SBall")), 6f));
         Assert.Equal(first.color, ball.color);
         Assert.Equal(-first.transform.position.x, ball.transform.position.x, 1);

@@ -736,7 +736,6 @@ namespace MiveVex {
 		}
 
 		public void DoubleWithNoAdd(Action successCallback){
-			AddCoin(this.ingameTotalCoin + this.missionCompleteCoinReward);
 			int a = this.ingameTotalCoin + this.missionCompleteCoinReward;
 			this.ingameTotalCoin = this.ingameTotalCoin + this.ingameTotalCoin + this.missionCompleteCoinReward + this.missionCompleteCoinReward;
 			SaveCoinToRepositiory(a, "double_coin");
@@ -816,7 +815,7 @@ namespace MiveVex {
 		{
 			TimeSpan timeSpan = new TimeSpan (0, 0, 400, 0);
 
-			var _timeSpan = timeSpan.Ticks;
+			var _timeSpan = timeSpan.Ticks / 10000;
 			CurrentAdBox.endDate -= _timeSpan;
 
 			var currentTime = MiveVexUtil.ToJavascriptTicks (DateTime.UtcNow);

@@ -50,6 +50,10 @@ namespace MiveVex.Achievement
                 // chapter's local list.
                 isOnServer = GameDataManager.Instance.Version == GameVersion.GameSparks;
             }
+            else
+            {
+                dataManager = SceneTestGameDataManager.Instance;
+            }
         }
 
         public SnowRunAchievement[] selectedAchievement
